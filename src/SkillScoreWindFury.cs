@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameContent;
+
+public class SkillScoreWindFury
+{
+	/// <summary>
+	/// Any "kill" among several targets scores 0, several targets with no kills score 0.1, and a
+	/// single target scores 1.
+	/// </summary>
+	public static float CalculateSkillScore(InGameCharacter user, SkillData skill,int skillLevel, InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
+	{
+		EffectData[] Effects = skill.Effects [skillLevel];
+		bool firingHealThreat = false;
+		InGameCharacter[] livingEnemies = user.Enemies;
+		livingEnemies = livingEnemies.Where (e => e.Range != 2 && !e.IsDead && e.Health <= 150).ToArray ();
+		if (livingEnemies.Length > 0) {
+			firingHealThreat = true;
+		}
+		int killCount = 0;
+		int totalCount = affectedTargets.Count;
+		for (int i = 0; i < affectedTargets.Count; i++) {
+			int dmgToDeal = DamageCalculator.CalculateDamage (user.TotalDamage, Effects [1].Value, affectedTargets [i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION [Communicator.FortressType] [Communicator.FortressLevel], affectedTargets [i].GetShield ());
+			// A poisoned target takes fifteen extra damage.
+			if (affectedTargets[i].IsPoisoned) {
+				dmgToDeal += 15;
+			}
+			if (affectedTargets [i].Health - dmgToDeal <= 0) {
+				killCount += 1;
+			} else if (affectedTargets [i].HasBuff ("Forbidden Adrenaline")) {
+				killCount += 1;
+			} else if (ZenvonixAIConstants.UNIT_HAS_HEALING.Contains (affectedTargets[i].BaseChar.ID) && affectedTargets [i].AP >= 9 &&   firingHealThreat ) {
+				killCount += 1;
+			}
+		}
+
+		if (killCount > 0 && totalCount > 1) {
+			return 0.0f;
+		} else if(totalCount > 1) {
+			return 0.1f;
+		}
+		else{
+			return 1.0f;
+		}
+
+	}
+}
