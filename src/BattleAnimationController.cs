@@ -592,7 +592,7 @@ public class BattleAnimationController : MonoBehaviour {
         StartCoroutine(PlayPoisonAnimation(units));
     }
 
-    public Coroutine SetBlackout(bool on, float duration)
+    public Coroutine SetBlackout(bool on, float duration = 0.25f)
     {
         return StartCoroutine(TurnBlackout(on, duration));
     }
@@ -689,7 +689,7 @@ public class BattleAnimationController : MonoBehaviour {
         return StartCoroutine(Evade(character));
     }
 
-    public Coroutine PlayStagger(InGameCharacter unit, float duration) {
+    public Coroutine PlayStagger(InGameCharacter unit, float duration = 0.7f) {
         return StartCoroutine(Stagger(unit, duration));
     }
 
@@ -743,7 +743,7 @@ public class BattleAnimationController : MonoBehaviour {
         playingDeadCount--;
     }
 
-    public Coroutine PlayMoveBack(InGameCharacter unit, bool highlighted) {
+    public Coroutine PlayMoveBack(InGameCharacter unit, bool highlighted = true) {
         return StartCoroutine(MoveBack(unit, false, highlighted));
     }
 
@@ -770,7 +770,7 @@ public class BattleAnimationController : MonoBehaviour {
             character.BackToBattlePosition();
     }
 
-    public Coroutine MoveUnitTo(InGameCharacter unit, Vector3 pos, bool useOffset) {
+    public Coroutine MoveUnitTo(InGameCharacter unit, Vector3 pos, bool useOffset = true) {
         return StartCoroutine(MoveCharacter(unit, pos, useOffset));
     }
 

@@ -40,7 +40,7 @@ public class BattleTopController : MainMenuGUIController {
 	private void UpdateLock() {
 		bool unlocked = Data.IsStageUnlocked(ZenvonixConstants.STAGES.DUNGEON);
 		dungeonLock.SetActive(!unlocked);
-		dungeonButton.action = unlocked? MainMenuButton.ACTION.DUNGEON_MENU: MainMenuButton.ACTION.SHOW_BATTLE_UNLOCK;
+		dungeonButton.action = unlocked? MainMenuButton.ACTION.SHOW_ASSEMBLE_DUNGEON: MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON;
 	}
 	
 	public override Coroutine Hide() {

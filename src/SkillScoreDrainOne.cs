@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GameContent;
 
 public class SkillScoreDrainOne
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameContent;
 public class SkillScoreHealDamageAll {
 	public static float CalculateSkillScore(InGameCharacter user, SkillData skill, int skillLevel, InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameContent;
 public class SkillScoreHealDamageOne {
 	public static float CalculateSkillScore(InGameCharacter user, SkillData skill, int skillLevel, InGameCharacter currTarget, List<InGameCharacter> affectedTargets)
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Step that points at the upgrade button and closes on its PRESSED action.
+/// Step that points at the upgrade button and closes on its SHOW action.
 /// </summary>
 public class TutorialModule30 : TutorialModule 
 {
@@ -42,7 +42,7 @@ public class TutorialModule30 : TutorialModule
 
     void HandlePressed (UpgradeFortressButton.ACTION act)
     {
-        if (act == UpgradeFortressButton.ACTION.PRESSED)
+        if (act == UpgradeFortressButton.ACTION.SHOW)
         {
             // Pressed is a static event, so the handler is removed to keep later presses from
             // hiding this step again.

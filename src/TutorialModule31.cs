@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Step that waits for the UPGRADE action of the upgrade button; PRESSED and other actions are
+/// Step that waits for the UPGRADE action of the upgrade button; SHOW and other actions are
 /// ignored.
 /// </summary>
 public class TutorialModule31 : TutorialModule 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Step that closes on the guild button's PRESSED action.
+/// Step that closes on the guild button's SHOW action.
 /// </summary>
 public class TutorialModule33 : TutorialModule 
 {
@@ -35,9 +35,9 @@ public class TutorialModule33 : TutorialModule
 
     void HandlePressed (GuildButton.ACTION act)
     {
-        if (act == GuildButton.ACTION.PRESSED)
+        if (act == GuildButton.ACTION.SHOW)
         {
-            // Static event: removing the handler stops a later PRESSED from reaching this step.
+            // Static event: removing the handler stops a later SHOW from reaching this step.
             GuildButton.Pressed -= HandlePressed;
             Hide();
         }

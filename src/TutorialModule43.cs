@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Step that enables the assign button, points at organizePos, and closes on the button's PRESSED
-/// action.
+/// Step that enables the assign button, points at organizePos, and closes on the button's
+/// SHOW_DEFENDER action.
 /// </summary>
 public class TutorialModule43 : TutorialModule 
 {
@@ -50,7 +50,7 @@ public class TutorialModule43 : TutorialModule
 
     void HandlePressed (AssignUnitButton.ACTION act)
     {
-        if (act == AssignUnitButton.ACTION.PRESSED)
+        if (act == AssignUnitButton.ACTION.SHOW_DEFENDER)
         {
             AssignUnitButton.ButtonPressed -= HandlePressed;
             Hide();

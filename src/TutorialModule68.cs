@@ -40,10 +40,10 @@ public class TutorialModule68 : TutorialModule {
 	}
 
 	/// <summary>
-	/// Only MARCH finishes the step, and the handler unsubscribes itself then.
+	/// Only INVADE_ON (the march) finishes the step, and the handler unsubscribes itself then.
 	/// </summary>
 	private void HandlePressed(InvadeButton.ACTION act) {
-		if (act == InvadeButton.ACTION.MARCH) {
+		if (act == InvadeButton.ACTION.INVADE_ON) {
 			InvadeButton.ButtonPressed -= HandlePressed;
 			Hide();
 		}

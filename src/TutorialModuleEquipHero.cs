@@ -149,7 +149,7 @@ public class TutorialModuleEquipHero : TutorialModule {
 	}
 
 	private void HandleHeroPressed (SelectHeroButton.ACTION act, int a, UI2DSprite b) {
-		if (act == SelectHeroButton.ACTION.SHOW) {
+		if (act == SelectHeroButton.ACTION.SELECT) {
 			SelectHeroButton.ButtonPressed -= HandleHeroPressed;
 			isWaiting = false;
 		}

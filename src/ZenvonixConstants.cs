@@ -821,6 +821,8 @@ public class ZenvonixConstants
 		BLIZZARD = 3,
 		MIST = 4,
 	}	
+	// Meteors hit for a fixed damage range and bring no ailment (WeatherMeteorAnimation).
+	public enum WEATHER_TYPES{ FIXED = (int)WEATHER.METEOR }
 	
 	public enum QUEST{
 		DRAKE = 5,
@@ -841,6 +843,13 @@ public class ZenvonixConstants
 		GINSENG = 10,
 		RED_FRUIT_OIL = 11
 	}	
+	// Older names for the ITEM_ID values in the dungeon's item kit (SelectUnitDungeonController).
+	public enum EQUIPMENT{
+		SWORD = (int)ITEM_ID.HP_POT_1, BOW = (int)ITEM_ID.HP_POT_2, SPEAR = (int)ITEM_ID.HP_POT_3,
+		LEATHER = (int)ITEM_ID.AP_POT_1, CHAINMAIL = (int)ITEM_ID.AP_POT_2, PLATE = (int)ITEM_ID.AP_POT_3,
+		WHITE = (int)ITEM_ID.HONEY, RED = (int)ITEM_ID.RED_FRUIT_OIL, MIXED = (int)ITEM_ID.DJAMU,
+		GABEDA = (int)ITEM_ID.SERPENT_POT, AXE = (int)ITEM_ID.GINSENG
+	}
 	
 	/// <summary>
 	/// The ids are not listed in number order: BOOMERANGER (19) comes before GIGA_GOAT (18). Use

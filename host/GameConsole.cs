@@ -1,0 +1,149 @@
+// The console in place of screen and touch: runs the commands tap, click, back, wait, show, answer and quit,
+// and prints each scene load and each label text that changes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class GameConsole
+{
+	readonly TextWriter output;
+	readonly Dictionary<UILabel, string> labels = new Dictionary<UILabel, string>();
+	int errorsShown;
+
+	public GameConsole(TextWriter output)
+	{
+		this.output = output;
+		Engine.SceneLoaded += name => { ReportLabels(); output.WriteLine("== scene " + name); };
+	}
+
+	/// <summary>Registers the scene and prefab tables and loads the first scene, as the engine does at launch.</summary>
+	public void Start()
+	{
+		SceneTable.Register();
+		Engine.LoadScene("SplashSetup");
+		Frames(1);
+	}
+
+	/// <summary>Runs one command; false when the game is over (quit).</summary>
+	public bool Execute(string line)
+	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return true;
+		switch (words[0])
+		{
+		case "tap":
+			Input.SetMouse(true, new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+			Frames(1);
+			Input.SetMouse(false, Input.mousePosition);
+			Frames(1);
+			break;
+		case "click":
+			Click(words);
+			break;
+		case "back":
+			Input.SetKey(KeyCode.Escape, true);
+			Frames(1);
+			Input.SetKey(KeyCode.Escape, false);
+			Frames(1);
+			break;
+		case "wait":
+			Frames((int)Math.Round(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) / Engine.FixedStep));
+			break;
+		case "show":
+			Show();
+			break;
+		case "answer":
+			Answer(string.Join(" ", words.Skip(1)));
+			break;
+		case "quit":
+			return false;
+		default:
+			output.WriteLine("?? unknown command " + words[0]);
+			break;
+		}
+		return !Engine.QuitRequested;
+	}
+
+	void Frames(int count)
+	{
+		for (int i = 0; i < count && !Engine.QuitRequested; i++)
+		{
+			Engine.Frame();
+			ReportErrors();
+		}
+		ReportLabels();
+		if (Engine.QuitRequested) output.WriteLine("== quit");
+	}
+
+	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields when the scene has none.</summary>
+	void Click(string[] words)
+	{
+		Type type = FindType(words[1]);
+		if (type == null) { output.WriteLine("?? no type " + words[1]); return; }
+		var fields = words.Skip(2).Select(w => w.Split('=', 2)).ToList();
+		var button = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
+			.FirstOrDefault(c => fields.All(f => Equals(FieldOf(type, f[0]).GetValue(c), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
+		if (button == null)
+		{
+			var go = new GameObject(words[1]);
+			button = go.AddComponent(type);
+			foreach (var f in fields) FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
+			Engine.Fill(go);
+		}
+		if (!UICamera.CanClick(button.gameObject)) { output.WriteLine("-- " + words[1] + " does not take the click"); return; }
+		button.SendMessage("OnClick");
+		Frames(1);
+	}
+
+	static FieldInfo FieldOf(Type type, string name) =>
+		type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+		?? throw new ArgumentException(type.Name + " has no field " + name);
+
+	static object Parse(Type type, string text) =>
+		type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+
+	static Type FindType(string name) =>
+		new[] { typeof(SplashMenuController).Assembly, typeof(UILabel).Assembly }.Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+
+	void Answer(string choice)
+	{
+		if (AndroidDialog.Pending != null && Enum.TryParse(choice, true, out AndroidDialogResult result))
+			AndroidDialog.Answer(result);
+		else if (!TouchScreenKeyboard.Answer(choice))
+			output.WriteLine("-- nothing to answer");
+		Frames(1);
+	}
+
+	void Show()
+	{
+		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending);
+		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
+			output.WriteLine("panel " + panel.name);
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
+			output.WriteLine("  " + label.name + ": " + label.text);
+	}
+
+	void ReportLabels()
+	{
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+		{
+			labels.TryGetValue(label, out string last);
+			if (label.text == last || (last == null && string.IsNullOrEmpty(label.text))) continue;
+			labels[label] = label.text;
+			output.WriteLine(label.name + ": " + label.text);
+		}
+		foreach (var gone in labels.Keys.Where(l => !l).ToList()) labels.Remove(gone);
+	}
+
+	void ReportErrors()
+	{
+		for (; errorsShown < Engine.Errors.Count; errorsShown++)
+		{
+			var e = Engine.Errors[errorsShown];
+			Console.Error.WriteLine("!! " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+		}
+	}
+}
