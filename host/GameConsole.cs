@@ -11,7 +11,6 @@ public class GameConsole
 {
 	readonly TextWriter output;
 	readonly Dictionary<UILabel, string> labels = new Dictionary<UILabel, string>();
-	int errorsShown;
 
 	public GameConsole(TextWriter output)
 	{
@@ -72,7 +71,6 @@ public class GameConsole
 		for (int i = 0; i < count && !Engine.QuitRequested; i++)
 		{
 			Engine.Frame();
-			ReportErrors();
 		}
 		ReportLabels();
 		if (Engine.QuitRequested) output.WriteLine("== quit");
@@ -121,10 +119,12 @@ public class GameConsole
 	{
 		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending);
 		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
-			output.WriteLine("panel " + panel.name);
-		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
-			output.WriteLine("  " + label.name + ": " + label.text);
+			if (panel.alpha > 0) output.WriteLine("panel " + Name(panel));
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && l.finalAlpha > 0))
+			output.WriteLine("  " + Name(label) + ": " + label.text);
 	}
+
+	static string Name(Component c) => c.transform.parent != null ? c.transform.parent.name + "." + c.name : c.name;
 
 	void ReportLabels()
 	{
@@ -133,17 +133,9 @@ public class GameConsole
 			labels.TryGetValue(label, out string last);
 			if (label.text == last || (last == null && string.IsNullOrEmpty(label.text))) continue;
 			labels[label] = label.text;
-			output.WriteLine(label.name + ": " + label.text);
+			output.WriteLine(Name(label) + ": " + label.text);
 		}
 		foreach (var gone in labels.Keys.Where(l => !l).ToList()) labels.Remove(gone);
 	}
 
-	void ReportErrors()
-	{
-		for (; errorsShown < Engine.Errors.Count; errorsShown++)
-		{
-			var e = Engine.Errors[errorsShown];
-			Console.Error.WriteLine("!! " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
-		}
-	}
 }

@@ -1,43 +1,47 @@
 // The engine's part of the scenes and prefabs, which are not written: the root components each scene holds and the
-// objects each prefab holds. The engine stand-in fills their serialized fields with the scene's own objects or blanks.
+// objects each prefab holds (host/Scenes/). The engine stand-in fills their serialized fields with blanks.
 using System;
 using UnityEngine;
 
-public static class SceneTable
+public static partial class SceneTable
 {
-	static readonly Type[] Splash = {
-		typeof(ZenvonixData), typeof(PlayerController), typeof(AzureGoogleAnalytics), typeof(SplashMenuController),
-	};
-
-	static readonly Type[] MainMenu = {
-		typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController), typeof(MainMenuController),
-		typeof(RankInfoController), typeof(ShopJewelController), typeof(ShopChestController), typeof(ShopController),
-		typeof(OpenBoxController), typeof(ShopFusionController), typeof(ShopFusionSpecialController),
-		typeof(ShopFusionHelpController), typeof(FusionAnimationController), typeof(SelectHeroController),
-		typeof(MainEquipmentMenuController), typeof(SelectMapController), typeof(SelectHeroSkirmishController),
-		typeof(BattleTopController), typeof(SelectUnitDungeonController), typeof(PVPController),
-		typeof(AchievementController), typeof(CreditsController), typeof(MainMenuNotifController),
-		typeof(MainMenuEventPanelController), typeof(MainMenuPopupController), typeof(NewUnitNotifController),
-		typeof(NewModeNotifController), typeof(NewMapNotifController),
-	};
+	static bool registered;
 
 	public static void Register()
 	{
-		Engine.Scenes["SplashSetup"] = () => Roots(Splash);
-		Engine.Scenes["MainMenu"] = () => Roots(MainMenu);
-		Engine.Prefabs["Prefabs/_Communicator"] = () => Root(typeof(Communicator));
-		Engine.Prefabs["Prefabs/_Loading"] = () => Root(typeof(LoadingController));
+		if (!registered) Engine.SceneLoaded += HidePanels;
+		registered = true;
+		RegisterBoot();
+		RegisterWorld();
+		RegisterBattle();
 	}
 
-	static void Roots(Type[] types)
+	static void Roots(params Type[] types)
 	{
 		foreach (var type in types) Root(type);
 	}
 
-	static GameObject Root(Type type)
+	/// <summary>A root object holding one component of that type.</summary>
+	static Component Root(Type type)
 	{
 		var go = new GameObject(type.Name);
-		go.AddComponent(type);
-		return go;
+		return go.AddComponent(type);
+	}
+
+	static T Root<T>() where T : Component => (T)Root(typeof(T));
+
+	/// <summary>A child object holding one component of that type, for a field whose type the scene gives.</summary>
+	static T Child<T>(Component parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		if (Engine.IsButton(typeof(T))) go.AddComponent<BoxCollider>();
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The scenes' panels are laid out hidden: the game's scripts fade each one in when it shows it.</summary>
+	static void HidePanels(string scene)
+	{
+		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>()) panel.alpha = 0;
 	}
 }

@@ -438,7 +438,7 @@ public class ArrangeUnitController : WorldManager {
 		// The list is passed as is, not copied. Hide(false) below keeps it from being cleared
 		// before the attack runs.
 		req.attackingUnits = units;
-		req.target = world.SelectedFortress;
+		req.target = world.TargetFortress;
 		req.isPlayerAttacking = true;
 		req.attackingRuler = ruler;
 		req.isPlayerInvolved = true;

@@ -305,12 +305,17 @@ namespace UnityEngine
 			else if (Fillable(ft)) f.SetValue(owner, Make(root, owner, ft, f.Name, work, true));
 		}
 
+		/// <summary>A script that takes NGUI's clicks or presses, which reach only objects with a collider.</summary>
+		public static bool IsButton(Type t) => Method(t, "OnClick") != null || Method(t, "OnPress") != null;
+
 		static bool Fillable(Type t) => typeof(Object).IsAssignableFrom(t) || t == typeof(AnimationCurve);
 
 		static object Make(GameObject root, Component owner, Type t, string name, Queue<Component> work, bool search)
 		{
 			if (t == typeof(AnimationCurve)) return AnimationCurve.Linear(0, 0, 1, 1);
-			if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && search)
+			// The scene's own object stands in for a field of one of the game's own script types; widgets and other
+			// plug-in or engine types get a blank object of their own.
+			if (typeof(Component).IsAssignableFrom(t) && t.Assembly != typeof(Engine).Assembly && search)
 			{
 				var found = Tree(root).SelectMany(g => g.components).Concat(Find(t, true).Cast<Component>().OrderBy(c => c.transform.root.gameObject.keep))
 					.FirstOrDefault(c => t.IsInstanceOfType(c) && c != owner);
@@ -323,6 +328,8 @@ namespace UnityEngine
 				g.transform.parentT = owner.transform;
 				owner.transform.children.Add(g.transform);
 				var c = t == typeof(GameObject) || t == typeof(Transform) ? null : g.AddComponent(t);
+				if (g.GetComponent<Renderer>() == null) g.AddComponent<Renderer>();
+				if (IsButton(t)) g.AddComponent<BoxCollider>();
 				foreach (var x in g.components) work.Enqueue(x);
 				return t == typeof(GameObject) ? g : t == typeof(Transform) ? g.transform : c;
 			}

@@ -1,0 +1,9 @@
+// Scene BattleSimulator and the prefab Prefabs/HealthBarFrame.
+using UnityEngine;
+
+public static partial class SceneTable
+{
+	static void RegisterBattle()
+	{
+	}
+}
