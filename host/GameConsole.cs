@@ -34,10 +34,13 @@ public class GameConsole
 		switch (words[0])
 		{
 		case "tap":
-			Input.SetMouse(true, new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+			Input.SetMouse(true, words.Length > 1 ? ScreenPointOf(words) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
 			Frames(1);
 			Input.SetMouse(false, Input.mousePosition);
 			Frames(1);
+			break;
+		case "drag":
+			Drag(words.Skip(1).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
 			break;
 		case "click":
 			Click(words);
@@ -76,19 +79,46 @@ public class GameConsole
 		if (Engine.QuitRequested) output.WriteLine("== quit");
 	}
 
+	/// <summary>A touch held from (x1, y1) and moved to (x2, y2) over ten frames, then released.</summary>
+	void Drag(float[] p)
+	{
+		for (int i = 0; i <= 10; i++)
+		{
+			Input.SetMouse(true, Vector3.Lerp(new Vector3(p[0], p[1], 0), new Vector3(p[2], p[3], 0), i / 10f));
+			Frames(1);
+		}
+		Input.SetMouse(false, Input.mousePosition);
+		Frames(1);
+	}
+
+	/// <summary>The scene's object of that type whose fields have those values (a value may name a field of its own).</summary>
+	static Component Find(Type type, List<string[]> fields) =>
+		UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
+			.FirstOrDefault(c => fields.All(f => Equals(Value(FieldOf(type, f[0]).GetValue(c)), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
+
+	static object Value(object v) => v is UnityEngine.Object o && o ? o.name : v;
+
+	/// <summary>Where the object of that type is on the screen, for a touch on it (world map fortresses, battle units).</summary>
+	Vector3 ScreenPointOf(string[] words)
+	{
+		var target = Find(FindType(words[1]), words.Skip(2).Select(w => w.Split('=', 2)).ToList());
+		if (target == null) { output.WriteLine("?? no " + words[1] + " to tap"); return new Vector3(-1, -1, 0); }
+		return Camera.main.WorldToScreenPoint(target.transform.position);
+	}
+
 	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields when the scene has none.</summary>
 	void Click(string[] words)
 	{
 		Type type = FindType(words[1]);
 		if (type == null) { output.WriteLine("?? no type " + words[1]); return; }
 		var fields = words.Skip(2).Select(w => w.Split('=', 2)).ToList();
-		var button = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
-			.FirstOrDefault(c => fields.All(f => Equals(FieldOf(type, f[0]).GetValue(c), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
+		var button = Find(type, fields);
 		if (button == null)
 		{
 			var go = new GameObject(words[1]);
 			button = go.AddComponent(type);
-			foreach (var f in fields) FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
+			foreach (var f in fields.Where(f => !typeof(UnityEngine.Object).IsAssignableFrom(FieldOf(type, f[0]).FieldType)))
+				FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
 			Engine.Fill(go);
 		}
 		if (!UICamera.CanClick(button.gameObject)) { output.WriteLine("-- " + words[1] + " does not take the click"); return; }
@@ -101,7 +131,7 @@ public class GameConsole
 		?? throw new ArgumentException(type.Name + " has no field " + name);
 
 	static object Parse(Type type, string text) =>
-		type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+		typeof(UnityEngine.Object).IsAssignableFrom(type) ? text : type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 
 	static Type FindType(string name) =>
 		new[] { typeof(SplashMenuController).Assembly, typeof(UILabel).Assembly }.Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
@@ -117,7 +147,7 @@ public class GameConsole
 
 	void Show()
 	{
-		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending);
+		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending.Title + ": " + AndroidDialog.Pending.Message);
 		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
 			if (panel.alpha > 0) output.WriteLine("panel " + Name(panel));
 		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && l.finalAlpha > 0))

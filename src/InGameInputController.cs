@@ -586,7 +586,7 @@ public class InGameInputController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Plays one AI move; false when it made none.
+    /// Plays one AI move: a reorganization, an attack or a skill.
     /// </summary>
     IEnumerator PlayAIResult(ZenvonixBattleAIResult result) {
         if (result.organizeResult != null)
@@ -613,7 +613,7 @@ public class InGameInputController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The AI may use one item, then acts until it returns no move; reorganizing ends its turn.
+    /// The AI may use one item, then acts until it finds no move; a reorganization ends its turn.
     /// </summary>
     IEnumerator EnemyTurn() {
         if (Communicator.AICanUseItem && !Communicator.IsPVP) {
@@ -622,14 +622,12 @@ public class InGameInputController : MonoBehaviour {
                 yield return StartCoroutine(PlayItem(item.Value, item.Key));
         }
 
-        while (true) {
-            ZenvonixBattleAIResult result = ai.Act();
-            if (result == null || (result.organizeResult == null && result.attackResult == null && result.skillResult == null))
-                break;
+        ZenvonixBattleAIResult result;
+        while ((result = ai.Act()) != null) {
             yield return StartCoroutine(PlayAIResult(result));
             if (CheckBattleOver())
                 yield break;
-            if (result.organizeResult != null)
+            if (result.attackResult == null && result.skillResult == null)
                 break;
         }
 

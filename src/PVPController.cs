@@ -1145,7 +1145,8 @@ public class PVPController : MainMenuGUIController {
     private void UpdateRanks() {
         for (int i = 0; i < 3; i++) {
             var idx = rankPage * 3 + i;
-            rankItems[i].UpdateInfo(rankList[idx], idx + 1);
+            rankItems[i].gameObject.SetActive(idx < rankList.Count);
+            if (idx < rankList.Count) { rankItems[i].UpdateInfo(rankList[idx], idx + 1); }
         }
     }
 

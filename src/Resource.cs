@@ -4,14 +4,10 @@ using UnityEngine;
 /// Gold and stone. The text form is "gold,stone", free of the separators of the save formats
 /// around it ('ª', '∞', '|', '$', '^', '%', '#' and the "&lt;/..&gt;" tags).
 /// </summary>
-public class Resource
+public struct Resource
 {
 	public int gold;
 	public int stone;
-
-	public Resource()
-	{
-	}
 
 	public Resource(int gold, int stone)
 	{

@@ -1,9 +1,128 @@
-// Scene BattleSimulator and the prefab Prefabs/HealthBarFrame.
+// Scene BattleSimulator and the battle prefabs: Prefabs/HealthBarFrame, effects, projectiles and weather.
+using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class SceneTable
 {
 	static void RegisterBattle()
 	{
+		Engine.Scenes["BattleSimulator"] = () => {
+			RegisterEffects();
+			var cam = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			(cam.orthographicSize, cam.transform.position) = (360, new Vector3(0, 0, -100));
+			var input = Root<InGameInputController>();
+			(input.allyPositions, input.enemyPositions) = (Positions(-1), Positions(1));
+			(input.allies, input.enemies) = (Units(input.allyPositions, "Character"), Units(input.enemyPositions, "Enemy"));
+			(input.cameraTweener, input.mainCam) = (cam.gameObject.AddComponent<ObjectTweener>(), cam);
+			var anim = Root<BattleAnimationController>();
+			(anim.cameraTweener, anim.damageTextAnim) = (input.cameraTweener, Child<DamageTextAnimation>(anim, "damageText"));
+			(anim.playerCenterPos, anim.enemyCenterPos) = (input.allyPositions[2].transform, input.enemyPositions[2].transform);
+			Root<InGameEffectsModule>().characters = input.allies.Concat(input.enemies).ToArray();
+			var retreat = Root<ConfirmRetreatController>();
+			retreat.allies = input.allies;
+			foreach (ConfirmRetreatButton.ACTION a in Enum.GetValues(typeof(ConfirmRetreatButton.ACTION))) Button<ConfirmRetreatButton>(retreat, a).gameObject.AddComponent<UIButton>();
+			var organize = Root<OrganizeController>();
+			foreach (OrganizeButton.ACTION a in Enum.GetValues(typeof(OrganizeButton.ACTION))) Button<OrganizeButton>(organize, a);
+			// The action panel's buttons: attack, the two skills, items, skip, close.
+			var actions = Root<ActionController>();
+			(Child<ButtonSkill>(actions, "skill1").skillIndex, Child<ButtonSkill>(actions, "skill2").skillIndex) = (0, 1);
+			Child<ButtonShowInventory>(actions, "items").gameObject.AddComponent<UIButton>();
+			Child<ButtonAttack>(actions, "attack");
+			Child<ButtonSkip>(actions, "skip");
+			Child<ButtonClose>(actions, "close");
+			var items = Root<InGameInventoryController>();
+			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
+			Child<InGameInventoryCloseButton>(items, "close");
+			Root<InGameOptionButtonHelper>().button = Child<BoxCollider>(actions, "option").gameObject;
+			var pvp = Root<InGamePVPController>();
+			(pvp.leftPositions, pvp.rightPositions) = (input.allyPositions, input.enemyPositions);
+			var dungeon = Root<DungeonGameOverController>();
+			dungeon.reviveAnim = Child<SkillAnimationRevive>(dungeon, "revive");
+			dungeon.reviveAnim.positions = input.allyPositions;
+			Root<DetailedStatusController>().tweener = Child<ObjectTweener>(cam, "detailPanel");
+			var middle = Root<BattleMiddleTextAnimation>();
+			middle.textTweeners = new[] { Child<AzureScaleTweener>(middle, "text") };
+			middle.textTweeners[0].gameObject.AddComponent<UILabel>();
+			(middle.barTweener = Child<AzureTweener>(middle, "bar")).gameObject.AddComponent<UISprite>();
+			var result = Root<BattleResultController>();
+			result.panel = Child<UIPanel>(result, "panel");
+			(result.title, result.gold, result.stone, result.crown) =
+				(Child<UILabel>(result.panel, "title"), Child<UILabel>(result.panel, "gold"), Child<UILabel>(result.panel, "stone"), Child<UILabel>(result.panel, "crown"));
+			Child<BattleResultButton>(result.panel, "ok");
+			var arrows = Root<SlideArrowController>();
+			(arrows.arrowLeft, arrows.arrowRight) = (Child<UISprite>(Child<Transform>(arrows, "left"), "arrow"), Child<UISprite>(Child<Transform>(arrows, "right"), "arrow"));
+			Roots(typeof(PlayerController), typeof(BackgroundLoader), typeof(PopUpTextController), typeof(InGamePVPResultAnimation),
+				typeof(InGameInfoController), typeof(StatusBarContoller), typeof(HandPointersController), typeof(TargetArrowShower),
+				typeof(SkillTargetAnimationController), typeof(SubMenuController), typeof(HealthbarGlowController), typeof(InGameItemDescriptionController),
+				typeof(SkillDescriptionController), typeof(EmptySpaceController), typeof(SkillNameController));
+			for (int id = 53; id <= 66; id++)
+				if (Type.GetType("TutorialModule" + id + ", Game") is Type t)
+				{
+					var module = (TutorialModule)Root(t);
+					module.moduleID = id;
+					t.GetField("mainCam")?.SetValue(module, cam);
+				}
+		};
+		// The units get their health bars from the prefab when they are set up.
+		Engine.EmptyFields.Add("InGameCharacter.healthbar");
+		foreach (var (field, n) in new[] { ("PopUpTextController.textAnimations", 12), ("StatusBarContoller.buffs", 4), ("StatusBarContoller.buffsDuration", 4),
+			("HandPointersController.pointers", 6), ("TargetArrowShower.hitRates", 4), ("SlideArrowController.tweeners", 2),
+			("InGameInventoryController.tweeners", 1), ("InGameItemDescriptionController.tweeners", 1), ("SkillDescriptionController.tweeners", 1),
+			("OrganizeController.tweenRoots", 4), ("SkillAnimationRevive.heals", 6), ("SkillAnimationBuffAll.buffs", 6),
+			("SkillAnimationCardinalBlessing.heals", 6), ("SkillAnimationDylanBlessing.heals", 6), ("SkillAnimationFatalShot.particles", 6),
+			("SkillAnimationOujaField.oujas", 6), ("SkillAnimationThunderStorm.thunders", 6), ("WeatherMeteorController.meteors", 8),
+			("WeatherMeteorController.randomMeteors", 4) })
+			Engine.ArrayLengths[field] = n;
+		Engine.Prefabs["Prefabs/HealthBarFrame"] = () => Root<HealthBarController>().gameObject;
 	}
+
+	/// <summary>Six slots a side, x going outward from the middle: front 0-1, back 2-3, reserve 4-5.</summary>
+	static BattlePosition[] Positions(int side)
+	{
+		var p = Enumerable.Range(0, 6).Select(i => Root<BattlePosition>()).ToArray();
+		for (int i = 0; i < 6; i++)
+		{
+			p[i].transform.position = new Vector3(side * 150 * (1 + i / 2), i % 2 == 0 ? 100 : -100, 0);
+			(p[i].range, p[i].side) = ((BattlePosition.RANGE)(i / 2), p[i ^ 1]);
+			if (i < 2) (p[i].back, p[i + 2].front) = (p[i + 2], p[i]);
+		}
+		return p;
+	}
+
+	static InGameCharacter[] Units(BattlePosition[] positions, string layer) => positions.Select(p => {
+		var go = new GameObject(layer + p.transform.position) { layer = LayerMask.NameToLayer(layer) };
+		go.transform.position = p.transform.position;
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<tk2dSpriteAnimator>();
+		go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 10);
+		go.AddComponent<Renderer>();
+		return go.AddComponent<InGameCharacter>();
+	}).ToArray();
+
+	/// <summary>Effects by name (each skill with its own animation module where the game has one), projectiles, weather.</summary>
+	static void RegisterEffects()
+	{
+		var plain = new[] { "Cured", "Poison", "CriticalEffect", "Charge", "SPT_Dust", "SPT_DustBack" }.Concat(ZenvonixConstants.SPLASH_NAME.Values)
+			.Concat(ZenvonixData.ItemDictionary.Values.Select(i => i.EffectName)).Select(n => "Effects/" + n).Concat(new[] { "Projectiles/ArrowProjectile", "Projectiles/MageProjectile" });
+		foreach (var path in plain) Effect(path, go => { });
+		foreach (var skill in ZenvonixData.SkillDictionary.Values)
+			foreach (var suffix in new[] { "", "R" })
+				Effect("Effects/" + skill.Name + suffix, go => {
+					var module = go.AddComponent(Type.GetType("SkillAnimation" + skill.Name.Replace(" ", "") + ", Game", false, true) ?? typeof(SkillAnimationDefault));
+					if (module is SkillAnimationDefault d && !new[] { 1, 2, 6 }.Contains(skill.Effects[0][0].Target)) d.type = SkillAnimationDefault.TYPE.OFFENSIVE;
+				});
+		foreach (var w in ZenvonixConstants.WEATHER_EFFECT)
+			Effect("Prefabs/WeatherEffects/" + w.Value, go => {
+				if (w.Key == ZenvonixConstants.WEATHER_METEOR) go.AddComponent<WeatherMeteorAnimation>();
+				else go.AddComponent<WeatherAnimationDefault>().weatherName = w.Value;
+			});
+	}
+
+	static void Effect(string path, Action<GameObject> parts) => Engine.Prefabs[path] = () => {
+		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		go.AddComponent<ParticleSystem>().playOnAwake = false;
+		parts(go);
+		return go;
+	};
 }

@@ -1,4 +1,5 @@
 // Scenes SplashSetup and MainMenu, and the prefabs _Communicator and _Loading.
+using System;
 using System.Linq;
 using UnityEngine;
 
@@ -10,19 +11,35 @@ public static partial class SceneTable
 			Roots(typeof(ZenvonixData), typeof(PlayerController), typeof(AzureGoogleAnalytics));
 			var splash = Root<SplashMenuController>();
 			splash.flash = Child<AzureScaleTweener>(splash, "flash");
+			// Hidden until the artwork cannot be read.
+			splash.errorPanel = Child<UIPanel>(splash, "errorPanel").gameObject;
+			splash.errorPanel.SetActive(false);
 		};
+		// The equipment panels' six stat lines; the animations' item slots; the achievements' one page.
+		foreach (var type in new[] { "MainEquipmentMenuController", "SelectHeroDetailController", "ShopFusionController" })
+			Engine.ArrayLengths[type + ".equipDescs"] = Engine.ArrayLengths[type + ".itemStats"] = 6;
+		Engine.ArrayLengths["FusionAnimationController.positionTweeners"] = 2;
+		Engine.ArrayLengths["SpecialFusionAnimationController.positionTweeners"] = Engine.ArrayLengths["SpecialFusionAnimationController.items"] = 3;
+		Engine.ArrayLengths["ShopFusionSpecialController.items"] = Engine.ArrayLengths["ShopFusionSpecialController.materials"] = 3;
+		Engine.ArrayLengths["AchievementController.groups"] = 1;
 		Engine.Scenes["MainMenu"] = () => {
 			Roots(typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController), typeof(MainMenuController),
-				typeof(RankInfoController), typeof(ShopJewelController), typeof(ShopChestController), typeof(ShopController),
-				typeof(OpenBoxController), typeof(ShopFusionController), typeof(ShopFusionSpecialController),
-				typeof(ShopFusionHelpController), typeof(FusionAnimationController), typeof(MainEquipmentMenuController),
+				typeof(ShopJewelController), typeof(ShopController),
+				typeof(OpenBoxController), typeof(ShopFusionHelpController), typeof(FusionAnimationController),
 				typeof(SelectMapController), typeof(SelectHeroSkirmishController), typeof(BattleTopController),
-				typeof(SelectUnitDungeonController), typeof(PVPController), typeof(AchievementController), typeof(CreditsController),
+				typeof(SelectUnitDungeonController), typeof(PVPController), typeof(CreditsController),
 				typeof(MainMenuNotifController), typeof(MainMenuEventPanelController), typeof(MainMenuPopupController),
 				typeof(NewUnitNotifController), typeof(NewModeNotifController), typeof(NewMapNotifController),
-				typeof(NotEnoughJewelController));
+				typeof(NotEnoughJewelController), typeof(UpgradeBonusController), typeof(MainMenuEmeraldController),
+				typeof(MainMenuSapphireController), typeof(AchievementNotification), typeof(MainMenuRotator));
 			Root<TutorialModuleGreetings>().moduleID = 1;
-			Root<TutorialModuleEquipHero>().moduleID = 2;
+			// The scenery turns when a drag starts on its backdrop, which covers the screen.
+			Root<MainMenuRotatorDrag>().gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+			// The rank window: its panel is the root that opens and closes.
+			var rank = Root<RankInfoController>();
+			rank.panel = Child<UIPanel>(rank, "infoRoot");
+			rank.infoRoot = rank.panel.gameObject;
+			rank.infoRoot.SetActive(false);
 			var select = Root<SelectHeroController>();
 			select.heroes = ZenvonixConstants.DATA_HERO.Keys.Select(id => {
 				var b = Child<SelectHeroButton>(select, "hero" + id);
@@ -30,8 +47,97 @@ public static partial class SceneTable
 				b.gameObject.AddComponent<UI2DSprite>();
 				return b;
 			}).ToArray();
+			var chests = Root<ShopChestController>();
+			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
+			var detail = Root<SelectHeroDetailController>();
+			var equipMenu = Root<MainEquipmentMenuController>();
+			equipMenu.tabs = Tabs(equipMenu);
+			var fusion = Root<ShopFusionController>();
+			fusion.tabs = Tabs(fusion);
+			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
+			fusion.confirmPanel = Child<UIPanel>(fusion, "confirmPanel");
+			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CONFIRM_FUSE).gameObject.AddComponent<UIButton>();
+			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CANCEL_FUSE).gameObject.AddComponent<UIButton>();
+			// Special fusion: a button a recipe, the first one chosen; create, confirm and cancel.
+			var special = Root<ShopFusionSpecialController>();
+			special.buttons = ZenvonixData.FusionDictionary.Keys.Select(id => {
+				var b = Child<ShopFusionSpecialButton>(special, "recipe" + id);
+				b.id = id;
+				return b;
+			}).ToArray();
+			special.lastButton = special.buttons[0];
+			special.createButtonCollider = (BoxCollider)Button<ShopFusionSpecialConfirmButton>(special, ShopFusionSpecialConfirmButton.ACTION.SHOW_CONFIRM).collider;
+			special.confirmButtons = new[] { ShopFusionSpecialConfirmButton.ACTION.CONFIRM, ShopFusionSpecialConfirmButton.ACTION.HIDE_CONFIRM }
+				.Select(a => Button<ShopFusionSpecialConfirmButton>(special, a).gameObject.AddComponent<UIButton>()).ToArray();
+			// Achievements: an item each, with its claim button and its progress box.
+			var achievements = Root<AchievementController>();
+			achievements.scroll = Child<UIScrollView>(achievements, "scroll");
+			foreach (ZenvonixAchievement.Achievement a in Enum.GetValues(typeof(ZenvonixAchievement.Achievement)))
+			{
+				var item = Child<AchievementItem>(achievements.scroll, a.ToString());
+				item.achievementID = a;
+				item.claimButton = Child<AchievementClaimButton>(item, "claimButton").gameObject;
+				item.claimButton.AddComponent<UISprite>();
+				item.progress = Child<UILabel>(Child<UIWidget>(item, "progressBox"), "progress");
+			}
+			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back.
+			var tutorial = Root<TutorialModuleEquipHero>();
+			tutorial.moduleID = 2;
+			tutorial.heroesButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.SHOW_SELECT_HERO).collider };
+			tutorial.backButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.HIDE_SELECT_HERO).collider };
+			tutorial.heroButton = new[] { select.heroes.First(h => h.unitID == 9).collider };
+			tutorial.statusButton = new[] { Button<SelectHeroDetailButton>(select, SelectHeroDetailButton.ACTION.SHOW).collider };
+			tutorial.equipButton = new[] { Button<SelectHeroDetailButton>(detail, SelectHeroDetailButton.ACTION.EQUIP_UNEQUIP).collider };
+			tutorial.equipWeaponButton = new[] { Button<SelectHeroDetailButton>(equipMenu, SelectHeroDetailButton.ACTION.EQUIP).collider };
+			// Each pointer sits in its own holder, which the tutorial turns on and off.
+			tutorial.pointer1 = Pointer(tutorial, "pointer1");
+			tutorial.pointer2 = Pointer(tutorial, "pointer2");
+			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
+			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
+			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
+			// The dungeon: the battle menu's own dungeon button and lock, a pick-list item a player unit, six slots, the milestones.
+			var top = UnityEngine.Object.FindObjectOfType<BattleTopController>();
+			top.dungeonButton = Button<MainMenuButton>(top, MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON);
+			top.dungeonLock = Child<UISprite>(top, "dungeonLock").gameObject;
+			var dungeon = UnityEngine.Object.FindObjectOfType<SelectUnitDungeonController>();
+			dungeon.grid = Child<UIGrid>(dungeon, "grid");
+			foreach (var id in ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)))
+				Child<SelectUnitDungeonItem>(dungeon.grid, "unit" + id).unitID = id;
+			dungeon.rewards = new[] { (5, 1, "Uncommon Chest"), (10, 2, "Rare Chest"), (20, 6, "Mystery Chest"), (30, ZenvonixConstants.HERO_REWARD_DUNGEON, "Amdier") }
+				.Select(r => new PlayerReward { Requirement = r.Item1, RewardValue = r.Item2, RewardName = r.Item3,
+					RewardType = r.Item2 == ZenvonixConstants.HERO_REWARD_DUNGEON ? PlayerReward.Type.Hero : PlayerReward.Type.Equipment }).ToArray();
+			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
+			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = dungeon.rewards.Length;
 		};
 		Engine.Prefabs["Prefabs/_Communicator"] = () => Root(typeof(Communicator)).gameObject;
-		Engine.Prefabs["Prefabs/_Loading"] = () => Root(typeof(LoadingController)).gameObject;
+		Engine.Prefabs["Prefabs/_Loading"] = () => {
+			var loading = Root<LoadingController>();
+			loading.panel = Child<UIPanel>(loading, "LoadingRoot");
+			loading.LoadingRoot = loading.panel.gameObject;
+			loading.tipsText = Child<UILabel>(loading.panel, "tipsText");
+			return loading.gameObject;
+		};
+	}
+
+	/// <summary>A button of that type with that action.</summary>
+	static T Button<T>(Component parent, object action) where T : Component
+	{
+		var button = Child<T>(parent, action.ToString());
+		typeof(T).GetField("action").SetValue(button, action);
+		return button;
+	}
+
+	/// <summary>An equipment tab a rarity, each item a slot.</summary>
+	static MainEquipmentTab[] Tabs(Component parent) => ZenvonixData.Equipments.Select((items, r) => {
+		var tab = Child<MainEquipmentTab>(parent, "tab" + (r + 1));
+		tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
+		return tab;
+	}).ToArray();
+
+	static UIWidget Pointer(Component parent, string name)
+	{
+		var holder = new GameObject(name);
+		holder.transform.parent = parent.transform;
+		return Child<UIWidget>(holder.transform, "pointer");
 	}
 }

@@ -1,9 +1,229 @@
 // Scene WorldMap1 and the prefab Stages/Stage<N>.
+using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class SceneTable
 {
 	static void RegisterWorld()
 	{
+		Engine.Scenes["WorldMap1"] = () => {
+			// ResourceIncomeVisualizer starts before the stage's StageData hands the map to WorldController, which then reports loading.
+			Roots(typeof(ResourceIncomeVisualizer), typeof(WorldController), typeof(ClockController), typeof(UnitMarchController),
+				typeof(UnitFormationController), typeof(TurnTransitionController), typeof(GuildQuestController), typeof(LeprechaunController),
+				typeof(TutorialLeprechaun), typeof(CommandPanelController), typeof(TutorialTactics), typeof(OptionPanelController),
+				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController), typeof(BottomPanelController),
+				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
+				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton));
+			Root<TopBarController>().gameObject.AddComponent<AzureTweener>();
+			Root<MapOverlayController>().gameObject.AddComponent<Renderer>();
+			Root<ScoutAnimationController>().iconPrefab = Icon();
+			Root<RiotAnimationController>().iconPrefab = Icon();
+			Root<AssassinateAnimationController>().iconPrefab = Icon();
+			var enemy = Root<EnemyInfoController>();
+			var assign = Child<AssignUnitButton>(enemy, "attackButton");
+			assign.action = AssignUnitButton.ACTION.ASSIGN_ATTACKER;
+			assign.gameObject.AddComponent<FortressInfoButton>().action = FortressInfoButton.ACTION.ATTACK;
+			enemy.attackButton = assign.gameObject;
+			var actions = Root<WorldActionButtonController>();
+			actions.attackButton = Child<InvadeButton>(actions, "invade").gameObject;
+			actions.organizeButton = Child<AssignUnitButton>(actions, "organize").gameObject;
+			actions.upgradeButton = Child<UpgradeFortressButton>(actions, "upgrade").gameObject;
+			var organize = actions.organizeButton.AddComponent<UIButton>();
+			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save).
+			var victory = Root<WorldVictoryController>();
+			victory.okButton = MenuButton(victory);
+			var gameOver = Root<WorldGameOverController>();
+			gameOver.okButton = MenuButton(gameOver);
+			var invasion = Root<InvasionPanelController>();
+			var cancel = Child<InvadeButton>(invasion, "cancel");
+			cancel.action = InvadeButton.ACTION.INVADE_OFF;
+			invasion.cancelButton = cancel.gameObject.AddComponent<UIPanel>();
+			var upgrade = Root<UpgradeFortressController>();
+			var doUpgrade = Child<UpgradeFortressButton>(upgrade, "upgrade");
+			doUpgrade.action = UpgradeFortressButton.ACTION.UPGRADE;
+			upgrade.upgradeButton = doUpgrade.gameObject.AddComponent<UIButton>();
+			var arrange = Root<ArrangeUnitController>();
+			arrange.panel = Child<UIPanel>(arrange, "panel");
+			arrange.attackButton = Child<ArrangeAttackButton>(arrange.panel, "attack").gameObject;
+			arrange.attackButton.AddComponent<UIButton>();
+			var select = Child<SelectUnitController>(arrange.panel, "selectUnit");
+			select.selectButtonFrame = Child<SelectUnitButton>(select, "select").gameObject.AddComponent<UISprite>();
+			arrange.panel.gameObject.SetActive(false);
+			// The guild's back button; the unit status window's train, skill and confirm buttons.
+			var guild = Root<GuildController>();
+			guild.backButtonController = Child<GuildButton>(guild, "back");
+			guild.BackButton = guild.backButtonController.gameObject.AddComponent<UIButton>();
+			var status = Root<UnitStatusMenuController>();
+			status.trainButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_UNIT);
+			status.skillUpgradeButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_SKILL);
+			status.confirmOKButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_OK);
+			var units = Root<UnitMenuController>();
+			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
+			units.UnitItems2 = new[] { Row<UnitItem>(units, "unit5"), Row<UnitItem>(units, "unit6"), Row<UnitItem>(units, "unit7"), Row<UnitItem>(units, "unit8") };
+			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
+			units.UnitDuelist = Row<UnitItem>(units, "duelist");
+			var items = Root<GuildItemMenuController>();
+			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items, "item" + id); b.ItemID = id; return b; }).ToArray();
+			var popups = Root<WorldStagePopupController>();
+			popups.popups = new PopupNotifModule[14];
+			popups.popups[1] = Child<WorldStage1Popup>(popups, "stage1");
+			popups.popups[2] = Child<WorldStage2Popup>(popups, "stage2");
+			popups.popups[3] = Child<WorldStage3Popup>(popups, "stage3");
+			popups.popups[5] = Child<WorldStage5Popup>(popups, "stage5");
+			popups.popups[13] = Child<WorldStage13Popup>(popups, "stage13");
+			popups.duelist = Child<WorldStageDuelistPopup>(popups, "duelist");
+			var quests = Root<QuestEventController>();
+			quests.modules = new QuestEventModule[] { Quest<QuestEventBandit>(quests, "Bandits raid the road.", "#H drove them off.", "#H had to flee."),
+				Quest<QuestEventThief>(quests, "A thief hides in town.", "#H caught the thief.", "The thief got away."),
+				Quest<QuestEventVillager>(quests, "Villagers ask for help.", "#H helped them.", "#H could not help.") };
+			var events = Root<RandomEventController>();
+			events.modules = new RandomEventModule[] { Child<RandomEventMysteriousBox>(events, "box"), Child<RandomEventMysteriousPotion>(events, "potion") };
+			// The side bar: end the turn (ConfirmShowButton, then ConfirmButton runs NextTurn) and the guild.
+			var side = Root<SideBarController>();
+			side.gameObject.AddComponent<AzureTweener>();
+			var endTurn = Child<ConfirmShowButton>(side, "endTurn").gameObject.AddComponent<UIButton>();
+			var confirm = Child<ConfirmButton>(side, "confirmEndTurn").gameObject.AddComponent<UIButton>();
+			confirm.onClick.Add(new EventDelegate(() => WorldController.Instance.NextTurn()));
+			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() };
+			for (int id = 25; id <= 48; id++)
+				if (Type.GetType("TutorialModule" + id + ", Game") is Type t) ((TutorialModule)Root(t)).moduleID = id;
+			for (int id = 67; id <= 70; id++) ((TutorialModule)Root(Type.GetType("TutorialModule" + id + ", Game"))).moduleID = id;
+			var m42 = UnityEngine.Object.FindObjectOfType<TutorialModule42>();
+			m42.descriptions = new[] { "Units guard the fortress they are assigned to." };
+			(m42.root, m42.touchArea) = TouchArea(m42);
+			var m26 = UnityEngine.Object.FindObjectOfType<TutorialModule26>();
+			(m26.root, m26.touchArea) = TouchArea(m26);
+			var m69 = UnityEngine.Object.FindObjectOfType<TutorialModule69>();
+			(m69.root, m69.touchArea) = TouchArea(m69);
+			UnityEngine.Object.FindObjectOfType<TutorialModule43>().button = organize;
+			Root<TutorialWorldResources>().moduleID = 21;
+			Root<TutorialWorldFortress>().moduleID = 22;
+			var info = Root<TutorialWorldFortressInfoUpgrade>();
+			info.moduleID = 23;
+			(info.showUpgradeButton, info.upgradeButton) = (new[] { actions.upgradeButton.collider }, new[] { doUpgrade.collider });
+			info.blocker = Child<UIPanel>(info, "blocker");
+			info.blocker.gameObject.AddComponent<BoxCollider>();
+			Root<TutorialWorldGuild>().moduleID = 24;
+		};
+		foreach (var (field, n) in new[] { ("EnemyInfoController.sprites", 6), ("WorldController.scoutTweeners", 1), ("WorldController.riotTweeners", 1),
+			("WorldController.assassinateTweeners", 1), ("LevelUnitLabelController.labels", 20), ("FortressIconController.iconAttackRed", 6),
+			("ArrangeUnitController.circles", 6), ("ArrangeUnitController.levels", 6), ("ArrangeUnitController.sprites", 6),
+			("ArrangeUnitController.arrows", 1), ("UnitFormationController.sprites", 6), ("UnitFormationController.levels", 6),
+			("UnitStatusMenuController.unitLevel", 5), ("UnitItem.tweeners", 1), ("UnitItem.stars", 5), ("UnitItemHero.lifeBoxes", 3),
+			("UnitItemHero.lifeTweeners", 3), ("UnitItemHero.lifeLabels", 3), ("SelectUnitController.stars", 5), ("UnitMenuController.ones", 1),
+			("GuildItemMenuController.ones", 1), ("GuildQuestController.heroImages", 2), ("GuildQuestController.heroNames", 2),
+			("GuildQuestController.sprites", 2), ("GuildQuestController.circles", 2), ("QuestEventBandit.tweeners", 1),
+			("QuestEventThief.tweeners", 1), ("QuestEventVillager.tweeners", 1), ("QuestEventVillager.rewards", 3),
+			("QuestEventVillager.rewardTweeners", 3), ("RandomEventMysteriousBox.tweeners", 1), ("RandomEventMysteriousBox.itemSprites", 3),
+			("RandomEventMysteriousPotion.tweeners", 1), ("WorldVictoryController.tweeners", 1), ("WorldStage1Popup.tweeners", 1),
+			("WorldStage2Popup.tweeners", 1), ("WorldStage2Popup.tweeners2", 1), ("WorldStage2Popup.texts", 2), ("WorldStage3Popup.tweeners", 1),
+			("WorldStage5Popup.tweeners", 1), ("WorldStage5Popup.texts", 2), ("WorldStage13Popup.tweeners", 1), ("WorldStage13Popup.labels", 3) })
+			Engine.ArrayLengths[field] = n;
+		for (int n = 0; n <= 13; n++) { int stage = n; Engine.Prefabs["Stages/Stage" + n] = () => Stage(stage); }
+	}
+
+	/// <summary>A tutorial step's hidden root, with a screen-wide touch area on the GUI layer.</summary>
+	static (GameObject, GameObject) TouchArea(Component module)
+	{
+		var root = new GameObject("root");
+		root.transform.parent = module.transform;
+		var area = new GameObject("touchArea") { layer = LayerMask.NameToLayer("GUI") };
+		area.transform.parent = root.transform;
+		area.AddComponent<BoxCollider>().size = new Vector3(100000, 100000, 1);
+		root.SetActive(false);
+		return (root, area);
+	}
+
+	static UIButton StatusButton(Component status, UnitStatusMenuButton.ACTION action)
+	{
+		var b = Child<UnitStatusMenuButton>(status, action.ToString());
+		b.action = action;
+		return b.gameObject.AddComponent<UIButton>();
+	}
+
+	static UIButton MenuButton(Component screen)
+	{
+		var ok = Child<OptionButton>(screen, "ok");
+		ok.action = OptionButton.ACTION.MainMenuNoSave;
+		return ok.gameObject.AddComponent<UIButton>();
+	}
+
+	/// <summary>A hero quest with its lines (the scene's text).</summary>
+	static T Quest<T>(Component parent, string before, string success, string failure) where T : QuestEventModule
+	{
+		var quest = Child<T>(parent, typeof(T).Name);
+		(quest.PreDialog, quest.SuccessDialog, quest.FailedDialog) = (new[] { before }, new[] { success }, new[] { failure });
+		return quest;
+	}
+
+	/// <summary>A row of the guild's unit list with its hire button.</summary>
+	static T Row<T>(Component parent, string name) where T : UnitItem
+	{
+		var row = Child<T>(parent, name);
+		row.buyButtonHandler = Child<UnitMenuButton>(row, "buy");
+		row.buyButtonHandler.unitItem = row;
+		row.buyButton = row.buyButtonHandler.gameObject.AddComponent<UIButton>();
+		return row;
+	}
+
+	/// <summary>The pooled map icon of the scout, riot and assassinate animations.</summary>
+	static GameObject Icon()
+	{
+		var go = new GameObject("icon");
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<AzureGrowShrink>();
+		go.SetActive(false);
+		return go;
+	}
+
+	// The map: ruler start sets A (capital, gold, stone, special), B and C, and neutral forts of every difficulty (9: empty).
+	static readonly (string name, FORTRESS_TYPE type, int difficulty, int region, float x, float y)[] forts = {
+		("A0", FORTRESS_TYPE.CAPITAL, 0, 1, 250, -100), ("A1", FORTRESS_TYPE.GOLD, 0, 1, 250, -300), ("A2", FORTRESS_TYPE.STONE, 0, 1, 0, -300),
+		("A3", FORTRESS_TYPE.SPECIAL, 0, 1, 0, -100), ("B0", FORTRESS_TYPE.CAPITAL, 0, 2, 500, 100), ("B1", FORTRESS_TYPE.GOLD, 0, 2, 250, 100),
+		("B2", FORTRESS_TYPE.STRONGHOLD, 0, 2, 500, 300), ("C0", FORTRESS_TYPE.CAPITAL, 0, 3, -500, 100), ("C1", FORTRESS_TYPE.STONE, 0, 3, -500, 300),
+		("C2", FORTRESS_TYPE.GOLD, 0, 3, -500, -100), ("N0", FORTRESS_TYPE.GOLD, 0, 4, -250, -300), ("N1", FORTRESS_TYPE.STONE, 1, 4, -250, -100),
+		("N2", FORTRESS_TYPE.SPECIAL, 2, 3, -250, 100), ("N3", FORTRESS_TYPE.STRONGHOLD, 3, 2, 0, 100), ("N4", FORTRESS_TYPE.GOLD, 4, 3, -250, 300),
+		("N5", FORTRESS_TYPE.STONE, 5, 2, 0, 300), ("N6", FORTRESS_TYPE.SPECIAL, 6, 2, 250, 300), ("N7", FORTRESS_TYPE.STRONGHOLD, 9, 1, 500, -300),
+	};
+	static readonly string[] roads = { "A0-A1", "A0-A3", "A0-B0", "A0-B1", "A1-A2", "A1-N7", "A2-A3", "A2-N0", "A3-N1", "A3-N3", "B0-B1", "B0-B2",
+		"B0-N7", "B1-N3", "B1-N6", "B2-N6", "C0-C1", "C0-C2", "C0-N2", "C1-N4", "C2-N1", "C2-N0", "N0-N1", "N1-N2", "N2-N3", "N2-N4", "N3-N5",
+		"N4-N5", "N5-N6" };
+
+	/// <summary>Stages/Stage&lt;N&gt;: the StageData with its fortresses, map corners and the four map parts. The tutorial map (0)
+	/// has one rival (sets A and B), the others two.</summary>
+	static GameObject Stage(int n)
+	{
+		var data = Root<StageData>();
+		var map = new Fortress[forts.Length];
+		for (int i = 0; i < forts.Length; i++)
+		{
+			var f = forts[i];
+			map[i] = Child<Fortress>(data, f.name);
+			map[i].gameObject.layer = LayerMask.NameToLayer("Fortress");
+			map[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
+			map[i].transform.localPosition = new Vector3(f.x, f.y, 0);
+			(map[i].type, map[i].difficulty, map[i].region, map[i].castleName) = (f.type, f.difficulty, f.region, "castle " + f.name);
+			map[i].neighbors = new Fortress[0];
+			map[i].gameObject.AddComponent<FortressFlagAdjuster>().castle = map[i];
+		}
+		Fortress F(string name) => map[Array.FindIndex(forts, f => f.name == name)];
+		foreach (var road in roads)
+		{
+			var (a, b) = (F(road.Substring(0, 2)), F(road.Substring(3)));
+			a.neighbors = a.neighbors.Append(b).ToArray();
+			b.neighbors = b.neighbors.Append(a).ToArray();
+		}
+		data.rulers = new[] {
+			new RulerData { fortresses = new[] { F("A0"), F("A1"), F("A2"), F("A3") } },
+			new RulerData { fortresses = new[] { F("B0"), F("B1"), F("B2") }, weaponRank = 2 },
+			new RulerData { fortresses = new[] { F("C0"), F("C1"), F("C2") } },
+		}.Take(n == 0 ? 2 : 3).ToArray();
+		data.MapParts = Array.ConvertAll(new[] { 1, 2, 3, 4 }, i => new GameObject("map" + i));
+		foreach (var part in data.MapParts) part.transform.parent = data.transform;
+		(data.topLeft, data.bottomRight) = (new GameObject("topLeft").transform, new GameObject("bottomRight").transform);
+		(data.topLeft.parent, data.bottomRight.parent) = (data.transform, data.transform);
+		(data.topLeft.localPosition, data.bottomRight.localPosition) = (new Vector3(-1000, 600, 0), new Vector3(1000, -600, 0));
+		return data.gameObject;
 	}
 }

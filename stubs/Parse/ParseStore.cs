@@ -34,7 +34,7 @@ namespace Parse {
             try {
                 if (ParseCloud.Offline) { throw new ParseException("The network is unreachable"); }
                 return Task.FromResult(op());
-            } catch (ParseException e) {
+            } catch (Exception e) {
                 return Task.FromException<T>(e);
             }
         }

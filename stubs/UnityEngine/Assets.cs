@@ -108,7 +108,7 @@ namespace UnityEngine
 	{
 		Material mat;
 		public bool enabled { get; set; } = true;
-		public Material material { get => mat ??= new Material(); set => mat = value; }
+		public Material material { get => mat ??= new Material(new Shader()); set => mat = value; }
 		public Material sharedMaterial { get => material; set => mat = value; }
 	}
 

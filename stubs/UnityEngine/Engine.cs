@@ -14,6 +14,8 @@ namespace UnityEngine
 		public static Dictionary<string, Action> Scenes { get; } = new Dictionary<string, Action>();
 		public static Dictionary<string, Func<GameObject>> Prefabs { get; } = new Dictionary<string, Func<GameObject>>();
 		public static Dictionary<string, int> ArrayLengths { get; } = new Dictionary<string, int>();
+		/// <summary>"TypeName.fieldName" of serialized fields that the scenes leave empty: the engine does not fill them.</summary>
+		public static HashSet<string> EmptyFields { get; } = new HashSet<string>();
 		public static string SceneName { get; private set; }
 		public static event Action<string> SceneLoaded;
 		public static bool QuitRequested { get; set; }
@@ -246,7 +248,7 @@ namespace UnityEngine
 				case Delegate _: return false;
 				case Array a:
 					var arr = (Array)a.Clone();
-					for (int i = 0; i < arr.Length; i++) if (arr.GetValue(i) is Object e && map.TryGetValue(e, out var me)) arr.SetValue(me, i);
+					for (int i = 0; i < arr.Length; i++) if (TryCopy(arr.GetValue(i), map, out var e)) arr.SetValue(e, i);
 					copy = arr; return true;
 				case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
 					var list = (IList)Activator.CreateInstance(v.GetType());
@@ -257,6 +259,8 @@ namespace UnityEngine
 			if (type.IsValueType) return true;
 			if (!type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace?.StartsWith("System") == true) return false;
 			copy = MemberwiseCopy(v);
+			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (TryCopy(f.GetValue(copy), map, out var fv)) f.SetValue(copy, fv);
 			return true;
 		}
 
@@ -282,7 +286,8 @@ namespace UnityEngine
 					var c = work.Dequeue();
 					for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 						foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(c) == null)
+							if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(c) == null
+								&& !EmptyFields.Contains(f.DeclaringType.Name + "." + f.Name))
 								FillField(root, c, f, work);
 				}
 			}
