@@ -15,7 +15,7 @@ public class GameConsole
 	public GameConsole(TextWriter output)
 	{
 		this.output = output;
-		Engine.SceneLoaded += name => { ReportLabels(); output.WriteLine("== scene " + name); };
+		Engine.SceneLoaded += name => output.WriteLine("== scene " + name);
 	}
 
 	/// <summary>Registers the scene and prefab tables and loads the first scene, as the engine does at launch.</summary>
@@ -150,15 +150,24 @@ public class GameConsole
 		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending.Title + ": " + AndroidDialog.Pending.Message);
 		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
 			if (panel.alpha > 0) output.WriteLine("panel " + Name(panel));
-		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && l.finalAlpha > 0))
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && OnScreen(l)))
 			output.WriteLine("  " + Name(label) + ": " + label.text);
+	}
+
+	/// <summary>Shown: not faded out, and its panel shown; a label laid outside the panels belongs to the panel of its screen's root.</summary>
+	static bool OnScreen(UILabel label)
+	{
+		UIPanel panel = null;
+		for (var t = label.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
+		panel ??= label.transform.root.GetComponentsInChildren<UIPanel>(true).FirstOrDefault();
+		return label.finalAlpha > 0 && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
 	}
 
 	static string Name(Component c) => c.transform.parent != null ? c.transform.parent.name + "." + c.name : c.name;
 
 	void ReportLabels()
 	{
-		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(OnScreen))
 		{
 			labels.TryGetValue(label, out string last);
 			if (label.text == last || (last == null && string.IsNullOrEmpty(label.text))) continue;

@@ -80,6 +80,12 @@ public class WorldTests : GameTest
 		Assert.Equal(gold, Player.TotalResources);
 		Assert.Equal(saved, World.ToString());
 		Assert.Equal(Player.Capital, World.GetFortresses().First(f => f.IsCapital && f.Owner == 1));
+		// The screens heard the resumed turn: the side bar takes clicks and an invasion can be started.
+		Run("wait 1");
+		Assert.True(UICamera.CanClick(Object.FindObjectOfType<ConfirmShowButton>().gameObject));
+		TapFort(Player.Capital);
+		Run("wait 1", "click InvadeButton action=INVADE_ON");
+		Assert.Equal(WorldController.STATE.INVADE, GetState());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -135,7 +141,7 @@ public class WorldTests : GameTest
 		Player.AddNewUnit(1);
 		int ep = Player.EP;
 		Invade(from, target);
-		Run("wait 10");
+		for (int i = 0; i < 10; i++) Run("wait 1");
 		Assert.Equal(1, target.Owner);
 		Assert.Contains(target, Player.Forts);
 		Assert.Equal(1, target.Units[0].ID);
@@ -264,6 +270,7 @@ public class WorldTests : GameTest
 		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 100);
 		StartWorld(ZenvonixConstants.STAGES.TUTORIAL, false);
 		Assert.Equal(2, World.GetRulers().Count);
+		Player.Crown = 30;
 		BattleScene();
 		Run("click BottomPanelButton", "wait 1", "click ConfirmShowButton", "click ConfirmButton");
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "BattleSimulator", 60));
@@ -289,7 +296,8 @@ public class WorldTests : GameTest
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldGameOverController>().earnedGP.text != "", 30));
 		Assert.False(Data.HasCampaign());
 		Assert.True(World.GetRuler(0).IsDefeated);
-		Assert.Equal(0, Data.LoadCampaignReward().GP);
+		// The loser's reward scales with the crowns won (25 of 50 here): half of 75% of the tutorial's 100.
+		Assert.Equal(37, Data.LoadCampaignReward().GP);
 		Run("wait 15", "click OptionButton action=MainMenuNoSave", "wait 5");
 		Assert.Equal("MainMenu", Engine.SceneName);
 	}
@@ -577,11 +585,14 @@ public class WorldTests : GameTest
 		Assert.Equal(0, Data.GetLastStage());
 		Assert.Equal(new[] { 9, 12 }, new[] { Player.Hero1ID, Player.Hero2ID });
 		Assert.True(Data.HasCampaign());
-		Run("click OptionButton action=MainMenuNoSave", "wait 5", "click SelectMapItemButton action=CONTINUE", "wait 10");
+		// The world tutorial holds every button but its own; the menu comes back when the game starts again.
+		LoadingController.LoadLevel("MainMenu");
+		Run("wait 5", "click SelectMapItemButton action=CONTINUE", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.True(World.IsLoaded);
-		Run("click OptionButton action=MainMenuNoSave", "wait 5", "click SelectMapItemButton action=GIVE_UP", "wait 1");
-		Assert.False(Data.HasCampaign(), Output.ToString().Substring(Output.ToString().Length - 3000));
+		LoadingController.LoadLevel("MainMenu");
+		Run("wait 5", "click SelectMapItemButton action=GIVE_UP", "wait 1");
+		Assert.False(Data.HasCampaign());
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -13,7 +13,7 @@ public static partial class SceneTable
 			(cam.orthographicSize, cam.transform.position) = (360, new Vector3(0, 0, -100));
 			var input = Root<InGameInputController>();
 			(input.allyPositions, input.enemyPositions) = (Positions(-1), Positions(1));
-			(input.allies, input.enemies) = (Units(input.allyPositions, "Character"), Units(input.enemyPositions, "Enemy"));
+			(input.allies, input.enemies) = (Units(input.allyPositions, "Ally", "Character"), Units(input.enemyPositions, "Enemy", "Enemy"));
 			(input.cameraTweener, input.mainCam) = (cam.gameObject.AddComponent<ObjectTweener>(), cam);
 			var anim = Root<BattleAnimationController>();
 			(anim.cameraTweener, anim.damageTextAnim) = (input.cameraTweener, Child<DamageTextAnimation>(anim, "damageText"));
@@ -27,7 +27,7 @@ public static partial class SceneTable
 			// The action panel's buttons: attack, the two skills, items, skip, close.
 			var actions = Root<ActionController>();
 			(Child<ButtonSkill>(actions, "skill1").skillIndex, Child<ButtonSkill>(actions, "skill2").skillIndex) = (0, 1);
-			Child<ButtonShowInventory>(actions, "items").gameObject.AddComponent<UIButton>();
+			Child<ButtonShowInventory>(actions, "inventory").gameObject.AddComponent<UIButton>();
 			Child<ButtonAttack>(actions, "attack");
 			Child<ButtonSkip>(actions, "skip");
 			Child<ButtonClose>(actions, "close");
@@ -52,6 +52,7 @@ public static partial class SceneTable
 			Child<BattleResultButton>(result.panel, "ok");
 			var arrows = Root<SlideArrowController>();
 			(arrows.arrowLeft, arrows.arrowRight) = (Child<UISprite>(Child<Transform>(arrows, "left"), "arrow"), Child<UISprite>(Child<Transform>(arrows, "right"), "arrow"));
+			Root<BackgroundLoader>().position = BackgroundLoader.Position.RIGHT;
 			Roots(typeof(PlayerController), typeof(BackgroundLoader), typeof(PopUpTextController), typeof(InGamePVPResultAnimation),
 				typeof(InGameInfoController), typeof(StatusBarContoller), typeof(HandPointersController), typeof(TargetArrowShower),
 				typeof(SkillTargetAnimationController), typeof(SubMenuController), typeof(HealthbarGlowController), typeof(InGameItemDescriptionController),
@@ -63,6 +64,12 @@ public static partial class SceneTable
 					module.moduleID = id;
 					t.GetField("mainCam")?.SetValue(module, cam);
 				}
+			// The PVP medal result shows on its own panel, hidden until it plays.
+			var medals = UnityEngine.Object.FindObjectOfType<InGamePVPResultAnimation>();
+			(medals.panel = Child<UIPanel>(medals, "panel")).gameObject.SetActive(false);
+			// The dungeon's game-over window, then the revive offer on its own panel with its price and the player's emeralds.
+			(dungeon.panel, dungeon.revivePanel) = (Child<UIPanel>(dungeon, "panel"), Child<UIPanel>(dungeon, "revivePanel"));
+			(dungeon.reviveCost, dungeon.ownedJewel) = (Child<UILabel>(dungeon.revivePanel, "reviveCost"), Child<UILabel>(dungeon.revivePanel, "ownedJewel"));
 		};
 		// The units get their health bars from the prefab when they are set up.
 		Engine.EmptyFields.Add("InGameCharacter.healthbar");
@@ -90,8 +97,9 @@ public static partial class SceneTable
 		return p;
 	}
 
-	static InGameCharacter[] Units(BattlePosition[] positions, string layer) => positions.Select(p => {
-		var go = new GameObject(layer + p.transform.position) { layer = LayerMask.NameToLayer(layer) };
+	/// <summary>The units in their slots, named by side and slot (Ally0, Enemy3...).</summary>
+	static InGameCharacter[] Units(BattlePosition[] positions, string name, string layer) => positions.Select((p, i) => {
+		var go = new GameObject(name + i) { layer = LayerMask.NameToLayer(layer) };
 		go.transform.position = p.transform.position;
 		go.AddComponent<tk2dSprite>();
 		go.AddComponent<tk2dSpriteAnimator>();

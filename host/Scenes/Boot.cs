@@ -108,6 +108,45 @@ public static partial class SceneTable
 					RewardType = r.Item2 == ZenvonixConstants.HERO_REWARD_DUNGEON ? PlayerReward.Type.Hero : PlayerReward.Type.Equipment }).ToArray();
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
 			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = dungeon.rewards.Length;
+			(Engine.ArrayLengths["DungeonInfoPopup.tweeners"], Engine.ArrayLengths["DungeonInfoPopup.texts"]) = (1, 2);
+			// PVP: four formation slots, three ranking rows, the medal rewards (the scene's table), a button a unit the player
+			// can field, the buttons bound to PVPController on its panels, and its windows, hidden until shown.
+			var pvp = UnityEngine.Object.FindObjectOfType<PVPController>();
+			foreach (var f in new[] { "units", "circles", "enemyUnits", "enemyCircles" }) Engine.ArrayLengths["PVPController." + f] = 4;
+			Engine.ArrayLengths["PVPController.rankItems"] = 3;
+			pvp.rewards = new[] { (10, PlayerReward.Type.Sapphire, 20, "20 Sapphires"), (50, PlayerReward.Type.Equipment, 1, "Uncommon Chest"),
+				(175, PlayerReward.Type.Equipment, 2, "Rare Chest"), (400, PlayerReward.Type.Sapphire, 100, "100 Sapphires"),
+				(725, PlayerReward.Type.Equipment, 6, "Mystery Chest"), (1500, PlayerReward.Type.Hero, ZenvonixConstants.HERO_REWARD_PVP, "Anthara") }
+				.Select(r => new PlayerReward { Requirement = r.Item1, RewardType = r.Item2, RewardValue = r.Item3, RewardName = r.Item4 }).ToArray();
+			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames", "rewardMedals" }) Engine.ArrayLengths["PVPController." + f] = pvp.rewards.Length;
+			pvp.panel = Child<UIPanel>(pvp, "panel");
+			pvp.unitButtons = ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)).Select(id => {
+				var b = Child<SelectUnitPVPItem>(pvp.panel, "unit" + id);
+				b.unitID = id;
+				return b;
+			}).ToArray();
+			(pvp.battleButton, pvp.rewardButton, pvp.rankingButton) = (Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Front).gameObject.AddComponent<UIButton>(),
+				Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Reward).gameObject.AddComponent<UIButton>(),
+				Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Ranking).gameObject.AddComponent<UIButton>());
+			pvp.inputPanel = Child<UIPanel>(pvp, "inputPanel");
+			pvp.teamName = Child<UILabel>(pvp.inputPanel, "teamName");
+			pvp.teamName.text = "Tap here";
+			Child<PVPConfirmTeamButton>(pvp.inputPanel, "confirm");
+			pvp.winPanel = Child<UIPanel>(pvp, "winPanel");
+			pvp.infoText = Child<UILabel>(pvp.winPanel, "infoText");
+			pvp.notEnoughPanel = Child<UIPanel>(pvp, "notEnoughPanel");
+			pvp.confirmRefreshPanel = Child<UIPanel>(pvp, "confirmRefreshPanel");
+			foreach (var (parent, name, call) in new (Component, string, EventDelegate.Callback)[] { (pvp.inputPanel, "PromptName", pvp.PromptName),
+				(pvp.panel, "ShowFormation", pvp.ShowFormation), (pvp.panel, "HideFormation", pvp.HideFormation), (pvp.panel, "ShowFormationEnemy", pvp.ShowFormationEnemy),
+				(pvp.panel, "RefreshEnemy", pvp.RefreshEnemy), (pvp.panel, "DoBattle", pvp.DoBattle), (pvp.panel, "Claim", pvp.Claim),
+				(pvp.panel, "NextRankPage", pvp.NextRankPage), (pvp.panel, "PrevRankPage", pvp.PrevRankPage), (pvp.panel, "ShowConfirmRefresh", pvp.ShowConfirmRefresh),
+				(pvp.confirmRefreshPanel, "RefreshTickets", pvp.RefreshTickets), (pvp.notEnoughPanel, "HideNotEnoughTicket", pvp.HideNotEnoughTicket),
+				(pvp.winPanel, "HideWindow", () => pvp.SendMessage("HideWindow")) })
+				Child<UIButton>(parent, name).onClick.Add(new EventDelegate(call));
+			pvp.claimButton = pvp.panel.transform.Find("Claim").gameObject;
+			pvp.promptRefreshButton = pvp.panel.transform.Find("ShowConfirmRefresh").GetComponent<Collider>();
+			foreach (var p in new[] { pvp.panel, pvp.inputPanel, pvp.winPanel, pvp.conPanel = Child<UIPanel>(pvp, "conPanel"), pvp.notEnoughPanel, pvp.confirmRefreshPanel })
+				p.gameObject.SetActive(false);
 		};
 		Engine.Prefabs["Prefabs/_Communicator"] = () => Root(typeof(Communicator)).gameObject;
 		Engine.Prefabs["Prefabs/_Loading"] = () => {

@@ -8,8 +8,7 @@ public static partial class SceneTable
 	static void RegisterWorld()
 	{
 		Engine.Scenes["WorldMap1"] = () => {
-			// ResourceIncomeVisualizer starts before the stage's StageData hands the map to WorldController, which then reports loading.
-			Roots(typeof(ResourceIncomeVisualizer), typeof(WorldController), typeof(ClockController), typeof(UnitMarchController),
+			Roots(typeof(ResourceIncomeVisualizer), typeof(ClockController), typeof(UnitMarchController),
 				typeof(UnitFormationController), typeof(TurnTransitionController), typeof(GuildQuestController), typeof(LeprechaunController),
 				typeof(TutorialLeprechaun), typeof(CommandPanelController), typeof(TutorialTactics), typeof(OptionPanelController),
 				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController), typeof(BottomPanelController),
@@ -58,13 +57,6 @@ public static partial class SceneTable
 			status.trainButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_UNIT);
 			status.skillUpgradeButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_SKILL);
 			status.confirmOKButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_OK);
-			var units = Root<UnitMenuController>();
-			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
-			units.UnitItems2 = new[] { Row<UnitItem>(units, "unit5"), Row<UnitItem>(units, "unit6"), Row<UnitItem>(units, "unit7"), Row<UnitItem>(units, "unit8") };
-			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
-			units.UnitDuelist = Row<UnitItem>(units, "duelist");
-			var items = Root<GuildItemMenuController>();
-			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items, "item" + id); b.ItemID = id; return b; }).ToArray();
 			var popups = Root<WorldStagePopupController>();
 			popups.popups = new PopupNotifModule[14];
 			popups.popups[1] = Child<WorldStage1Popup>(popups, "stage1");
@@ -105,6 +97,17 @@ public static partial class SceneTable
 			info.blocker = Child<UIPanel>(info, "blocker");
 			info.blocker.gameObject.AddComponent<BoxCollider>();
 			Root<TutorialWorldGuild>().moduleID = 24;
+			// WorldController starts after the screens that listen to it and before those that read its rulers at their start.
+			var map = Root<WorldController>();
+			map.mainCamera = Child<Camera>(map, "mainCamera");
+			map.mainCamera.gameObject.tag = "MainCamera";
+			var units = Root<UnitMenuController>();
+			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
+			units.UnitItems2 = new[] { Row<UnitItem>(units, "unit5"), Row<UnitItem>(units, "unit6"), Row<UnitItem>(units, "unit7"), Row<UnitItem>(units, "unit8") };
+			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
+			units.UnitDuelist = Row<UnitItem>(units, "duelist");
+			var items = Root<GuildItemMenuController>();
+			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items, "item" + id); b.ItemID = id; return b; }).ToArray();
 		};
 		foreach (var (field, n) in new[] { ("EnemyInfoController.sprites", 6), ("WorldController.scoutTweeners", 1), ("WorldController.riotTweeners", 1),
 			("WorldController.assassinateTweeners", 1), ("LevelUnitLabelController.labels", 20), ("FortressIconController.iconAttackRed", 6),
@@ -121,6 +124,34 @@ public static partial class SceneTable
 			("WorldStage5Popup.tweeners", 1), ("WorldStage5Popup.texts", 2), ("WorldStage13Popup.tweeners", 1), ("WorldStage13Popup.labels", 3) })
 			Engine.ArrayLengths[field] = n;
 		for (int n = 0; n <= 13; n++) { int stage = n; Engine.Prefabs["Stages/Stage" + n] = () => Stage(stage); }
+		if (!worldLaidOut) Engine.SceneLoaded += LayOutWorld;
+		worldLaidOut = true;
+	}
+
+	static bool worldLaidOut;
+
+	/// <summary>After HidePanels: the bottom panel slides in and the pop-ups are switched on, not faded, so they are opaque (the
+	/// pop-ups switched off); a screen's labels sit in its panel.</summary>
+	static void LayOutWorld(string scene)
+	{
+		if (scene != "WorldMap1") return;
+		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = 1;
+		foreach (var c in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<EnemyInfoController>(), UnityEngine.Object.FindObjectOfType<ClockController>(),
+			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(), UnityEngine.Object.FindObjectOfType<CommandPanelController>(),
+			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>() })
+		{
+			var panel = (UIPanel)c.GetType().GetField("panel").GetValue(c);
+			panel.alpha = 1;
+			panel.gameObject.SetActive(false);
+		}
+		foreach (var c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			var fields = c.GetType().GetFields();
+			if (!(fields.FirstOrDefault(f => f.Name == "panel" || f.Name == "notifPanel")?.GetValue(c) is UIPanel panel)) continue;
+			foreach (var f in fields.Where(f => f.FieldType == typeof(UILabel)))
+				if (f.GetValue(c) is UILabel label && label.transform.parent == c.transform) label.transform.parent = panel.transform;
+			if (panel.transform.parent == c.transform) panel.name = c.GetType().Name;
+		}
 	}
 
 	/// <summary>A tutorial step's hidden root, with a screen-wide touch area on the GUI layer.</summary>
@@ -203,7 +234,7 @@ public static partial class SceneTable
 			map[i].gameObject.layer = LayerMask.NameToLayer("Fortress");
 			map[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
 			map[i].transform.localPosition = new Vector3(f.x, f.y, 0);
-			(map[i].type, map[i].difficulty, map[i].region, map[i].castleName) = (f.type, f.difficulty, f.region, "castle " + f.name);
+			(map[i].type, map[i].difficulty, map[i].region, map[i].castleName) = (f.type, f.difficulty, f.region, "Castle" + f.name);
 			map[i].neighbors = new Fortress[0];
 			map[i].gameObject.AddComponent<FortressFlagAdjuster>().castle = map[i];
 		}
