@@ -91,10 +91,10 @@ public class GameConsole
 		Frames(1);
 	}
 
-	/// <summary>The scene's object of that type whose fields have those values (a value may name a field of its own).</summary>
+	/// <summary>The scene's object of that type whose fields have those values (an object's value is its name; `name` is the object's).</summary>
 	static Component Find(Type type, List<string[]> fields) =>
 		UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
-			.FirstOrDefault(c => fields.All(f => Equals(Value(FieldOf(type, f[0]).GetValue(c)), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
+			.FirstOrDefault(c => fields.All(f => f[0] == "name" ? c.name == f[1] : Equals(Value(FieldOf(type, f[0]).GetValue(c)), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
 
 	static object Value(object v) => v is UnityEngine.Object o && o ? o.name : v;
 
@@ -117,7 +117,7 @@ public class GameConsole
 		{
 			var go = new GameObject(words[1]);
 			button = go.AddComponent(type);
-			foreach (var f in fields.Where(f => !typeof(UnityEngine.Object).IsAssignableFrom(FieldOf(type, f[0]).FieldType)))
+			foreach (var f in fields.Where(f => f[0] != "name" && !typeof(UnityEngine.Object).IsAssignableFrom(FieldOf(type, f[0]).FieldType)))
 				FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
 			Engine.Fill(go);
 		}

@@ -684,6 +684,31 @@ public class BattleTests : GameTest
 		Assert.Same(Ally(2), move.attackResult?.Target ?? move.skillResult.Targets[0]);
 	}
 
+	[Theory]
+	[InlineData(ZenvonixConstants.WEATHER_ACID)]
+	[InlineData(ZenvonixConstants.WEATHER_METEOR)]
+	public void TheRegionsWeatherStrikesAfterTheEnemysTurn(int weather)
+	{
+		Setup();
+		(Communicator.CurrentWeather, Communicator.CurrentRegion) = (weather, weather);
+		Load();
+		var label = Object.FindObjectOfType<SkillNameController>().skillNameLabel;
+		string name = ZenvonixConstants.WEATHER_PHENOMENON_NAME[weather].ToUpperInvariant();
+		for (int turn = 0; turn < 15 && label.text.ToUpperInvariant() != name; turn++)
+		{
+			Run("click ButtonSkip");
+			Engine.RunUntil(() => label.text.ToUpperInvariant() == name || state == STATE.NONE, 120);
+		}
+		Assert.Equal(name, label.text.ToUpperInvariant());
+		// The player never struck: the enemies' wounds are the meteors' (50-100), the poison is the rain's.
+		if (weather == ZenvonixConstants.WEATHER_ACID)
+			Assert.Contains(Battle.allies.Concat(Battle.enemies), u => u.IsPoisoned);
+		else
+			Assert.Contains(Battle.enemies.Where(e => e.IsExist), e => e.MaxHealth - e.Health >= 50 && e.MaxHealth - e.Health <= 100);
+		WaitIdle();
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void TheResultRoundTripsAndTheRewardsFollowTheLosses()
 	{

@@ -362,6 +362,9 @@ public class WorldTests : GameTest
 		Assert.Equal(potions + 1, Player.Items[1]);
 		Assert.Equal(res.gold - ZenvonixData.ItemDictionary[1].Price, Player.TotalResources.gold);
 		Assert.Contains(Player.ToString(), Data.LoadCampaign());
+		// The unit list opens again after the guild closed it.
+		Run("click GuildButton action=HIDE_ITEM", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY", "wait 1");
+		Assert.Equal(knights + 1, Player.GetTotalUnitCount(1));
 		Assert.Empty(Engine.Errors);
 	}
 

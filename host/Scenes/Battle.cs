@@ -123,7 +123,7 @@ public static partial class SceneTable
 		foreach (var w in ZenvonixConstants.WEATHER_EFFECT)
 			Effect("Prefabs/WeatherEffects/" + w.Value, go => {
 				if (w.Key == ZenvonixConstants.WEATHER_METEOR) go.AddComponent<WeatherMeteorAnimation>();
-				else go.AddComponent<WeatherAnimationDefault>().weatherName = w.Value;
+				else go.AddComponent<WeatherAnimationDefault>().weatherName = ZenvonixConstants.WEATHER_PHENOMENON_NAME[w.Key];
 			});
 	}
 

@@ -101,7 +101,9 @@ public static partial class SceneTable
 			var map = Root<WorldController>();
 			map.mainCamera = Child<Camera>(map, "mainCamera");
 			map.mainCamera.gameObject.tag = "MainCamera";
+			// The unit list is its own panel: the guild switches it off when it closes and on again through the panel.
 			var units = Root<UnitMenuController>();
+			units.panel = units.gameObject.AddComponent<UIPanel>();
 			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
 			units.UnitItems2 = new[] { Row<UnitItem>(units, "unit5"), Row<UnitItem>(units, "unit6"), Row<UnitItem>(units, "unit7"), Row<UnitItem>(units, "unit8") };
 			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
