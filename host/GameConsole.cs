@@ -11,11 +11,12 @@ public class GameConsole
 {
 	readonly TextWriter output;
 	readonly Dictionary<UILabel, string> labels = new Dictionary<UILabel, string>();
+	readonly Dictionary<UILabel, UIPanel> panels = new Dictionary<UILabel, UIPanel>();
 
 	public GameConsole(TextWriter output)
 	{
 		this.output = output;
-		Engine.SceneLoaded += name => output.WriteLine("== scene " + name);
+		Engine.SceneLoaded += name => { labels.Clear(); panels.Clear(); output.WriteLine("== scene " + name); };
 	}
 
 	/// <summary>Registers the scene and prefab tables and loads the first scene, as the engine does at launch.</summary>
@@ -38,6 +39,9 @@ public class GameConsole
 			Frames(1);
 			Input.SetMouse(false, Input.mousePosition);
 			Frames(1);
+			break;
+		case "press":
+			Press(words);
 			break;
 		case "drag":
 			Drag(words.Skip(1).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
@@ -74,8 +78,8 @@ public class GameConsole
 		for (int i = 0; i < count && !Engine.QuitRequested; i++)
 		{
 			Engine.Frame();
+			ReportLabels();
 		}
-		ReportLabels();
 		if (Engine.QuitRequested) output.WriteLine("== quit");
 	}
 
@@ -104,6 +108,17 @@ public class GameConsole
 		var target = Find(FindType(words[1]), words.Skip(2).Select(w => w.Split('=', 2)).ToList());
 		if (target == null) { output.WriteLine("?? no " + words[1] + " to tap"); return new Vector3(-1, -1, 0); }
 		return Camera.main.WorldToScreenPoint(target.transform.position);
+	}
+
+	/// <summary>NGUI's press on the object of that type: held for a second, then released.</summary>
+	void Press(string[] words)
+	{
+		var target = Find(FindType(words[1]), words.Skip(2).Select(w => w.Split('=', 2)).ToList());
+		if (target == null) { output.WriteLine("?? no " + words[1] + " to press"); return; }
+		target.SendMessage("OnPress", true);
+		Frames(30);
+		target.SendMessage("OnPress", false);
+		Frames(1);
 	}
 
 	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields when the scene has none.</summary>
@@ -155,11 +170,13 @@ public class GameConsole
 	}
 
 	/// <summary>Shown: not faded out, and its panel shown; a label laid outside the panels belongs to the panel of its screen's root.</summary>
-	static bool OnScreen(UILabel label)
+	bool OnScreen(UILabel label)
 	{
-		UIPanel panel = null;
-		for (var t = label.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
-		panel ??= label.transform.root.GetComponentsInChildren<UIPanel>(true).FirstOrDefault();
+		if (!panels.TryGetValue(label, out UIPanel panel))
+		{
+			for (var t = label.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
+			panels[label] = panel ??= label.transform.root.GetComponentsInChildren<UIPanel>().FirstOrDefault();
+		}
 		return label.finalAlpha > 0 && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
 	}
 
@@ -167,14 +184,13 @@ public class GameConsole
 
 	void ReportLabels()
 	{
-		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(OnScreen))
+		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 		{
 			labels.TryGetValue(label, out string last);
-			if (label.text == last || (last == null && string.IsNullOrEmpty(label.text))) continue;
+			if (label.text == last || (last == null && string.IsNullOrEmpty(label.text)) || !OnScreen(label)) continue;
 			labels[label] = label.text;
 			output.WriteLine(Name(label) + ": " + label.text);
 		}
-		foreach (var gone in labels.Keys.Where(l => !l).ToList()) labels.Remove(gone);
 	}
 
 }

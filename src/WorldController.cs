@@ -2036,7 +2036,8 @@ public class WorldController : MonoBehaviour {
 		
 		var stage = (ZenvonixConstants.STAGES)Data.GetLastStage();
 		
-		CampaignReward reward = ZenvonixConstants.CAMPAIGN_REWARD_LOSE[stage];
+		// A copy: the scaling below must not change the table's entry for the next campaign.
+		CampaignReward reward = CampaignReward.Parse(ZenvonixConstants.CAMPAIGN_REWARD_LOSE[stage].ToString());
 		// The loss reward scales with crowns earned, capped at 50. Example: 25 crowns gives 0.5,
 		// so a base of 100 jewels pays 25 and a base of 200 GP pays 75.
 		float percent = rulers[0].AccumulatedCrown / 50f;

@@ -56,11 +56,19 @@ public class BattleTests : GameTest
 	void WaitIdle(float seconds = 60) =>
 		Assert.True(Engine.RunUntil(() => state == STATE.NONE || state == STATE.RESULT, seconds), "state " + state + "\n" + Output);
 
-	/// <summary>A touch on the unit where it stands.</summary>
-	void Tap(InGameCharacter unit) => Run("tap BattlePosition character=" + unit.name);
+	/// <summary>A touch on the unit (Ally0..5, Enemy0..5 by slot) where it stands.</summary>
+	void Tap(InGameCharacter unit) => Run("tap InGameCharacter name=" + unit.name);
 
 	/// <summary>A drag across half the screen: rightward views the player's side, leftward the enemy's.</summary>
 	void Swipe(bool right) => Run(right ? "drag 320 360 960 360" : "drag 960 360 320 360");
+
+	/// <summary>Runs the commands and gives what they printed.</summary>
+	string Printed(params string[] commands)
+	{
+		int start = Output.ToString().Length;
+		Run(commands);
+		return Output.ToString().Substring(start);
+	}
 
 	void Attack(InGameCharacter attacker, InGameCharacter target)
 	{
@@ -72,9 +80,10 @@ public class BattleTests : GameTest
 
 	static BattleResultController Result => Object.FindObjectOfType<BattleResultController>();
 
-	/// <summary>A label's text; the battle's labels print their words in capitals with a few small letters (HolyEmpireHelper).</summary>
-	static string Label(string parent, string name) =>
-		Object.FindObjectsOfType<UILabel>().First(l => l.name == name && l.transform.parent.name == parent).text.ToUpperInvariant();
+	static StatusBarContoller Status => Object.FindObjectOfType<StatusBarContoller>();
+
+	/// <summary>The status bar's unit name; the battle prints its words in capitals with a few small letters (HolyEmpireHelper).</summary>
+	static string StatusName => Status.charName.text.ToUpperInvariant();
 
 	// ---- the jobs ----
 
@@ -139,14 +148,15 @@ public class BattleTests : GameTest
 		Tap(Ally(0));
 		Assert.Equal(STATE.ACTION, state);
 		Assert.Same(Ally(0), Battle.SelectedCharacter);
-		Assert.Equal("KNIGHT", Label("StatusBarContoller", "charName"));
-		Assert.Equal(Ally(0).TotalDamage.ToString(), Label("StatusBarContoller", "damage"));
+		Assert.Equal("KNIGHT", StatusName);
+		Assert.Equal(Ally(0).TotalDamage.ToString(), Status.damage.text);
+		Assert.Contains("  panel.charName: " + Status.charName.text, Printed("show"));
 
 		Tap(Enemy(1));
 		Assert.Equal(STATE.NONE, state);
 		Assert.Same(Enemy(1), Battle.SelectedCharacter);
-		Assert.Equal("ARCHER", Label("StatusBarContoller", "charName"));
-		Assert.Equal(Enemy(1).Accuracy + "%", Label("DetailedStatusController", "acc"));
+		Assert.Equal("ARCHER", StatusName);
+		Assert.Equal(Enemy(1).Accuracy + "%", Object.FindObjectOfType<DetailedStatusController>().acc.text);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -163,6 +173,7 @@ public class BattleTests : GameTest
 		int normal = (int)(Ally(0).TotalDamage * 0.95f);
 		int crit = (int)(normal + normal * Ally(0).TotalCriticalDamage);
 		Assert.Contains(hp - Enemy(0).Health, new[] { normal, crit });
+		Assert.Equal(Enemy(0).Health, Enemy(0).HealthBar.CurrentShownHP);
 		Assert.Equal(STATE.NONE, state);
 		Assert.Empty(Engine.Errors);
 	}
@@ -257,7 +268,7 @@ public class BattleTests : GameTest
 		Assert.True(Battle.mainCam.transform.position.x > 0);
 		Tap(Enemy(2));
 		Assert.Same(Enemy(2), Battle.SelectedCharacter);
-		Assert.Equal("MAGE", Label("StatusBarContoller", "charName"));
+		Assert.Equal("MAGE", StatusName);
 		Swipe(true);
 		Run("wait 1");
 		Assert.Equal(STATE.NONE, state);

@@ -24,8 +24,6 @@ public class WorldTests : GameTest
 		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30));
 	}
 
-	static Fortress Fort(string name) => World.GetFortresses().First(f => f.name == name);
-
 	/// <summary>A touch on the fortress, through the map camera.</summary>
 	static void TapFort(Fortress fort)
 	{

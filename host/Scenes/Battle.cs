@@ -19,11 +19,17 @@ public static partial class SceneTable
 			(anim.cameraTweener, anim.damageTextAnim) = (input.cameraTweener, Child<DamageTextAnimation>(anim, "damageText"));
 			(anim.playerCenterPos, anim.enemyCenterPos) = (input.allyPositions[2].transform, input.enemyPositions[2].transform);
 			Root<InGameEffectsModule>().characters = input.allies.Concat(input.enemies).ToArray();
+			// Windows the game shows by activating them hold their labels and buttons.
 			var retreat = Root<ConfirmRetreatController>();
 			retreat.allies = input.allies;
-			foreach (ConfirmRetreatButton.ACTION a in Enum.GetValues(typeof(ConfirmRetreatButton.ACTION))) Button<ConfirmRetreatButton>(retreat, a).gameObject.AddComponent<UIButton>();
+			retreat.ConfirmRetreatWindow = Window(retreat, "window", "miniLabel").gameObject;
+			foreach (ConfirmRetreatButton.ACTION a in Enum.GetValues(typeof(ConfirmRetreatButton.ACTION)))
+				Button<ConfirmRetreatButton>(a == ConfirmRetreatButton.ACTION.SHOW ? retreat : retreat.ConfirmRetreatWindow.transform, a).gameObject.AddComponent<UIButton>();
 			var organize = Root<OrganizeController>();
-			foreach (OrganizeButton.ACTION a in Enum.GetValues(typeof(OrganizeButton.ACTION))) Button<OrganizeButton>(organize, a);
+			(organize.panel, organize.confirmWindow) = (Window(organize, "panel"), Window(organize, "confirmWindow").gameObject);
+			organize.buttonLabel = Child<UILabel>(Button<OrganizeButton>(organize.panel, OrganizeButton.ACTION.SHOW_OR_END), "buttonLabel");
+			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.START_ORGANIZE);
+			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.HIDE_CONFIRM);
 			// The action panel's buttons: attack, the two skills, items, skip, close.
 			var actions = Root<ActionController>();
 			(Child<ButtonSkill>(actions, "skill1").skillIndex, Child<ButtonSkill>(actions, "skill2").skillIndex) = (0, 1);
@@ -32,9 +38,20 @@ public static partial class SceneTable
 			Child<ButtonSkip>(actions, "skip");
 			Child<ButtonClose>(actions, "close");
 			var items = Root<InGameInventoryController>();
-			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
-			Child<InGameInventoryCloseButton>(items, "close");
+			items.panel = Window(items, "panel");
+			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items.panel, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
+			Child<InGameInventoryCloseButton>(items.panel, "close");
 			Root<InGameOptionButtonHelper>().button = Child<BoxCollider>(actions, "option").gameObject;
+			var status = Root<StatusBarContoller>();
+			status.panel = Window(status, "panel", "charName", "damage", "rangeLabel");
+			var skillName = Root<SkillNameController>();
+			skillName.panel = Window(skillName, "panel", "skillNameLabel");
+			var itemInfo = Root<InGameItemDescriptionController>();
+			itemInfo.panel = Window(itemInfo, "panel", "itemName", "itemDescription", "itemAmount");
+			var skillInfo = Root<SkillDescriptionController>();
+			skillInfo.panel = Window(skillInfo, "panel", "skillName", "skillDescription", "skillCost");
+			var hint = Root<InGameInfoController>();
+			hint.root = Window(hint, "root", "label").gameObject;
 			var pvp = Root<InGamePVPController>();
 			(pvp.leftPositions, pvp.rightPositions) = (input.allyPositions, input.enemyPositions);
 			var dungeon = Root<DungeonGameOverController>();
@@ -54,9 +71,8 @@ public static partial class SceneTable
 			(arrows.arrowLeft, arrows.arrowRight) = (Child<UISprite>(Child<Transform>(arrows, "left"), "arrow"), Child<UISprite>(Child<Transform>(arrows, "right"), "arrow"));
 			Root<BackgroundLoader>().position = BackgroundLoader.Position.RIGHT;
 			Roots(typeof(PlayerController), typeof(BackgroundLoader), typeof(PopUpTextController), typeof(InGamePVPResultAnimation),
-				typeof(InGameInfoController), typeof(StatusBarContoller), typeof(HandPointersController), typeof(TargetArrowShower),
-				typeof(SkillTargetAnimationController), typeof(SubMenuController), typeof(HealthbarGlowController), typeof(InGameItemDescriptionController),
-				typeof(SkillDescriptionController), typeof(EmptySpaceController), typeof(SkillNameController));
+				typeof(HandPointersController), typeof(TargetArrowShower), typeof(SkillTargetAnimationController), typeof(SubMenuController),
+				typeof(HealthbarGlowController), typeof(EmptySpaceController));
 			for (int id = 53; id <= 66; id++)
 				if (Type.GetType("TutorialModule" + id + ", Game") is Type t)
 				{
@@ -82,6 +98,15 @@ public static partial class SceneTable
 			("WeatherMeteorController.randomMeteors", 4) })
 			Engine.ArrayLengths[field] = n;
 		Engine.Prefabs["Prefabs/HealthBarFrame"] = () => Root<HealthBarController>().gameObject;
+	}
+
+	/// <summary>A window laid out hidden (the game activates it), holding labels for those fields of its owner.</summary>
+	static UIPanel Window(Component owner, string name, params string[] labels)
+	{
+		var window = Child<UIPanel>(owner, name);
+		window.gameObject.SetActive(false);
+		foreach (var label in labels) owner.GetType().GetField(label).SetValue(owner, Child<UILabel>(window, label));
+		return window;
 	}
 
 	/// <summary>Six slots a side, x going outward from the middle: front 0-1, back 2-3, reserve 4-5.</summary>
