@@ -297,23 +297,25 @@ public class BattleTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void ACapitalsDefendersCannotRetreat()
+	[Theory]
+	[InlineData(FORTRESS_TYPE.CAPITAL, false)]
+	[InlineData(FORTRESS_TYPE.STONE, true)]
+	public void ADefenderMayRetreatButNotFromItsCapital(FORTRESS_TYPE type, bool canRetreat)
 	{
 		Setup();
-		(Communicator.IsAttacking, Communicator.FortressType) = (false, FORTRESS_TYPE.CAPITAL);
+		(Communicator.IsAttacking, Communicator.FortressType) = (false, type);
 		Load();
-		Run("click ConfirmRetreatButton action=SHOW", "wait 1", "click ConfirmRetreatButton action=RETREAT", "wait 3");
-		Assert.Equal(STATE.NONE, state);
-		Assert.Null(Data.LoadBattleRewardDefender());
-
-		// Elsewhere a defender may retreat.
-		Setup();
-		(Communicator.IsAttacking, Communicator.FortressType) = (false, FORTRESS_TYPE.STONE);
-		Load();
-		Run("click ConfirmRetreatButton action=SHOW", "wait 1", "click ConfirmRetreatButton action=RETREAT", "wait 3");
-		Assert.Equal(STATE.RESULT, state);
-		Assert.True(Data.LoadBattleResult().isDefenderRetreated);
+		// Holding the button tells why it is blocked.
+		Assert.Equal(!canRetreat, Printed("press ConfirmRetreatButton action=SHOW").ToUpperInvariant().Contains("YOU MUST DEFEND YOUR CAPITAL"));
+		Run("click ConfirmRetreatButton action=SHOW", "wait 1");
+		Assert.Equal(canRetreat, Object.FindObjectOfType<ConfirmRetreatController>().ConfirmRetreatWindow.activeSelf);
+		if (canRetreat)
+		{
+			Run("click ConfirmRetreatButton action=RETREAT", "wait 3");
+			Assert.Equal(STATE.RESULT, state);
+			Assert.True(Data.LoadBattleResult().isDefenderRetreated);
+		}
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -388,15 +390,6 @@ public class BattleTests : GameTest
 		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30), Output + string.Join("\n", Engine.Errors));
 	}
 
-	static void TapFort(Fortress fort)
-	{
-		Vector3 p = World.mainCamera.WorldToScreenPoint(fort.transform.position);
-		Input.SetMouse(true, p);
-		Engine.Frame();
-		Input.SetMouse(false, p);
-		Engine.Frame();
-	}
-
 	/// <summary>From the battle's first turn: the player's first unit on the field strikes a foe in its reach (skipping
 	/// turns while out of AP) until the battle is won; every other foe has fallen and that one is down to 1 HP.</summary>
 	void WinBattle()
@@ -421,10 +414,8 @@ public class BattleTests : GameTest
 		var (from, target) = player.Forts.SelectMany(f => f.neighbors.Where(n => n.Owner == 0 && !n.IsEmpty).Select(n => (f, n))).First();
 		player.AddNewUnit(1);
 		int crowns = player.Crown;
-		TapFort(from);
-		Run("wait 1", "click InvadeButton action=INVADE_ON");
-		TapFort(target);
-		Run("wait 1", "click AssignUnitButton action=ASSIGN_ATTACKER", "wait 1", "click SelectUnitButton", "click ArrangeAttackButton");
+		Run("tap Fortress name=" + from.name, "wait 1", "click InvadeButton action=INVADE_ON", "tap Fortress name=" + target.name,
+			"wait 1", "click AssignUnitButton action=ASSIGN_ATTACKER", "wait 1", "click SelectUnitButton", "click ArrangeAttackButton");
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "BattleSimulator", 30), Output.ToString());
 		Join();
 		Assert.Equal(1, Ally(0).BaseChar.ID);
@@ -446,20 +437,24 @@ public class BattleTests : GameTest
 	{
 		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_TUTORIAL, 100);
 		StartWorld(ZenvonixConstants.STAGES.TUTORIAL, tutorialDone: false);
+		int crowns = World.GetRuler(0).Crown;
 		Run("click BottomPanelButton", "wait 1", "click ConfirmShowButton", "click ConfirmButton");
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "BattleSimulator", 60), Output.ToString());
 		Assert.False(Communicator.IsAttacking);
 		var capital = Communicator.FortressIndex;
 
 		Join();
-		Run("click ConfirmRetreatButton action=SHOW", "click ConfirmRetreatButton action=RETREAT", "wait 2");
-		Assert.Equal(STATE.NONE, state);
+		Run("click ConfirmRetreatButton action=SHOW", "wait 1");
+		Assert.False(Object.FindObjectOfType<ConfirmRetreatController>().ConfirmRetreatWindow.activeSelf);
 		WinBattle();
-		Assert.True(Data.LoadBattleResult().survivorDefender.Count(c => c != null) > 0);
+		Assert.False(Data.LoadBattleResult().isAttackerWin);
+		var reward = Data.LoadBattleRewardDefender();
+		Assert.Empty(Engine.Errors);
 		Run("click BattleResultButton");
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "WorldMap1" && World.IsLoaded && Data.LoadBattleResult() == null, 60), Output.ToString());
 
 		Assert.Equal(1, World.GetFortresses()[capital].Owner);
+		Assert.Equal(crowns + reward.Crown, World.GetRuler(0).Crown);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -693,6 +688,13 @@ public class BattleTests : GameTest
 		var ai = new ZenvonixBattleAI(Battle.enemyPositions, Battle.allyPositions) { Difficulty = 5 };
 		var move = ai.Act();
 		Assert.Same(Ally(2), move.attackResult?.Target ?? move.skillResult.Targets[0]);
+
+		// Its mage's best skill is a heal on its most wounded unit.
+		Enemy(0).ReduceHealth(Enemy(0).Health - 30);
+		var skill = new ZenvonixBattleAIActionSkill(Enemy(2));
+		skill.CalculateScore();
+		move = skill.GetResult();
+		Assert.Equal(("Heal", Enemy(0)), (move.skillResult.SkillName, move.skillResult.Targets[0]));
 	}
 
 	[Theory]

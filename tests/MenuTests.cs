@@ -504,4 +504,31 @@ public class MenuTests : MenuGameTest
 		Run("click CheatCrown", "wait 1");
 		Assert.Equal(ZenvonixConstants.MAX_CROWN, ruler.Crown);
 	}
+
+	[Fact]
+	public void ASkirmishMapStartsWithTheChosenHeroesThenContinuesAndIsGivenUp()
+	{
+		Boot();
+		Data.FinishTutorial();
+		Data.IncreaseVictory(ZenvonixConstants.STAGES.TUTORIAL);
+		LoadingController.LoadLevel("MainMenu");
+		Run("wait 10", "tap", "wait 3", "click MainMenuEventButton", "wait 2", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
+			"click MainMenuButton action=SHOW_MAPS", "wait 2");
+		Assert.Contains("STAGE1.beginLabel: BEGIN", Output.ToString());
+		Assert.Contains("STAGE2.unlockDesc: Win Isle of The Heretic", Output.ToString());
+		Run("click SelectMapItemButton action=NEW_GAME map=STAGE1", "wait 2", "click SelectHeroItemButton unitID=12", "click SelectHeroItemButton unitID=9",
+			"wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
+		Assert.Equal("WorldMap1", Engine.SceneName);
+		Assert.Equal((1, 12, 9), (Data.GetLastStage(), WorldController.Instance.GetRuler(0).Hero1ID, WorldController.Instance.GetRuler(0).Hero2ID));
+		Run("wait 10", "click OptionButton action=MainMenu", "answer YES", "wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
+			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=CONTINUE map=STAGE1", "wait 10");
+		Assert.Equal("WorldMap1", Engine.SceneName);
+		Assert.True(WorldController.Instance.IsLoaded);
+		Run("click OptionButton action=MainMenu", "answer YES", "wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
+			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=SHOW_GIVE_UP map=STAGE1", "wait 1",
+			"click SelectMapItemButton action=GIVE_UP", "wait 1");
+		Assert.False(Data.HasCampaign());
+		Assert.Equal("BEGIN", Find<SelectMapController>().mapSets[1].maps[0].beginLabel.text);
+		Assert.Empty(Engine.Errors);
+	}
 }

@@ -615,4 +615,25 @@ public class WorldTests : GameTest
 		Assert.Equal(2, Player.Capital.Level);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void HoldingTheWeatherButtonShowsTheRegionsWeatherAndTheFortificationNoteClosesIt()
+	{
+		StartWorld();
+		TapFort(Player.Capital);
+		int start = Output.ToString().Length;
+		Run("press WeatherInfoButton", "wait 1");
+		Assert.Contains("WeatherInfoButton.activeLabel: INACTIVE", Output.ToString().Substring(start));
+		var weather = Object.FindObjectOfType<WeatherInfoButton>();
+		Assert.False(weather.panel.gameObject.activeSelf);
+		// Holding one note closes the other.
+		var fortification = Object.FindObjectOfType<FortificationButton>();
+		weather.SendMessage("OnPress", true);
+		Run("wait 1");
+		fortification.SendMessage("OnPress", true);
+		Run("wait 1");
+		Assert.True(fortification.panel.gameObject.activeSelf);
+		Assert.False(weather.panel.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
 }

@@ -30,13 +30,14 @@ public static partial class SceneTable
 			organize.buttonLabel = Child<UILabel>(Button<OrganizeButton>(organize.panel, OrganizeButton.ACTION.SHOW_OR_END), "buttonLabel");
 			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.START_ORGANIZE);
 			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.HIDE_CONFIRM);
-			// The action panel's buttons: attack, the two skills, items, skip, close.
+			// The action panel (shown while an ally is selected): attack, the two skills, close; items and skip stay on screen.
 			var actions = Root<ActionController>();
-			(Child<ButtonSkill>(actions, "skill1").skillIndex, Child<ButtonSkill>(actions, "skill2").skillIndex) = (0, 1);
+			actions.tweener = Child<AzurePositionTweener>(actions, "panel");
+			(Child<ButtonSkill>(actions.tweener, "skill1").skillIndex, Child<ButtonSkill>(actions.tweener, "skill2").skillIndex) = (0, 1);
+			Child<ButtonAttack>(actions.tweener, "attack");
+			Child<ButtonClose>(actions.tweener, "close");
 			Child<ButtonShowInventory>(actions, "inventory").gameObject.AddComponent<UIButton>();
-			Child<ButtonAttack>(actions, "attack");
 			Child<ButtonSkip>(actions, "skip");
-			Child<ButtonClose>(actions, "close");
 			var items = Root<InGameInventoryController>();
 			items.panel = Window(items, "panel");
 			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items.panel, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
@@ -57,7 +58,8 @@ public static partial class SceneTable
 			var dungeon = Root<DungeonGameOverController>();
 			dungeon.reviveAnim = Child<SkillAnimationRevive>(dungeon, "revive");
 			dungeon.reviveAnim.positions = input.allyPositions;
-			Root<DetailedStatusController>().tweener = Child<ObjectTweener>(cam, "detailPanel");
+			var detail = Root<DetailedStatusController>();
+			detail.tweener = Child<ObjectTweener>(detail, "panel");
 			var middle = Root<BattleMiddleTextAnimation>();
 			middle.textTweeners = new[] { Child<AzureScaleTweener>(middle, "text") };
 			middle.textTweeners[0].gameObject.AddComponent<UILabel>();
@@ -133,7 +135,8 @@ public static partial class SceneTable
 		return go.AddComponent<InGameCharacter>();
 	}).ToArray();
 
-	/// <summary>Effects by name (each skill with its own animation module where the game has one), projectiles, weather.</summary>
+	/// <summary>Effects by name (each skill with its own animation module where the game has one, the default one playing a buff
+	/// or a strike), projectiles, weather; their names come from the game data, loaded by the time the battle builds.</summary>
 	static void RegisterEffects()
 	{
 		var plain = new[] { "Cured", "Poison", "CriticalEffect", "Charge", "SPT_Dust", "SPT_DustBack" }.Concat(ZenvonixConstants.SPLASH_NAME.Values)
@@ -143,7 +146,9 @@ public static partial class SceneTable
 			foreach (var suffix in new[] { "", "R" })
 				Effect("Effects/" + skill.Name + suffix, go => {
 					var module = go.AddComponent(Type.GetType("SkillAnimation" + skill.Name.Replace(" ", "") + ", Game", false, true) ?? typeof(SkillAnimationDefault));
-					if (module is SkillAnimationDefault d && !new[] { 1, 2, 6 }.Contains(skill.Effects[0][0].Target)) d.type = SkillAnimationDefault.TYPE.OFFENSIVE;
+					int target = skill.Effects[0][0].Target;
+					if (module is SkillAnimationDefault d && target != ZenvonixConstants.TARGET_SELF && target != ZenvonixConstants.TARGET_ALLIES && target != ZenvonixConstants.TARGET_ALLY)
+						d.type = SkillAnimationDefault.TYPE.OFFENSIVE;
 				});
 		foreach (var w in ZenvonixConstants.WEATHER_EFFECT)
 			Effect("Prefabs/WeatherEffects/" + w.Value, go => {

@@ -47,6 +47,28 @@ public static partial class SceneTable
 				b.gameObject.AddComponent<UI2DSprite>();
 				return b;
 			}).ToArray();
+			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons; the
+			// confirm button keeps the map chosen for the new campaign, whose two heroes fill the skirmish screen's two slots.
+			var maps = UnityEngine.Object.FindObjectOfType<SelectMapController>();
+			maps.panel = Child<UIPanel>(maps, "panel");
+			maps.mapSets = ZenvonixConstants.MAP_NAMES.Keys.GroupBy(s => s == 0 ? 0 : s == ZenvonixConstants.STAGES.BOSS1 ? 3 : ZenvonixConstants.MAP_NAMES[s].EndsWith("(Hard)") ? 2 : 1)
+				.OrderBy(g => g.Key).Select(g => {
+					var set = Child<SelectMapSet>(maps.panel, "set" + g.Key);
+					set.maps = g.Select(s => {
+						var card = Child<SelectMapItem>(set, s.ToString());
+						card.map = s;
+						card.beginButton = Child<SelectMapItemButton>(card, s.ToString());
+						card.beginButton.gameObject.AddComponent<UISprite>();
+						card.beginLabel = Child<UILabel>(card.beginButton, "beginLabel");
+						card.giveUpButton = Button<SelectMapItemButton>(card, SelectMapItemButton.ACTION.SHOW_GIVE_UP).gameObject;
+						card.beginButton.map = card.giveUpButton.GetComponent<SelectMapItemButton>().map = card;
+						return card;
+					}).ToArray();
+					set.dots = set.maps.Select(m => Child<UISprite>(set, "dot")).ToArray();
+					return set;
+				}).ToArray();
+			maps.buttonConfirmCampaign = Button<SelectMapItemButton>(maps, SelectMapItemButton.ACTION.CONFIRM_NEW_GAME);
+			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectHeroSkirmishController." + f] = 2;
 			var chests = Root<ShopChestController>();
 			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
 			var detail = Root<SelectHeroDetailController>();

@@ -140,7 +140,8 @@ public static partial class SceneTable
 		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = 1;
 		foreach (var c in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<EnemyInfoController>(), UnityEngine.Object.FindObjectOfType<ClockController>(),
 			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(), UnityEngine.Object.FindObjectOfType<CommandPanelController>(),
-			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>() })
+			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>(),
+			UnityEngine.Object.FindObjectOfType<WorldVictoryController>(), UnityEngine.Object.FindObjectOfType<WorldGameOverController>() })
 		{
 			var panel = (UIPanel)c.GetType().GetField("panel").GetValue(c);
 			panel.alpha = 1;
