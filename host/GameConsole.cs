@@ -11,7 +11,7 @@ public class GameConsole
 {
 	readonly TextWriter output;
 	readonly Dictionary<UILabel, string> labels = new Dictionary<UILabel, string>();
-	readonly Dictionary<UILabel, UIPanel> panels = new Dictionary<UILabel, UIPanel>();
+	readonly Dictionary<Component, UIPanel> panels = new Dictionary<Component, UIPanel>();
 
 	public GameConsole(TextWriter output)
 	{
@@ -95,9 +95,10 @@ public class GameConsole
 		Frames(1);
 	}
 
-	/// <summary>The scene's object of that type whose fields have those values (an object's value is its name; `name` is the object's).</summary>
-	static Component Find(Type type, List<string[]> fields) =>
-		UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
+	/// <summary>The scene's object of that type whose fields have those values (an object's value is its name; `name` is the
+	/// object's), one on screen first.</summary>
+	Component Find(Type type, List<string[]> fields) =>
+		UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().OrderBy(c => OnScreen(c) ? 0 : 1)
 			.FirstOrDefault(c => fields.All(f => f[0] == "name" ? c.name == f[1] : Equals(Value(FieldOf(type, f[0]).GetValue(c)), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
 
 	static object Value(object v) => v is UnityEngine.Object o && o ? o.name : v;
@@ -131,6 +132,7 @@ public class GameConsole
 		if (button == null)
 		{
 			var go = new GameObject(words[1]);
+			if (Engine.IsButton(type)) go.AddComponent<BoxCollider>();
 			button = go.AddComponent(type);
 			foreach (var f in fields.Where(f => f[0] != "name" && !typeof(UnityEngine.Object).IsAssignableFrom(FieldOf(type, f[0]).FieldType)))
 				FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
@@ -169,15 +171,15 @@ public class GameConsole
 			output.WriteLine("  " + Name(label) + ": " + label.text);
 	}
 
-	/// <summary>Shown: not faded out, and its panel shown; a label laid outside the panels belongs to the panel of its screen's root.</summary>
-	bool OnScreen(UILabel label)
+	/// <summary>Shown: not faded out, and its panel shown; a widget laid outside the panels belongs to the panel of its screen's root.</summary>
+	bool OnScreen(Component c)
 	{
-		if (!panels.TryGetValue(label, out UIPanel panel))
+		if (!panels.TryGetValue(c, out UIPanel panel))
 		{
-			for (var t = label.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
-			panels[label] = panel ??= label.transform.root.GetComponentsInChildren<UIPanel>().FirstOrDefault();
+			for (var t = c.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
+			panels[c] = panel ??= c.transform.root.GetComponentsInChildren<UIPanel>().FirstOrDefault();
 		}
-		return label.finalAlpha > 0 && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
+		return (!(c is UIRect r) || r.finalAlpha > 0) && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
 	}
 
 	static string Name(Component c) => c.transform.parent != null ? c.transform.parent.name + "." + c.name : c.name;

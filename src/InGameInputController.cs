@@ -361,7 +361,7 @@ public class InGameInputController : MonoBehaviour {
 
         switch (state) {
             case STATE.TARGETING:
-                return selectedCharacter.GetValidAttackTarget().Contains(chara);
+                return selectedCharacter.GetValidAttackTarget()?.Contains(chara) == true;
             case STATE.TARGETING_ITEM:
                 return !chara.isEnemy && chara.Range != ZenvonixConstants.RANGE_RESERVE;
             case STATE.TARGETING_SKILL:

@@ -73,9 +73,9 @@ public static partial class SceneTable
 			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
 			var detail = Root<SelectHeroDetailController>();
 			var equipMenu = Root<MainEquipmentMenuController>();
-			equipMenu.tabs = Tabs(equipMenu);
+			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"));
 			var fusion = Root<ShopFusionController>();
-			fusion.tabs = Tabs(fusion);
+			fusion.tabs = Tabs(fusion.panel = Child<UIPanel>(fusion, "panel"));
 			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
 			fusion.confirmPanel = Child<UIPanel>(fusion, "confirmPanel");
 			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CONFIRM_FUSE).gameObject.AddComponent<UIButton>();
