@@ -797,6 +797,7 @@ public class InGameInputController : MonoBehaviour {
                 continue;
             allies[i].RecoverHealth(ZenvonixConstants.DUNGEON_HP_RECOVER);
             allies[i].UpdateHealth();
+            allies[i].RecoverAP(ZenvonixConstants.DUNGEON_AP_RECOVER, true);
         }
 
         bool isBoss = DungeonController.RandomizeField();

@@ -373,22 +373,6 @@ public class BattleTests : GameTest
 
 	// ---- the round trip with the world map (WorldMap1 as the host builds it) ----
 
-	static WorldController World => WorldController.Instance;
-
-	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn.</summary>
-	void StartWorld(ZenvonixConstants.STAGES stage, bool tutorialDone = true)
-	{
-		Console.Start();
-		if (tutorialDone) Data.FinishTutorial();
-		ObscuredPrefs.SetBool("nasnd", true);
-		Data.DeleteCampaignData();
-		Data.SaveLastStage(stage);
-		Data.SaveCampaignHero(0, 9);
-		Data.SaveCampaignHero(1, 12);
-		Data.Save();
-		Engine.LoadScene("WorldMap1");
-		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30), Output + string.Join("\n", Engine.Errors));
-	}
 
 	/// <summary>From the battle's first turn: the player's first unit on the field strikes a foe in its reach (skipping
 	/// turns while out of AP) until the battle is won; every other foe has fallen and that one is down to 1 HP.</summary>

@@ -194,9 +194,11 @@ public class DungeonTests : MenuGameTest
 		BeginWithSquad();
 		var knight = Battle.allies[0];
 		knight.ReduceHealth(100);
+		knight.ReduceAP(knight.AP);
 		int hp = knight.Health;
 		ClearWave();
 		Assert.Equal(hp + ZenvonixConstants.DUNGEON_HP_RECOVER, knight.Health);
+		Assert.Equal(knight.APRegen + ZenvonixConstants.DUNGEON_AP_RECOVER, knight.AP);
 		Assert.Equal((300, 2), (Player.Emerald, Player.EXP));
 		for (int i = 0; i < 4; i++) ClearWave();
 		// Wave 5's boss paid 10 EXP and 10 emeralds.

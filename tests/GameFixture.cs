@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,23 @@ public abstract class GameTest : IDisposable
 	protected void Run(params string[] commands)
 	{
 		foreach (var c in commands) Console.Execute(c);
+	}
+
+	protected static WorldController World => WorldController.Instance;
+
+	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn.</summary>
+	protected void StartWorld(ZenvonixConstants.STAGES stage = ZenvonixConstants.STAGES.STAGE4, bool tutorialDone = true)
+	{
+		Console.Start();
+		if (tutorialDone) Data.FinishTutorial();
+		ObscuredPrefs.SetBool("nasnd", true);
+		Data.DeleteCampaignData();
+		Data.SaveLastStage(stage);
+		Data.SaveCampaignHero(0, 9);
+		Data.SaveCampaignHero(1, 12);
+		Data.Save();
+		Engine.LoadScene("WorldMap1");
+		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30), Output + string.Join("\n", Engine.Errors));
 	}
 
 	public void Dispose()

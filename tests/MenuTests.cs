@@ -435,18 +435,6 @@ public class MenuTests : MenuGameTest
 		Assert.Equal(2300, Player.Emerald);
 	}
 
-	/// <summary>A finished profile's campaign on the world map, as SelectMapController starts it, up to the player's turn.</summary>
-	void StartWorld()
-	{
-		Boot();
-		Data.FinishTutorial();
-		Data.SaveLastStage(ZenvonixConstants.STAGES.STAGE4);
-		Data.SaveCampaignHero(0, 9);
-		Data.SaveCampaignHero(1, 12);
-		LoadingController.LoadLevel("WorldMap1");
-		Assert.True(Engine.RunUntil(() => WorldController.Instance && WorldController.Instance.IsLoaded && WorldController.Instance.IsPlayerTurn && WorldController.Instance.EnableInput, 60));
-	}
-
 	[Fact]
 	public void VictoryAsksToRateAndShares()
 	{

@@ -7,22 +7,6 @@ using Object = UnityEngine.Object;
 /// <summary>The world-map campaign in scene WorldMap1 as the host builds it, and the rules it rests on.</summary>
 public class WorldTests : GameTest
 {
-	static WorldController World => WorldController.Instance;
-
-	/// <summary>Boots, saves a campaign start as SelectMapController does and loads WorldMap1, up to the player's first turn.</summary>
-	void StartWorld(ZenvonixConstants.STAGES stage = ZenvonixConstants.STAGES.STAGE4, bool finished = true)
-	{
-		Console.Start();
-		if (finished) Data.FinishTutorial();
-		ObscuredPrefs.SetBool("nasnd", true);
-		Data.DeleteCampaignData();
-		Data.SaveLastStage(stage);
-		Data.SaveCampaignHero(0, 9);
-		Data.SaveCampaignHero(1, 12);
-		Data.Save();
-		Engine.LoadScene("WorldMap1");
-		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30));
-	}
 
 	/// <summary>A touch on the fortress, through the map camera.</summary>
 	static void TapFort(Fortress fort)
