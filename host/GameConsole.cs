@@ -169,6 +169,8 @@ public class GameConsole
 			if (panel.alpha > 0) output.WriteLine("panel " + Name(panel));
 		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && OnScreen(l)))
 			output.WriteLine("  " + Name(label) + ": " + label.text);
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => !string.IsNullOrEmpty(t.text)))
+			output.WriteLine("  " + Name(text) + ": " + text.text);
 	}
 
 	/// <summary>Shown: not faded out, and its panel shown; a widget laid outside the panels belongs to the panel of its screen's root.</summary>
