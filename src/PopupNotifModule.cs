@@ -83,7 +83,7 @@ public abstract class PopupNotifModule : MonoBehaviour {
 		yield return StartCoroutine(StartFading(label, false, duration));
 	}
 
-	IEnumerator StartFading(UIRect rect, bool fade, float duration) {
+	protected IEnumerator StartFading(UIRect rect, bool fade, float duration) {
 		float t = 0;
 		if(duration <= 0) duration = 0.001f;
 

@@ -7,14 +7,14 @@ using UnityEngine;
 /// Base of the tutorial steps. A module runs when TutorialController raises its moduleID: step
 /// modules override HandleModuleChanged to Show(), scene modules run StartTrigger. Finishing is
 /// reported with ThrowFinishedEvent, which also gives back the colliders the tutorial turned off.
+/// Scene modules use the popups' panel, fade and tap helpers.
 /// </summary>
-public abstract class TutorialModule : MonoBehaviour {
+public abstract class TutorialModule : PopupNotifModule {
 
 	/* class variables */
 	public static event Action<int> Finished;
 
 	public int moduleID;
-	public UIPanel panel;
 
 	// Colliders turned off by EnableColliders(false), shared by every module.
 	private static List<Collider> disabledColliders = new List<Collider>();
@@ -29,8 +29,12 @@ public abstract class TutorialModule : MonoBehaviour {
 
 	protected virtual void HandleModuleChanged(int module) {
 		if (module == moduleID) {
-			StartCoroutine(StartTrigger());
+			Trigger();
 		}
+	}
+
+	public override Coroutine Trigger() {
+		return StartCoroutine(StartTrigger());
 	}
 
 	protected virtual IEnumerator StartTrigger() {
@@ -86,29 +90,12 @@ public abstract class TutorialModule : MonoBehaviour {
 		}
 	}
 
-	protected Coroutine FadePanel(bool fadeOut, float duration) {
-		return FadePanel(panel, fadeOut, duration);
-	}
-
 	protected Coroutine FadePanel(UIPanel target, bool fadeOut, float duration) {
 		return StartCoroutine(StartFading(target, fadeOut, duration));
 	}
 
 	protected Coroutine Fade(UIWidget widget, bool fadeOut, float duration) {
 		return StartCoroutine(StartFading(widget, fadeOut, duration));
-	}
-
-	IEnumerator StartFading(UIRect rect, bool fadeOut, float duration) {
-		float t = 0;
-		if (duration <= 0) duration = 0.001f;
-
-		while (t < duration) {
-			t += Time.deltaTime;
-			if (t > duration) t = duration;
-
-			rect.alpha = fadeOut ? 1 - (t / duration) : t / duration;
-			yield return null;
-		}
 	}
 
 	/// <summary>
@@ -128,27 +115,6 @@ public abstract class TutorialModule : MonoBehaviour {
 		}
 
 		while (tweener.IsTweening) {
-			yield return null;
-		}
-	}
-
-	/// <summary>
-	/// A press and then a release.
-	/// </summary>
-	protected Coroutine WaitTap() {
-		return StartCoroutine(StartWaitingTap());
-	}
-
-	IEnumerator StartWaitingTap() {
-		bool pressed = false;
-
-		while (true) {
-			if (Input.GetMouseButtonDown(0)) {
-				pressed = true;
-			}
-			else if (pressed && Input.GetMouseButtonUp(0)) {
-				yield break;
-			}
 			yield return null;
 		}
 	}
