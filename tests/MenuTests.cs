@@ -483,8 +483,6 @@ public class MenuTests : MenuGameTest
 	public void CheatCrownAddsFiftyCrownsUpToTheCap()
 	{
 		StartWorld();
-		// The developer's crown button on the map (WorldMap1's table does not hold it).
-		new GameObject("CheatCrown").AddComponent<CheatCrown>();
 		var ruler = WorldController.Instance.GetCurrentRuler();
 		ruler.Crown = 0;
 		Run("wait 1", "click CheatCrown", "wait 1");

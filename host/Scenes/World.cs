@@ -13,7 +13,7 @@ public static partial class SceneTable
 				typeof(TutorialLeprechaun), typeof(CommandPanelController), typeof(TutorialTactics), typeof(OptionPanelController),
 				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController), typeof(BottomPanelController),
 				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
-				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton));
+				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown));
 			Root<TopBarController>().gameObject.AddComponent<AzureTweener>();
 			Root<MapOverlayController>().gameObject.AddComponent<Renderer>();
 			Root<ScoutAnimationController>().iconPrefab = Icon();
