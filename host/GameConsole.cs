@@ -131,6 +131,7 @@ public class GameConsole
 		var button = Find(type, fields);
 		if (button == null)
 		{
+			output.WriteLine("-- the scene has no such " + words[1] + ": one is made for the click");
 			var go = new GameObject(words[1]);
 			if (Engine.IsButton(type)) go.AddComponent<BoxCollider>();
 			button = go.AddComponent(type);
