@@ -318,8 +318,11 @@ public class InGameInputController : MonoBehaviour {
     /// An ally on the field steps forward with its actions; any other unit only shows its status.
     /// </summary>
     void Select(InGameCharacter chara) {
-        if (chara == selectedCharacter)
+        // The unit already selected is announced again, so the buttons read its AP anew.
+        if (chara == selectedCharacter) {
+            SelectedCharacter = chara;
             return;
+        }
 
         if (chara.isEnemy || chara.Range == ZenvonixConstants.RANGE_RESERVE) {
             ChangeState(STATE.NONE);

@@ -411,6 +411,8 @@ public class MainMenuController : MonoBehaviour
                 }
             case MainMenuButton.ACTION.HIDE_SHOP_JEWEL:
                 {
+                    HideBackground();
+                    lastShownGUI = null;
                     yield return shopJewelController.Hide();
                     break;
                 }

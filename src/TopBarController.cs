@@ -57,6 +57,7 @@ public class TopBarController : WorldManager {
         ruler.ResourceChanged -= UpdateResource;
         ruler.EPChanged -= UpdateEP;
         ruler.PopulationChanged -= UpdatePopulation;
+        ruler.CrownChanged -= UpdateCrown;
     }
 
     private void HandleTopGUIChanged (bool show) {
@@ -162,6 +163,7 @@ public class TopBarController : WorldManager {
         ruler.ResourceChanged += UpdateResource;
         ruler.EPChanged += UpdateEP;
         ruler.PopulationChanged += UpdatePopulation;
+        ruler.CrownChanged += UpdateCrown;
 
         // The "#,#" format prints nothing for zero, so zero is written out as "0".
         goldLabel.text = ruler.TotalResources.gold == 0 ? "0" : ruler.TotalResources.gold.ToString("#,#");

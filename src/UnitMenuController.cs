@@ -30,7 +30,7 @@ public class UnitMenuController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Fixed mapping of rows to unit IDs; hero rows take the current ruler's hero IDs.
+	/// Fixed mapping of rows to unit IDs; hero rows take the player's hero IDs.
 	/// </summary>
 	void UpdateTab() {
 		UnitItems[0].UnitID = 1;
@@ -41,8 +41,8 @@ public class UnitMenuController : MonoBehaviour {
 		UnitItems2[1].UnitID = 6;
 		UnitItems2[2].UnitID = 7;
 		UnitItems2[3].UnitID = 8;
-		UnitHeroes[0].UnitID = world.GetCurrentRuler().Hero1ID;
-		UnitHeroes[1].UnitID = world.GetCurrentRuler().Hero2ID;
+		UnitHeroes[0].UnitID = world.GetRuler(0).Hero1ID;
+		UnitHeroes[1].UnitID = world.GetRuler(0).Hero2ID;
 		UnitDuelist.UnitID = 23;
 	}
 

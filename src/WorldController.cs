@@ -1824,7 +1824,8 @@ public class WorldController : MonoBehaviour {
 			attackedFort.AssignUnit(req.attackingUnits[i], i);
 		}
 		
-		SaveWorld();
+		// A capture that ended the campaign has deleted its save: it is not written again.
+		if (!rulers[0].IsDefeated && !CheckVictory()) SaveWorld();
 		
 		shouldShowSides = false;
 		SelectedFortress = null;
@@ -1916,16 +1917,15 @@ public class WorldController : MonoBehaviour {
 		//found a survivor, add it to player
 		if (result.survivorAttacker != null) {
 			// When the attacker wins, its survivors occupy the target fort. On a loss they go back
-			// to their own fort after a retreat, or into the ruler's pool otherwise.
+			// to their own fort's free slots after a retreat, or into the ruler's pool otherwise
+			// and for what does not fit.
 			for (int i=0; i < result.survivorAttacker.Count; i++) {
 				if (result.isAttackerWin) {
 					attackedFort.AssignUnit(result.survivorAttacker[i], i);
 				}
 				else if (result.survivorAttacker[i] != null) {
-					if (result.isAttackerRetreated) {
-						attackingFort.AssignUnit(result.survivorAttacker[i], i);
-					}
-					else {
+					int slot = result.isAttackerRetreated ? attackingFort.Units.IndexOf(null) : -1;
+					if (slot < 0 || !attackingFort.TryAssignUnit(result.survivorAttacker[i], slot)) {
 						attacker.AddUnit(result.survivorAttacker[i], true);
 					}
 				}

@@ -176,6 +176,15 @@ public class BattleTests : GameTest
 		Assert.Equal(Enemy(0).Health, Enemy(0).HealthBar.CurrentShownHP);
 		Assert.Equal(STATE.NONE, state);
 		Assert.Empty(Engine.Errors);
+		// A unit whose AP runs short while it is selected is refused the next attack.
+		Tap(Ally(0));
+		Ally(0).ReduceAP(Ally(0).AP - 1);
+		hp = Enemy(0).Health;
+		Tap(Ally(0));
+		Run("click ButtonAttack");
+		Tap(Enemy(0));
+		Assert.Equal((hp, 1), (Enemy(0).Health, Ally(0).AP));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -439,6 +448,8 @@ public class BattleTests : GameTest
 
 		Assert.Equal(1, World.GetFortresses()[capital].Owner);
 		Assert.Equal(crowns + reward.Crown, World.GetRuler(0).Crown);
+		// Loaded in the rival's turn, the guild still lists the player's heroes.
+		Assert.Equal(World.GetRuler(0).Hero1ID, Object.FindObjectOfType<UnitMenuController>().UnitHeroes[0].UnitID);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -169,6 +169,9 @@ public class MenuTests : MenuGameTest
 		AzureIAP.CompletePurchase(ZenvonixConstants.IAPJewelID[ShopJewelButton.ACTION.SAPPHIRE3]);
 		Assert.Equal(360, Player.Sapphire);
 		Assert.False(Data.ShouldLoadAds());
+		// Closed, the shop opens again.
+		Run("click MainMenuButton action=HIDE_SHOP_JEWEL", "wait 2", "click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2");
+		Assert.Equal(1f, Find<ShopJewelController>().panel.alpha);
 	}
 
 	[Fact]
@@ -487,6 +490,7 @@ public class MenuTests : MenuGameTest
 		ruler.Crown = 0;
 		Run("wait 1", "click CheatCrown", "wait 1");
 		Assert.Equal(50, ruler.Crown);
+		Assert.Equal("50", Find<TopBarController>().crownLabel.text);
 		Run("click CheatCrown", "wait 1");
 		Assert.Equal(ZenvonixConstants.MAX_CROWN, ruler.Crown);
 	}

@@ -130,6 +130,13 @@ public class WorldTests : GameTest
 		Assert.Equal(ep - 3, Player.EP);
 		Assert.Contains("Invasion Success", Output.ToString());
 		Assert.Empty(Engine.Errors);
+		// Taking the last rival's empty capital ends the campaign: its save is not written again.
+		World.GetRuler(2).RemoveFortress(World.GetRuler(2).Capital);
+		World.GetRuler(1).Capital.ClearUnits(true);
+		(Player.EP, _) = (Player.MaxEP, Player.AddNewUnit(1));
+		Invade(Player.Capital, World.GetRuler(1).Capital);
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldVictoryController>().earnedGP.text == "200", 30), Output.ToString());
+		Assert.False(Data.HasCampaign());
 	}
 
 	[Fact]
@@ -215,7 +222,7 @@ public class WorldTests : GameTest
 	}
 
 	/// <summary>What the battle scene leaves for the world: the result, then WorldMap1 again.</summary>
-	void ReturnFromBattle(bool attackerWins, params Character[] survivors)
+	void ReturnFromBattle(bool attackerWins, bool attackerRetreats, params Character[] survivors)
 	{
 		Assert.True(Engine.RunUntil(() => !LoadingController.IsLoading, 10));
 		Engine.Errors.Clear();
@@ -223,7 +230,7 @@ public class WorldTests : GameTest
 		// The battle reports six slots a side.
 		var slots = survivors.Concat(new Character[6]).Take(6).ToList();
 		Data.SaveBattleResult(new BattleResult(attackerWins, slots, new Character[6].ToList(), new System.Collections.Generic.List<Character>(),
-			new System.Collections.Generic.List<Character>(), Communicator.FortressIndex, Communicator.FortressIndexAttacker, false, false,
+			new System.Collections.Generic.List<Character>(), Communicator.FortressIndex, Communicator.FortressIndexAttacker, false, attackerRetreats,
 			new System.Collections.Generic.Dictionary<int, int>(Player.Items)));
 		LoadingController.LoadLevel("WorldMap1");
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "WorldMap1" && World.IsLoaded, 10));
@@ -238,12 +245,27 @@ public class WorldTests : GameTest
 		Player.AddNewUnit(1);
 		Invade(from, target);
 		Assert.True(Engine.RunUntil(() => Engine.SceneName == "BattleSimulator", 20));
-		ReturnFromBattle(true, new Character(1, Player));
+		ReturnFromBattle(true, false, new Character(1, Player));
 		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.EnableInput && Data.LoadBattleResult() == null, 30), Output.ToString());
 		var fort = World.GetFortresses()[Communicator.FortressIndex];
 		Assert.Equal(1, fort.Owner);
 		Assert.Equal(1, fort.Units[0].ID);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ARetreatBringsTheSurvivorsBackBesideTheGarrison()
+	{
+		StartWorld();
+		BattleScene();
+		var (from, target) = Frontier(false);
+		var garrison = from.Units.Where(u => u != null).Select(u => u.ID).Append(1).OrderBy(id => id).ToList();
+		Player.AddNewUnit(1);
+		Invade(from, target);
+		Assert.True(Engine.RunUntil(() => Engine.SceneName == "BattleSimulator", 20));
+		ReturnFromBattle(false, true, new Character(1, Player));
+		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.EnableInput && Data.LoadBattleResult() == null, 30), Output.ToString());
+		Assert.Equal(garrison, World.GetFortresses()[Communicator.FortressIndexAttacker].Units.Where(u => u != null).Select(u => u.ID).OrderBy(id => id));
 	}
 
 	/// <summary>The tutorial map (one rival) with the world tutorial's steps already done.</summary>
@@ -274,7 +296,7 @@ public class WorldTests : GameTest
 	public void LosingTheCapitalEndsTheCampaignWithTheLosersReward()
 	{
 		StartTutorialMapUntilTheRivalAttacks();
-		ReturnFromBattle(true);
+		ReturnFromBattle(true, false);
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldGameOverController>().earnedGP.text != "", 30));
 		Assert.False(Data.HasCampaign());
 		Assert.True(World.GetRuler(0).IsDefeated);
@@ -294,7 +316,7 @@ public class WorldTests : GameTest
 		World.SaveWorld();
 		Communicator.FortressIndex = World.GetFortressIndex(last);
 		Communicator.FortressIndexAttacker = -1;
-		ReturnFromBattle(true, new Character(1, Player));
+		ReturnFromBattle(true, false, new Character(1, Player));
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldVictoryController>().earnedGP.text == "200", 30));
 		Assert.False(Data.HasCampaign());
 		Assert.Equal(1, Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE4));
