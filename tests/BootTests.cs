@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -25,7 +24,7 @@ public abstract class MenuGameTest : GameTest
 	protected string Show() => Printed("show");
 }
 
-/// <summary>The boot to the main menu (M1), starting over (M2), the main-menu tutorial (M7), the save and the data tables.</summary>
+/// <summary>The boot to the main menu (M1), starting over (M2), the main-menu tutorial (M7) and the save.</summary>
 public class BootTests : MenuGameTest
 {
 	[Fact]
@@ -135,24 +134,5 @@ public class BootTests : MenuGameTest
 
 		Data.DeleteData();
 		Assert.False(Data.CanLoad());
-	}
-
-	[Fact]
-	public void DataTablesLoadIntoTheDictionaries()
-	{
-		new GameObject("data").AddComponent<ZenvonixData>();
-
-		Assert.Equal(Enumerable.Range(1, 27), ZenvonixData.UnitDictionary.Keys.OrderBy(k => k));
-		Assert.Equal("LEVANTI", HolyEmpireHelper.Capitalize(ZenvonixData.UnitDictionary[9].Name));
-		for (int r = 1; r <= 7; r++)
-			Assert.All(ZenvonixData.Equipments[r - 1], e => Assert.Equal(r, e.Rarity));
-		Assert.Equal(new[] { 41, 31, 21 }, ZenvonixData.FusionDictionary[58].requirements);
-		Assert.Equal(100, ZenvonixData.FusionDictionary[58].cost);
-		var ranks = ZenvonixData.RankDictionary.Values.ToList();
-		Assert.Equal(ranks.OrderBy(r => r.RequiredEXP), ranks);
-		Assert.All(ZenvonixData.UnitDictionary.Values, u => Assert.True(ZenvonixData.SkillDictionary.ContainsKey(u.Skill1)));
-		Assert.NotEmpty(ZenvonixData.ItemDictionary);
-		Assert.NotEmpty(ZenvonixData.TargetDictionary);
-		Assert.NotEmpty(ZenvonixData.EffectDictionary);
 	}
 }

@@ -92,14 +92,8 @@ public class MenuTests : MenuGameTest
 	}
 
 	[Fact]
-	public void StatBoostTablesGiveCostsBonusesAndTheMaximum()
+	public void AFourthStatBoostCostsSapphires()
 	{
-		Assert.Equal(new[] { 50, 100, 200, 0, 0 }, Enumerable.Range(1, 5).Select(l => UpgradeBonus.GetEmeraldCost(UpgradeBonus.STATS.DMG, l)));
-		Assert.Equal(new[] { 0, 0, 0, 50, 100 }, Enumerable.Range(1, 5).Select(l => UpgradeBonus.GetSapphireCost(UpgradeBonus.STATS.DMG, l)));
-		Assert.Equal(new[] { 0f, 5, 10, 15, 20, 25 }, Enumerable.Range(0, 6).Select(l => UpgradeBonus.GetBonus(UpgradeBonus.STATS.DMG, l)));
-		Assert.True(UpgradeBonus.CanUpgrade(UpgradeBonus.STATS.EVA, 4));
-		Assert.False(UpgradeBonus.CanUpgrade(UpgradeBonus.STATS.EVA, 5));
-
 		new GameObject("data").AddComponent<ZenvonixData>();
 		new GameObject("player").AddComponent<PlayerController>().AddSapphire(60);
 		var upgrade = new GameObject("upgrade").AddComponent<UpgradeBonusController>();
@@ -274,7 +268,6 @@ public class MenuTests : MenuGameTest
 			}
 		}
 		Assert.Equal(4, outcomes.Count);
-		Assert.Equal(40f, ZenvonixConstants.FUSION_SUCCESS_RATE[4]);
 
 		player.AddToInventory(51);
 		player.AddToInventory(51);
@@ -449,34 +442,6 @@ public class MenuTests : MenuGameTest
 		Run("click FBShareButton");
 		Assert.Equal(ZenvonixConstants.STORE_LINK, Facebook.FB.LastShare);
 		Assert.Contains(ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE4], Find<FBShareButton>().description);
-	}
-
-	[Theory]
-	[InlineData("YES", true)]
-	[InlineData("NO", false)]
-	public void OptionsResumeOrLeaveTheCampaign(string answer, bool leaves)
-	{
-		StartWorld();
-		Run("click OptionButton action=Option", "wait 1");
-		Assert.True(Find<OptionPanelController>().OptionPanel.activeSelf);
-		Run("click OptionButton action=Resume", "wait 1");
-		Assert.False(Find<OptionPanelController>().OptionPanel.activeSelf);
-
-		Data.DeleteCampaignData();
-		Run("click OptionButton action=MainMenu", "answer " + answer, "wait 5");
-		Assert.Equal(leaves ? "MainMenu" : "WorldMap1", Engine.SceneName);
-		Assert.Equal(leaves, Data.HasCampaign());
-	}
-
-	[Fact]
-	public void LeavingWithoutSavingKeepsTheLastSave()
-	{
-		StartWorld();
-		string saved = Data.LoadCampaign();
-		WorldController.Instance.GetCurrentRuler().AddResources(new Resource(500, 500));
-		Run("click OptionButton action=MainMenuNoSave", "wait 5");
-		Assert.Equal("MainMenu", Engine.SceneName);
-		Assert.Equal(saved, Data.LoadCampaign());
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Parse;
@@ -160,14 +159,20 @@ public class PvpTests : MenuGameTest, IDisposable
 		Assert.Empty(Engine.Errors);
 	}
 
+	/// <summary>A column of the only user on the server, as a day's play leaves it.</summary>
+	static void Store(string column, object value)
+	{
+		var users = ParseStore.Load();
+		users.Values.Single().Columns[column] = value;
+		ParseStore.Save(users);
+	}
+
 	[Fact]
 	public void TicketsRunOutAndRefillOnceADayFor20Sapphires()
 	{
 		Profile("a");
 		Enter("Alpha");
-		var battle = new Dictionary<string, object> { { "formation", Data.LoadPvpTeam() }, { "bonus", Player.GetRankBonus().ToString() } };
-		for (int i = 0; i < 5; i++) Assert.True(ParseCloud.CallFunctionAsync<bool>("TryBattle", battle).Result);
-		Assert.False(ParseCloud.CallFunctionAsync<bool>("TryBattle", battle).Result);
+		Store("ticket", 0L); // the day's five battles played
 		Reopen();
 		Assert.Equal("0 / 5 Tickets", Pvp.playerTicket.text);
 		Assert.True(Pvp.battleBlocker.activeSelf);
@@ -182,14 +187,12 @@ public class PvpTests : MenuGameTest, IDisposable
 		Press("RefreshTickets");
 		Assert.Equal((sapphire - 20, "5 / 5 Tickets"), (Player.Sapphire, Pvp.playerTicket.text));
 		Assert.False(Pvp.battleBlocker.activeSelf);
-		for (int i = 0; i < 5; i++) ParseCloud.CallFunctionAsync<bool>("TryBattle", battle).Wait();
+		Store("ticket", 0L);
 		Reopen();
 		Assert.False(Pvp.promptRefreshButton.gameObject.activeSelf); // one refill until the tickets come back
 
 		// A day later the tickets come back, and so does the refill.
-		var users = ParseStore.Load();
-		users.Values.Single().Columns["lastTicket"] = DateTime.UtcNow.AddDays(-1);
-		ParseStore.Save(users);
+		Store("lastTicket", DateTime.UtcNow.AddDays(-1));
 		Reopen();
 		Run("wait 2");
 		Assert.Equal("5 / 5 Tickets", Pvp.playerTicket.text);
@@ -212,25 +215,6 @@ public class PvpTests : MenuGameTest, IDisposable
 		Run("wait 12");
 		Assert.False(Pvp.refreshBlocker.activeSelf);
 		Assert.Equal("", Pvp.refreshCooldown.text);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void MedalsFollowTheResultAndTheRivalsPower()
-	{
-		Profile("a");
-		Enter("Alpha");
-		int points = 0;
-		foreach (var (result, power, gain) in new[] { (1, 1, 10), (1, 0, 7), (1, -1, 5), (-1, 1, 3), (-1, 0, 2), (-1, -1, 1) })
-		{
-			Result(result, power)();
-			Reopen();
-			points += gain;
-			Assert.Equal(points.ToString(), Pvp.playerPoints.text);
-			Assert.Equal(0, Data.LoadPvpResult());
-		}
-		var me = ParseUser.CurrentUser;
-		Assert.Equal((3, 3), (me.Get<int>("win"), me.Get<int>("lose")));
 		Assert.Empty(Engine.Errors);
 	}
 

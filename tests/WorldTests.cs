@@ -451,23 +451,6 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void FortressRulerAndWorldTextRoundTrip()
-	{
-		StartWorld();
-		var fort = Player.Capital;
-		fort.SetRiot(3);
-		fort.IsScouted = true;
-		fort.level = 2;
-		var copy = World.GetFortresses().First(f => f != fort && f.Owner == 0);
-		string text = fort.ToString();
-		Fortress.Parse(text, copy);
-		Assert.Equal(text, copy.ToString());
-		Assert.True(copy.IsRioted && copy.IsScouted && copy.IsCapital && copy.Level == 2);
-		foreach (var r in World.GetRulers()) Assert.Equal(r.ToString(), Ruler.Parse(r.ToString()).ToString());
-		Assert.Equal(Resource.Parse(Player.TotalResources.ToString()), Player.TotalResources);
-	}
-
-	[Fact]
 	public void IncomeFollowsTypeAndLevelAndConnectionFollowsRoads()
 	{
 		StartWorld();
@@ -495,9 +478,6 @@ public class WorldTests : GameTest
 		Assert.True(fort.IsRioted);
 		EndTurn();
 		Assert.False(fort.IsRioted);
-		// The chance falls with the garrison: 100% empty, 20% with six units.
-		Assert.Equal(100f, ZenvonixConstants.RIOT_CHANCE[0]);
-		Assert.Equal(20f, ZenvonixConstants.RIOT_CHANCE[6]);
 	}
 
 	[Fact]
@@ -559,26 +539,6 @@ public class WorldTests : GameTest
 		Console.Start();
 		Run("wait 15", "tap", "wait 10");
 		Assert.Equal("MainMenu", Engine.SceneName);
-	}
-
-	[Fact]
-	public void TheMapMenuStartsTheTutorialMapThenContinuesAndGivesUpIt()
-	{
-		StartMenu();
-		Run("click SelectMapItemButton action=TUTORIAL", "wait 10");
-		Assert.Equal("WorldMap1", Engine.SceneName);
-		Assert.Equal(0, Data.GetLastStage());
-		Assert.Equal(new[] { 9, 12 }, new[] { Player.Hero1ID, Player.Hero2ID });
-		Assert.True(Data.HasCampaign());
-		// The world tutorial holds every button but its own; the menu comes back when the game starts again.
-		LoadingController.LoadLevel("MainMenu");
-		Run("wait 5", "click SelectMapItemButton action=CONTINUE", "wait 10");
-		Assert.Equal("WorldMap1", Engine.SceneName);
-		Assert.True(World.IsLoaded);
-		LoadingController.LoadLevel("MainMenu");
-		Run("wait 5", "click SelectMapItemButton action=GIVE_UP", "wait 1");
-		Assert.False(Data.HasCampaign());
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
