@@ -14,8 +14,6 @@ public class EnergyBoostButton : MonoBehaviour {
 	}
 	
 	private void OnClick() {
-		if (Data.LoadAP() >= ZenvonixConstants.EP_LIMIT) return;
-		
 		Data.SaveAP(Data.LoadAP() + ZenvonixConstants.UPGRADE_EP_VALUE);
 		AzureSoundManager2D.PlaySFX("SFX_Upgrade");
 		if (EPUpgraded != null) EPUpgraded();

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The hint bubble shown over a blocked battle button while it is held. Static calls do nothing
-/// while no instance exists.
+/// The hint bubble shown over a blocked battle button while it is held.
 /// </summary>
 public class InGameInfoController : MonoBehaviour {
 	public GameObject root;
@@ -16,14 +15,12 @@ public class InGameInfoController : MonoBehaviour {
 	}
 
 	public static void Show(UIButton anchor, string msg) {
-		if (instance == null) return;
 		instance.label.text = msg;
 		instance.root.transform.position = anchor.transform.position;
 		instance.root.SetActive(true);
 	}
 
 	public static void Hide() {
-		if (instance == null) return;
 		instance.root.SetActive(false);
 	}
 }

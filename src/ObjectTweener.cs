@@ -12,7 +12,6 @@ public class ObjectTweener : MonoBehaviour {
     private Vector3 startPosition;
     private Vector3 shakeOrigin;
     private bool isTweening;
-    private bool isShaking;
 
     public bool IsTweening {
         get { return isTweening; }
@@ -48,12 +47,9 @@ public class ObjectTweener : MonoBehaviour {
         Shake(horizontal ? Vector3.right : new Vector3(0f, 1f, 0f), count, dur, range);
     }
 
-    // A shake cut short puts the object back where it started shaking, so shakes never drift.
     private void Begin(IEnumerator routine) {
         StopAllCoroutines();
-        if (isShaking) transform.position = shakeOrigin;
         isTweening = false;
-        isShaking = false;
         StartCoroutine(routine);
     }
 
@@ -73,7 +69,6 @@ public class ObjectTweener : MonoBehaviour {
 
     private IEnumerator Shaking(Vector3 axis, int count, float dur, float range) {
         isTweening = true;
-        isShaking = true;
         shakeOrigin = transform.position;
         float t = 0f;
         while (t < dur) {
@@ -84,7 +79,6 @@ public class ObjectTweener : MonoBehaviour {
             yield return null;
         }
         transform.position = shakeOrigin;
-        isShaking = false;
         isTweening = false;
     }
 }

@@ -10,8 +10,6 @@ public static class AzureSoundManager2D
 
     // The last effects played, oldest first.
     public static readonly List<string> LastSFX = new List<string>();
-    public static string CurrentBGM { get; private set; }
-    public static bool IsMuted { get; private set; }
 
     // Moves from the old volume to the target over the fade time.
     public static float BGMVolume
@@ -29,14 +27,14 @@ public static class AzureSoundManager2D
         if (LastSFX.Count > 10) LastSFX.RemoveAt(0);
     }
 
-    public static void PlayBGM(string name) { CurrentBGM = name; }
+    public static void PlayBGM(string name) { }
 
-    public static void StopBGM() { CurrentBGM = null; }
+    public static void StopBGM() { }
 
     // No clips are loaded, so there is nothing to free.
     public static void ClearLibrary() { }
 
-    public static void MuteAll() { IsMuted = true; }
+    public static void MuteAll() { }
 
     public static void SetBGMVolume(float volume, bool fade) { SetBGMVolume(volume, fade ? DefaultFade : 0f); }
 

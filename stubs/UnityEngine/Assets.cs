@@ -152,8 +152,7 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public int cullingMask = -1;
+		public float farClipPlane = 1000, depth;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main =>
 			Engine.Find(typeof(Camera), false).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_SAVE_DIR") is string d && d != "" ? d : Path.Combine(Directory.GetCurrentDirectory(), "save");
-		public static string loadedLevelName => Engine.SceneName;
 		/// <summary>The last URL given to OpenURL (no browser here).</summary>
 		public static string lastOpenedURL { get; internal set; }
 		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL " + url); }
@@ -170,7 +169,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => mouse[button];
 		public static bool GetMouseButtonDown(int button) => mouse[button] && !mousePrev[button];
 		public static bool GetMouseButtonUp(int button) => !mouse[button] && mousePrev[button];
-		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !keysPrev.Contains(key);
 
 		/// <summary>Host: the left button (the touch) down or up at a screen position.</summary>
@@ -267,7 +265,6 @@ namespace UnityEngine
 		public string text { get; set; }
 		public bool active { get; set; } = true;
 		public bool done { get; private set; }
-		public bool wasCanceled { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true,
 			bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "") => open = new TouchScreenKeyboard { text = text ?? "" };
@@ -276,7 +273,7 @@ namespace UnityEngine
 		public static bool Answer(string text)
 		{
 			if (!visible) return false;
-			if (text == null) open.wasCanceled = true; else { open.text = text; open.done = true; }
+			if (text != null) { open.text = text; open.done = true; }
 			open.active = false;
 			return true;
 		}
