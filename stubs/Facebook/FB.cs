@@ -1,5 +1,6 @@
-// Stands in for the Facebook SDK's feed share: no network; the share is recorded and reported done.
+// Stands in for the Facebook SDK's feed share: no network; the share is recorded and logged, never reported done.
 using System;
+using UnityEngine;
 
 namespace Facebook
 {
@@ -11,7 +12,7 @@ namespace Facebook
         public static void Feed(string link, string linkName, string linkDescription, Action<bool> callback)
         {
             LastShare = link;
-            if (callback != null) callback(true);
+            Debug.Log("FB: feed " + link + ": " + linkDescription);
         }
     }
 }
