@@ -116,6 +116,7 @@ public class BootTests : MenuGameTest
 		Assert.Equal(0, PlayerController.Instance.GetEquipAmount(23));
 		Assert.Equal(3, ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL));
 		Assert.Contains("SelectHeroDetailController.equipmentName: HErO AmULET", Output.ToString());
+		Assert.DoesNotContain("panel SelectHeroDetailController", Show());
 		Assert.Empty(Engine.Errors);
 	}
 

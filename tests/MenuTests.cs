@@ -237,7 +237,7 @@ public class MenuTests : MenuGameTest
 
 		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
 			"click MainMenuButton action=" + menu, "wait 2", "click MainEquipmentItem id=1", "click ShopFusionFuseButton action=TRY_FUSE", "wait 1");
-		Assert.Equal("Success Rate: 90%", Find<ShopFusionController>().successRate.text);
+		Assert.Equal(("Success Rate: 90%", "FUSE"), (Find<ShopFusionController>().successRate.text, Find<ShopFusionController>().equipButtonLabel.text));
 		Run("click ShopFusionFuseButton action=CONFIRM_FUSE", "wait 8");
 
 		Assert.Equal((emeralds, sapphires), (Player.Emerald, Player.Sapphire));
@@ -338,6 +338,7 @@ public class MenuTests : MenuGameTest
 		Run("click SelectHeroDetailButton action=EQUIP", "wait 1");
 		Assert.Equal((23, 0, 1), (Data.LoadHeroEquipment(12), Player.GetEquipAmount(23), Player.GetEquipAmount(4)));
 		Assert.Equal("UNEQUIP", Find<SelectHeroDetailController>().equipButtonLabel.text);
+		Assert.Contains("item4.amount: 1", Output.ToString());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -448,6 +449,7 @@ public class MenuTests : MenuGameTest
 
 		Run("click FBShareButton");
 		Assert.Equal(ZenvonixConstants.STORE_LINK, Facebook.FB.LastShare);
+		Assert.Same(Find<FBShareButton>(), Find<WorldVictoryController>().fbButton.GetComponent<FBShareButton>());
 		Assert.Contains(ZenvonixConstants.MAP_NAMES[ZenvonixConstants.STAGES.STAGE4], Find<FBShareButton>().description);
 	}
 

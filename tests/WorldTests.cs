@@ -190,6 +190,7 @@ public class WorldTests : GameTest
 		Player.EP = 6;
 		var target = World.GetFortresses().First(f => f.Owner == 0 && f.Units.Count(u => u != null) == 2);
 		Run("click ScoutButton action=SCOUT_ON", "wait 1");
+		Assert.DoesNotContain("no such ScoutButton", Output.ToString());
 		TapFort(target);
 		Run("wait 5");
 		Assert.True(target.IsScouted);
@@ -335,6 +336,8 @@ public class WorldTests : GameTest
 			"click UnitStatusMenuButton action=CONFIRM_UNIT", "wait 1", "click UnitStatusMenuButton action=CONFIRM_OK", "wait 1");
 		Assert.Equal(2, Player.GetCurrentUnitLevel(1));
 		Assert.Equal(res - ZenvonixConstants.UNIT_UPGRADE_COST[1][1], Player.TotalResources);
+		Run("click UnitStatusMenuButton action=TAB_SKILL1", "click UnitStatusMenuButton action=CONFIRM_SKILL", "wait 1", "click UnitStatusMenuButton action=CONFIRM_OK", "wait 1");
+		Assert.Equal(2, Player.GetCurrentSkill1Level(1));
 		Run("click GuildButton action=HIDE_UNIT_STATUS", "wait 2", "click UnitMenuButton action=UNIT_EXPEL", "click UnitMenuButton action=UNIT_EXPEL_OK", "wait 1");
 		Assert.Equal(knights, Player.GetTotalUnitCount(1));
 		res = Player.TotalResources;
@@ -344,9 +347,13 @@ public class WorldTests : GameTest
 		Assert.Equal(potions + 1, Player.Items[1]);
 		Assert.Equal(res.gold - ZenvonixData.ItemDictionary[1].Price, Player.TotalResources.gold);
 		Assert.Contains(Player.ToString(), Data.LoadCampaign());
-		// The unit list opens again after the guild closed it.
+		// The unit list opens again after the guild closed it; a dead hero is revived for its cost.
+		Player.Hero2 = new HeroPair(12, 4, 0, 0);
 		Run("click GuildButton action=HIDE_ITEM", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY", "wait 1");
 		Assert.Equal(knights + 1, Player.GetTotalUnitCount(1));
+		res = Player.TotalResources;
+		Run("click UnitMenuButton action=UNIT_REVIVE", "wait 1");
+		Assert.Equal((3, res.gold - 75), (Player.Hero2.life, Player.TotalResources.gold));
 		Assert.Empty(Engine.Errors);
 	}
 

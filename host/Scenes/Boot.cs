@@ -41,6 +41,7 @@ public static partial class SceneTable
 			rank.infoRoot = rank.panel.gameObject;
 			rank.infoRoot.SetActive(false);
 			var select = Root<SelectHeroController>();
+			select.panel = Child<UIPanel>(select, "panel");
 			select.heroes = ZenvonixConstants.DATA_HERO.Keys.Select(id => {
 				var b = Child<SelectHeroButton>(select, "hero" + id);
 				b.unitID = id;
@@ -71,11 +72,17 @@ public static partial class SceneTable
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectHeroSkirmishController." + f] = 2;
 			var chests = Root<ShopChestController>();
 			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
-			var detail = Root<SelectHeroDetailController>();
+			// The hero detail window sits in the hero screen, which closes it with itself; its labels sit in its own panel, which it
+			// switches off while the equipment menu is open.
+			var detail = Child<SelectHeroDetailController>(select.panel, nameof(SelectHeroDetailController));
+			detail.panel = Child<UIPanel>(detail, nameof(SelectHeroDetailController));
+			foreach (var f in typeof(SelectHeroDetailController).GetFields().Where(f => f.FieldType == typeof(UILabel)))
+				f.SetValue(detail, Child<UILabel>(detail.panel, f.Name));
+			detail.equipDescs = Enumerable.Range(0, 6).Select(i => Child<UILabel>(detail.panel, "equipDescs" + i)).ToArray();
 			var equipMenu = Root<MainEquipmentMenuController>();
-			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"));
+			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"), out equipMenu.equipmentRoot);
 			var fusion = Root<ShopFusionController>();
-			fusion.tabs = Tabs(fusion.panel = Child<UIPanel>(fusion, "panel"));
+			fusion.tabs = Tabs(fusion.panel = Child<UIPanel>(fusion, "panel"), out fusion.equipmentRoot);
 			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
 			fusion.confirmPanel = Child<UIPanel>(fusion, "confirmPanel");
 			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CONFIRM_FUSE).gameObject.AddComponent<UIButton>();
@@ -109,7 +116,7 @@ public static partial class SceneTable
 			tutorial.backButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.HIDE_SELECT_HERO).collider };
 			tutorial.heroButton = new[] { select.heroes.First(h => h.unitID == 9).collider };
 			tutorial.statusButton = new[] { Button<SelectHeroDetailButton>(select, SelectHeroDetailButton.ACTION.SHOW).collider };
-			tutorial.equipButton = new[] { Button<SelectHeroDetailButton>(detail, SelectHeroDetailButton.ACTION.EQUIP_UNEQUIP).collider };
+			tutorial.equipButton = new[] { Button<SelectHeroDetailButton>(detail.panel, SelectHeroDetailButton.ACTION.EQUIP_UNEQUIP).collider };
 			tutorial.equipWeaponButton = new[] { Button<SelectHeroDetailButton>(equipMenu, SelectHeroDetailButton.ACTION.EQUIP).collider };
 			// Each pointer sits in its own holder, which the tutorial turns on and off.
 			tutorial.pointer1 = Pointer(tutorial, "pointer1");
@@ -188,12 +195,19 @@ public static partial class SceneTable
 		return button;
 	}
 
-	/// <summary>An equipment tab a rarity, each item a slot.</summary>
-	static MainEquipmentTab[] Tabs(Component parent) => ZenvonixData.Equipments.Select((items, r) => {
-		var tab = Child<MainEquipmentTab>(parent, "tab" + (r + 1));
-		tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
-		return tab;
-	}).ToArray();
+	/// <summary>An equipment tab a rarity, each item a slot, in the root the menu switches on when it opens (the items refresh
+	/// when enabled).</summary>
+	static MainEquipmentTab[] Tabs(Component parent, out GameObject root)
+	{
+		var equipmentRoot = root = new GameObject("equipmentRoot");
+		root.transform.parent = parent.transform;
+		root.SetActive(false);
+		return ZenvonixData.Equipments.Select((items, r) => {
+			var tab = Child<MainEquipmentTab>(equipmentRoot.transform, "tab" + (r + 1));
+			tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
+			return tab;
+		}).ToArray();
+	}
 
 	static UIWidget Pointer(Component parent, string name)
 	{

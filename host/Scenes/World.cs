@@ -10,7 +10,7 @@ public static partial class SceneTable
 		Engine.Scenes["WorldMap1"] = () => {
 			Roots(typeof(ResourceIncomeVisualizer), typeof(ClockController), typeof(UnitMarchController),
 				typeof(UnitFormationController), typeof(TurnTransitionController), typeof(GuildQuestController), typeof(LeprechaunController),
-				typeof(TutorialLeprechaun), typeof(CommandPanelController), typeof(TutorialTactics), typeof(OptionPanelController),
+				typeof(TutorialLeprechaun), typeof(TutorialTactics), typeof(OptionPanelController),
 				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController), typeof(BottomPanelController),
 				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
 				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown));
@@ -29,9 +29,18 @@ public static partial class SceneTable
 			actions.organizeButton = Child<AssignUnitButton>(actions, "organize").gameObject;
 			actions.upgradeButton = Child<UpgradeFortressButton>(actions, "upgrade").gameObject;
 			var organize = actions.organizeButton.AddComponent<UIButton>();
-			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save).
+			// The tactics panel with its four buttons.
+			var command = Root<CommandPanelController>();
+			command.panel = Child<UIPanel>(command, "panel");
+			command.questButton = Button<GuildButton>(command.panel, GuildButton.ACTION.SHOW_QUEST).gameObject;
+			command.scoutButton = Button<ScoutButton>(command.panel, ScoutButton.ACTION.SCOUT_ON).gameObject;
+			command.riotButton = Button<RiotButton>(command.panel, RiotButton.ACTION.RIOT_ON).gameObject;
+			command.assassinateButton = Button<AssassinateButton>(command.panel, AssassinateButton.ACTION.ASSASSINATE_ON).gameObject;
+			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save); the victory's share button.
 			var victory = Root<WorldVictoryController>();
 			victory.okButton = MenuButton(victory);
+			victory.fbShare = Child<FBShareButton>(victory.panel = Child<UIPanel>(victory, "panel"), "fb");
+			victory.fbButton = victory.fbShare.gameObject.AddComponent<UIButton>();
 			var gameOver = Root<WorldGameOverController>();
 			gameOver.okButton = MenuButton(gameOver);
 			var invasion = Root<InvasionPanelController>();
@@ -107,6 +116,7 @@ public static partial class SceneTable
 			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
 			units.UnitItems2 = new[] { Row<UnitItem>(units, "unit5"), Row<UnitItem>(units, "unit6"), Row<UnitItem>(units, "unit7"), Row<UnitItem>(units, "unit8") };
 			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
+			((UnitItemHero)units.UnitHeroes[1]).heroIndex = UnitItemHero.HERO_INDEX.HERO2;
 			units.UnitDuelist = Row<UnitItem>(units, "duelist");
 			var items = Root<GuildItemMenuController>();
 			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items, "item" + id); b.ItemID = id; return b; }).ToArray();
@@ -123,7 +133,7 @@ public static partial class SceneTable
 			("QuestEventVillager.rewardTweeners", 3), ("RandomEventMysteriousBox.tweeners", 1), ("RandomEventMysteriousBox.itemSprites", 3),
 			("RandomEventMysteriousPotion.tweeners", 1), ("WorldVictoryController.tweeners", 1), ("WorldStage1Popup.tweeners", 1),
 			("WorldStage2Popup.tweeners", 1), ("WorldStage2Popup.tweeners2", 1), ("WorldStage2Popup.texts", 2), ("WorldStage3Popup.tweeners", 1),
-			("WorldStage5Popup.tweeners", 1), ("WorldStage5Popup.texts", 2), ("WorldStage13Popup.tweeners", 1), ("WorldStage13Popup.labels", 3) })
+			("WorldStage5Popup.tweeners", 1), ("WorldStage5Popup.texts", 2), ("WorldStage13Popup.tweeners", 1), ("WorldStage13Popup.labels", 3), ("UnitStatusMenuController.skillLevels", 5) })
 			Engine.ArrayLengths[field] = n;
 		for (int n = 0; n <= 13; n++) { int stage = n; Engine.Prefabs["Stages/Stage" + n] = () => Stage(stage); }
 		if (!worldLaidOut) Engine.SceneLoaded += LayOutWorld;
@@ -132,14 +142,14 @@ public static partial class SceneTable
 
 	static bool worldLaidOut;
 
-	/// <summary>After HidePanels: the bottom panel slides in and the pop-ups are switched on, not faded, so they are opaque (the
-	/// pop-ups switched off); a screen's labels sit in its panel.</summary>
+	/// <summary>After HidePanels: the bottom panel slides in and the tactics panel is on screen; the pop-ups are switched on, not
+	/// faded, so they are opaque (the pop-ups switched off); a screen's labels sit in its panel.</summary>
 	static void LayOutWorld(string scene)
 	{
 		if (scene != "WorldMap1") return;
-		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = 1;
+		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = UnityEngine.Object.FindObjectOfType<CommandPanelController>().panel.alpha = 1;
 		foreach (var c in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<EnemyInfoController>(), UnityEngine.Object.FindObjectOfType<ClockController>(),
-			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(), UnityEngine.Object.FindObjectOfType<CommandPanelController>(),
+			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(),
 			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>(),
 			UnityEngine.Object.FindObjectOfType<WorldVictoryController>(), UnityEngine.Object.FindObjectOfType<WorldGameOverController>() })
 		{
@@ -191,11 +201,12 @@ public static partial class SceneTable
 		return quest;
 	}
 
-	/// <summary>A row of the guild's unit list with its hire button.</summary>
+	/// <summary>A row of the guild's unit list with its hire button (a hero's revives).</summary>
 	static T Row<T>(Component parent, string name) where T : UnitItem
 	{
 		var row = Child<T>(parent, name);
 		row.buyButtonHandler = Child<UnitMenuButton>(row, "buy");
+		if (row is UnitItemHero) row.buyButtonHandler.action = UnitMenuButton.ACTION.UNIT_REVIVE;
 		row.buyButtonHandler.unitItem = row;
 		row.buyButton = row.buyButtonHandler.gameObject.AddComponent<UIButton>();
 		return row;
