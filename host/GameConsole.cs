@@ -96,9 +96,9 @@ public class GameConsole
 	}
 
 	/// <summary>The scene's object of that type whose fields have those values (an object's value is its name; `name` is the
-	/// object's), one on screen first.</summary>
+	/// object's), shown or hidden: one a touch reaches first, then one on screen.</summary>
 	Component Find(Type type, List<string[]> fields) =>
-		UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().OrderBy(c => OnScreen(c) ? 0 : 1)
+		Resources.FindObjectsOfTypeAll(type).Cast<Component>().OrderBy(c => UICamera.CanClick(c.gameObject) ? 0 : 1).ThenBy(c => OnScreen(c) ? 0 : 1)
 			.FirstOrDefault(c => fields.All(f => f[0] == "name" ? c.name == f[1] : Equals(Value(FieldOf(type, f[0]).GetValue(c)), Parse(FieldOf(type, f[0]).FieldType, f[1]))));
 
 	static object Value(object v) => v is UnityEngine.Object o && o ? o.name : v;
@@ -116,20 +116,23 @@ public class GameConsole
 	{
 		var target = Find(FindType(words[1]), words.Skip(2).Select(w => w.Split('=', 2)).ToList());
 		if (target == null) { output.WriteLine("?? no " + words[1] + " to press"); return; }
+		if (!UICamera.CanClick(target.gameObject)) { output.WriteLine("-- " + words[1] + " does not take the press"); return; }
 		target.SendMessage("OnPress", true);
 		Frames(30);
 		target.SendMessage("OnPress", false);
 		Frames(1);
 	}
 
-	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields when the scene has none.</summary>
+	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields for its one click when the
+	/// scene has none.</summary>
 	void Click(string[] words)
 	{
 		Type type = FindType(words[1]);
 		if (type == null) { output.WriteLine("?? no type " + words[1]); return; }
 		var fields = words.Skip(2).Select(w => w.Split('=', 2)).ToList();
 		var button = Find(type, fields);
-		if (button == null)
+		bool made = button == null;
+		if (made)
 		{
 			output.WriteLine("-- the scene has no such " + words[1] + ": one is made for the click");
 			var go = new GameObject(words[1]);
@@ -139,9 +142,13 @@ public class GameConsole
 				FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
 			Engine.Fill(go);
 		}
-		if (!UICamera.CanClick(button.gameObject)) { output.WriteLine("-- " + words[1] + " does not take the click"); return; }
-		button.SendMessage("OnClick");
-		Frames(1);
+		if (!UICamera.CanClick(button.gameObject)) output.WriteLine("-- " + words[1] + " does not take the click");
+		else
+		{
+			button.SendMessage("OnClick");
+			Frames(1);
+		}
+		if (made) UnityEngine.Object.Destroy(button.gameObject);
 	}
 
 	static FieldInfo FieldOf(Type type, string name) =>

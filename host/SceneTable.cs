@@ -39,6 +39,14 @@ public static partial class SceneTable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A blocker or disabler laid over its parent (a button): while active, its collider takes the button's touches.</summary>
+	static GameObject Overlay(Component parent, string name)
+	{
+		var overlay = Child<UISprite>(parent, name).gameObject;
+		overlay.AddComponent<BoxCollider>();
+		return overlay;
+	}
+
 	/// <summary>The scenes' panels are laid out hidden: the game's scripts fade each one in when it shows it.</summary>
 	static void HidePanels(string scene)
 	{

@@ -72,6 +72,7 @@ public class DungeonTests : MenuGameTest
 		Assert.Equal(("Claimed", "WAVE 10"), (dungeon.rewardLabels[0].text, dungeon.bestRequirement.text));
 		// The next one waits for wave 10.
 		Assert.True(dungeon.claimBlocker.activeSelf);
+		Assert.Contains("does not take the click", Printed("click SelectUnitDungeonButton action=REWARD_CLAIM"));
 		Assert.Empty(Engine.Errors);
 	}
 

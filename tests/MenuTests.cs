@@ -234,8 +234,10 @@ public class MenuTests : MenuGameTest
 		BootFinished();
 		Player.AddToInventory(1);
 		Player.AddToInventory(1);
+		Player.Save();
+		LoadingController.LoadLevel("MainMenu"); // the items count what the player owns as the menu loads
 
-		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
+		Run("wait 10", "click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
 			"click MainMenuButton action=" + menu, "wait 2", "click MainEquipmentItem id=1", "click ShopFusionFuseButton action=TRY_FUSE", "wait 1");
 		Assert.Equal("Success Rate: 90%", Find<ShopFusionController>().successRate.text);
 		Run("click ShopFusionFuseButton action=CONFIRM_FUSE", "wait 8");
@@ -502,8 +504,9 @@ public class MenuTests : MenuGameTest
 			"click MainMenuButton action=SHOW_MAPS", "wait 2");
 		Assert.Contains("STAGE1.beginLabel: BEGIN", Output.ToString());
 		Assert.Contains("STAGE2.unlockDesc: Win Isle of The Heretic", Output.ToString());
-		Run("click SelectMapItemButton action=NEW_GAME map=STAGE1", "wait 2", "click SelectHeroItemButton unitID=12", "click SelectHeroItemButton unitID=9",
-			"wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
+		Run("click SelectMapItemButton action=NEW_GAME map=STAGE1", "wait 2", "click SelectHeroItemButton unitID=12");
+		Assert.Contains("does not take the click", Printed("click SelectMapItemButton action=BEGIN_SKIRMISH")); // two heroes are needed
+		Run("click SelectHeroItemButton unitID=9", "wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.Equal((1, 12, 9), (Data.GetLastStage(), WorldController.Instance.GetRuler(0).Hero1ID, WorldController.Instance.GetRuler(0).Hero2ID));
 		Run("wait 10", "click OptionButton action=MainMenu", "answer YES", "wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",

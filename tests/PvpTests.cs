@@ -251,6 +251,7 @@ public class PvpTests : MenuGameTest, IDisposable
 		Assert.Equal(1, Data.GetRewardPVPIndex());
 		Assert.Equal(("Claimed", "Uncommon Chest", "50"), (Pvp.rewardLabels[0].text, Pvp.rewardLabels[1].text, Pvp.medalRequirement.text));
 		Assert.True(Pvp.claimBlocker.activeSelf); // 50 medals needed
+		Assert.Contains("does not take the click", Printed("click UIButton name=Claim"));
 
 		for (int i = 0; i < 4; i++) { Result(1, 1)(); Reopen(); }
 		int owned = Owned;

@@ -42,7 +42,7 @@ public static partial class SceneTable
 			items.panel = Window(items, "panel");
 			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items.panel, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
 			Child<InGameInventoryCloseButton>(items.panel, "close");
-			Root<InGameOptionButtonHelper>().button = Child<BoxCollider>(actions, "option").gameObject;
+			Root<InGameOptionButtonHelper>().button = Button<OptionButton>(actions, OptionButton.ACTION.Option).gameObject;
 			var status = Root<StatusBarContoller>();
 			status.panel = Window(status, "panel", "charName", "damage", "rangeLabel");
 			var skillName = Root<SkillNameController>();

@@ -69,6 +69,11 @@ public static partial class SceneTable
 				}).ToArray();
 			maps.buttonConfirmCampaign = Button<SelectMapItemButton>(maps, SelectMapItemButton.ACTION.CONFIRM_NEW_GAME);
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectHeroSkirmishController." + f] = 2;
+			// The skirmish screen: a list item a hero (hidden while locked), and BEGIN under its disabler until two are picked.
+			var skirmish = UnityEngine.Object.FindObjectOfType<SelectHeroSkirmishController>();
+			skirmish.grid = Child<UIGrid>(skirmish.panel = Child<UIPanel>(skirmish, "panel"), "grid");
+			foreach (var id in ZenvonixConstants.DATA_HERO.Keys) Child<SelectHeroItemButton>(skirmish.grid, "hero" + id).unitID = id;
+			skirmish.disabler = Overlay(Button<SelectMapItemButton>(skirmish.panel, SelectMapItemButton.ACTION.BEGIN_SKIRMISH), "disabler");
 			var chests = Root<ShopChestController>();
 			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
 			var detail = Root<SelectHeroDetailController>();
@@ -91,6 +96,7 @@ public static partial class SceneTable
 			special.createButtonCollider = (BoxCollider)Button<ShopFusionSpecialConfirmButton>(special, ShopFusionSpecialConfirmButton.ACTION.SHOW_CONFIRM).collider;
 			special.confirmButtons = new[] { ShopFusionSpecialConfirmButton.ACTION.CONFIRM, ShopFusionSpecialConfirmButton.ACTION.HIDE_CONFIRM }
 				.Select(a => Button<ShopFusionSpecialConfirmButton>(special, a).gameObject.AddComponent<UIButton>()).ToArray();
+			special.blocker = Child<BoxCollider>(special, "blocker"); // laid over the recipes and buttons: on while the panel fades
 			// Achievements: an item each, with its claim button and its progress box.
 			var achievements = Root<AchievementController>();
 			achievements.scroll = Child<UIScrollView>(achievements, "scroll");
@@ -131,6 +137,10 @@ public static partial class SceneTable
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
 			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = dungeon.rewards.Length;
 			(Engine.ArrayLengths["DungeonInfoPopup.tweeners"], Engine.ArrayLengths["DungeonInfoPopup.texts"]) = (1, 2);
+			// BEGIN under its disabler until six units are picked; the milestones' claim under its blocker until the wave is reached.
+			dungeon.disabler = Overlay(Button<SelectUnitDungeonButton>(dungeon.panel = Child<UIPanel>(dungeon, "panel"), SelectUnitDungeonButton.ACTION.BEGIN), "disabler");
+			dungeon.claimButton = Button<SelectUnitDungeonButton>(dungeon.rewardPanel = Child<UIPanel>(dungeon, "rewardPanel"), SelectUnitDungeonButton.ACTION.REWARD_CLAIM).gameObject;
+			dungeon.claimBlocker = Overlay(dungeon.claimButton.transform, "claimBlocker");
 			// PVP: four formation slots, three ranking rows, the medal rewards (the scene's table), a button a unit the player
 			// can field, the buttons bound to PVPController on its panels, and its windows, hidden until shown.
 			var pvp = UnityEngine.Object.FindObjectOfType<PVPController>();
@@ -166,6 +176,9 @@ public static partial class SceneTable
 				(pvp.winPanel, "HideWindow", () => pvp.SendMessage("HideWindow")) })
 				Child<UIButton>(parent, name).onClick.Add(new EventDelegate(call));
 			pvp.claimButton = pvp.panel.transform.Find("Claim").gameObject;
+			// Blockers over the claim (medals short), the enemy refresh (cooling down) and the formation's save (DoBattle checks the tickets itself).
+			(pvp.claimBlocker, pvp.refreshBlocker, pvp.saveBlocker) = (Overlay(pvp.claimButton.transform, "claimBlocker"),
+				Overlay(pvp.panel.transform.Find("RefreshEnemy"), "refreshBlocker"), Overlay(pvp.panel.transform.Find("HideFormation"), "saveBlocker"));
 			pvp.promptRefreshButton = pvp.panel.transform.Find("ShowConfirmRefresh").GetComponent<Collider>();
 			foreach (var p in new[] { pvp.panel, pvp.inputPanel, pvp.winPanel, pvp.conPanel = Child<UIPanel>(pvp, "conPanel"), pvp.notEnoughPanel, pvp.confirmRefreshPanel })
 				p.gameObject.SetActive(false);

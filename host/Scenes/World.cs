@@ -11,7 +11,7 @@ public static partial class SceneTable
 			Roots(typeof(ResourceIncomeVisualizer), typeof(ClockController), typeof(UnitMarchController),
 				typeof(UnitFormationController), typeof(TurnTransitionController), typeof(GuildQuestController), typeof(LeprechaunController),
 				typeof(TutorialLeprechaun), typeof(CommandPanelController), typeof(TutorialTactics), typeof(OptionPanelController),
-				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController), typeof(BottomPanelController),
+				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController),
 				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
 				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown));
 			Root<TopBarController>().gameObject.AddComponent<AzureTweener>();
@@ -19,15 +19,21 @@ public static partial class SceneTable
 			Root<ScoutAnimationController>().iconPrefab = Icon();
 			Root<RiotAnimationController>().iconPrefab = Icon();
 			Root<AssassinateAnimationController>().iconPrefab = Icon();
+			// The fortress panel at the bottom: its close button, under the blocker while the panel slides.
+			var bottom = Root<BottomPanelController>();
+			Child<BottomPanelButton>(bottom.panel = Child<UIPanel>(bottom, "panel"), "close");
+			bottom.blocker = Overlay(bottom.panel, "blocker");
 			var enemy = Root<EnemyInfoController>();
 			var assign = Child<AssignUnitButton>(enemy, "attackButton");
 			assign.action = AssignUnitButton.ACTION.ASSIGN_ATTACKER;
 			assign.gameObject.AddComponent<FortressInfoButton>().action = FortressInfoButton.ACTION.ATTACK;
 			enemy.attackButton = assign.gameObject;
+			// The fortress actions sit in their panel, hidden until a fortress is selected.
 			var actions = Root<WorldActionButtonController>();
-			actions.attackButton = Child<InvadeButton>(actions, "invade").gameObject;
-			actions.organizeButton = Child<AssignUnitButton>(actions, "organize").gameObject;
-			actions.upgradeButton = Child<UpgradeFortressButton>(actions, "upgrade").gameObject;
+			actions.panel = Child<UIPanel>(actions, "panel");
+			actions.attackButton = Child<InvadeButton>(actions.panel, "invade").gameObject;
+			actions.organizeButton = Child<AssignUnitButton>(actions.panel, "organize").gameObject;
+			actions.upgradeButton = Child<UpgradeFortressButton>(actions.panel, "upgrade").gameObject;
 			var organize = actions.organizeButton.AddComponent<UIButton>();
 			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save).
 			var victory = Root<WorldVictoryController>();
@@ -39,7 +45,8 @@ public static partial class SceneTable
 			cancel.action = InvadeButton.ACTION.INVADE_OFF;
 			invasion.cancelButton = cancel.gameObject.AddComponent<UIPanel>();
 			var upgrade = Root<UpgradeFortressController>();
-			var doUpgrade = Child<UpgradeFortressButton>(upgrade, "upgrade");
+			var doUpgrade = Child<UpgradeFortressButton>(upgrade.panel = Child<UIPanel>(upgrade, "panel"), "upgrade");
+			upgrade.panel.gameObject.SetActive(false);
 			doUpgrade.action = UpgradeFortressButton.ACTION.UPGRADE;
 			upgrade.upgradeButton = doUpgrade.gameObject.AddComponent<UIButton>();
 			var arrange = Root<ArrangeUnitController>();

@@ -7,12 +7,33 @@ public class UICamera : MonoBehaviour
 
     // For the host: whether a touch on go reaches it. Every UICamera must take touches; an inactive
     // object or one whose collider is off gets none; an object without a collider counts as clickable.
+    // An overlay (an active collider with no click or press handler: a blocker, a disabler) drawn over
+    // go takes the touch instead; an overlay lies over its parent and what is laid before it in its parent.
     public static bool CanClick(GameObject go)
     {
         if (go == null || !go.activeInHierarchy) return false;
         foreach (UICamera cam in FindObjectsOfType<UICamera>())
             if (!cam.useTouch || !cam.enabled) return false;
         Collider c = go.GetComponent<Collider>();
-        return c == null || c.enabled;
+        if (c != null && !c.enabled) return false;
+        for (Transform t = go.transform, below = null; t != null; below = t, t = t.parent)
+        {
+            bool over = below == null;
+            foreach (Transform child in t)
+            {
+                if (child == below) over = true;
+                else if (over && IsOverlay(child.gameObject)) return false;
+            }
+        }
+        return true;
+    }
+
+    static bool IsOverlay(GameObject go)
+    {
+        Collider c = go.GetComponent<Collider>();
+        if (c == null || !c.enabled || !go.activeInHierarchy) return false;
+        foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>())
+            if (Engine.IsButton(m.GetType())) return false;
+        return true;
     }
 }

@@ -30,6 +30,8 @@ namespace UnityEngine
 		internal static void Reset() => loaded.Clear();
 
 		public static Object Load(string path) => Load(path, typeof(Object));
+		// The scene's objects of that type, shown or hidden (the stand-in's prefabs are not among them).
+		public static Object[] FindObjectsOfTypeAll(Type type) => Engine.Find(type, true).ToArray();
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type type)
 		{
