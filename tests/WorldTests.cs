@@ -131,10 +131,12 @@ public class WorldTests : GameTest
 		Assert.Contains("Invasion Success", Output.ToString());
 		Assert.Empty(Engine.Errors);
 		// Taking the last rival's empty capital ends the campaign: its save is not written again.
-		World.GetRuler(2).RemoveFortress(World.GetRuler(2).Capital);
-		World.GetRuler(1).Capital.ClearUnits(true);
+		var rivals = World.GetRulers().Skip(1).ToList();
+		var (rival, other) = (rivals.First(r => r.Capital.neighbors.Any(n => n.Owner == 1)), rivals.Last(r => !r.Capital.neighbors.Any(n => n.Owner == 1)));
+		other.RemoveFortress(other.Capital);
+		rival.Capital.ClearUnits(true);
 		(Player.EP, _) = (Player.MaxEP, Player.AddNewUnit(1));
-		Invade(Player.Capital, World.GetRuler(1).Capital);
+		Invade(rival.Capital.neighbors.First(n => n.Owner == 1), rival.Capital);
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldVictoryController>().earnedGP.text == "200", 30), Output.ToString());
 		Assert.False(Data.HasCampaign());
 	}
