@@ -131,6 +131,8 @@ public class GameConsole
 		if (type == null) { output.WriteLine("?? no type " + words[1]); return; }
 		var fields = words.Skip(2).Select(w => w.Split('=', 2)).ToList();
 		var button = Find(type, fields);
+		string home = SceneTable.HomeScenes.FirstOrDefault(h => h.Key.IsAssignableFrom(type)).Value;
+		if (button == null && home != null && home != Engine.SceneName) { output.WriteLine("-- no " + words[1] + " here: it is a button of " + home); return; }
 		bool made = button == null;
 		if (made)
 		{

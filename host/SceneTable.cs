@@ -1,11 +1,15 @@
 // The engine's part of the scenes and prefabs, which are not written: the root components each scene holds and the
 // objects each prefab holds (host/Scenes/). The engine stand-in fills their serialized fields with blanks.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class SceneTable
 {
 	static bool registered;
+
+	/// <summary>Buttons that only one scene holds (a base type and the scene): the console makes none of them in another.</summary>
+	public static readonly Dictionary<Type, string> HomeScenes = new Dictionary<Type, string>();
 
 	public static void Register()
 	{
