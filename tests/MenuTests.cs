@@ -231,10 +231,7 @@ public class MenuTests : MenuGameTest
 		BootFinished();
 		Player.AddToInventory(1);
 		Player.AddToInventory(1);
-		Player.Save();
-		LoadingController.LoadLevel("MainMenu"); // the items count what the player owns as the menu loads
-
-		Run("wait 10", "click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
+		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
 			"click MainMenuButton action=" + menu, "wait 2", "click MainEquipmentItem id=1", "click ShopFusionFuseButton action=TRY_FUSE", "wait 1");
 		Assert.Equal(("Success Rate: 90%", "FUSE"), (Find<ShopFusionController>().successRate.text, Find<ShopFusionController>().equipButtonLabel.text));
 		Run("click ShopFusionFuseButton action=CONFIRM_FUSE", "wait 8");
