@@ -23,8 +23,9 @@ public static partial class SceneTable
 			var bottom = Root<BottomPanelController>();
 			Child<BottomPanelButton>(bottom.panel = Child<UIPanel>(bottom, "panel"), "close");
 			bottom.blocker = Overlay(bottom.panel, "blocker");
+			// The target's info panel, hidden until a target is tapped, holds its attack button.
 			var enemy = Root<EnemyInfoController>();
-			var assign = Child<AssignUnitButton>(enemy, "attackButton");
+			var assign = Child<AssignUnitButton>(enemy.panel = Child<UIPanel>(enemy, "panel"), "attackButton");
 			assign.action = AssignUnitButton.ACTION.ASSIGN_ATTACKER;
 			assign.gameObject.AddComponent<FortressInfoButton>().action = FortressInfoButton.ACTION.ATTACK;
 			enemy.attackButton = assign.gameObject;
