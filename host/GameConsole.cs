@@ -123,34 +123,19 @@ public class GameConsole
 		Frames(1);
 	}
 
-	/// <summary>NGUI's click on the button of that type in the scene, made there with those fields for its one click when the
-	/// scene has none.</summary>
+	/// <summary>NGUI's click on the button of that type in the scene; none is made where the scene holds none.</summary>
 	void Click(string[] words)
 	{
 		Type type = FindType(words[1]);
 		if (type == null) { output.WriteLine("?? no type " + words[1]); return; }
-		var fields = words.Skip(2).Select(w => w.Split('=', 2)).ToList();
-		var button = Find(type, fields);
-		string home = SceneTable.HomeScenes.FirstOrDefault(h => h.Key.IsAssignableFrom(type)).Value;
-		if (button == null && home != null && home != Engine.SceneName) { output.WriteLine("-- no " + words[1] + " here: it is a button of " + home); return; }
-		bool made = button == null;
-		if (made)
-		{
-			output.WriteLine("-- the scene has no such " + words[1] + ": one is made for the click");
-			var go = new GameObject(words[1]);
-			if (Engine.IsButton(type)) go.AddComponent<BoxCollider>();
-			button = go.AddComponent(type);
-			foreach (var f in fields.Where(f => f[0] != "name" && !typeof(UnityEngine.Object).IsAssignableFrom(FieldOf(type, f[0]).FieldType)))
-				FieldOf(type, f[0]).SetValue(button, Parse(FieldOf(type, f[0]).FieldType, f[1]));
-			Engine.Fill(go);
-		}
-		if (!UICamera.CanClick(button.gameObject)) output.WriteLine("-- " + words[1] + " does not take the click");
+		var button = Find(type, words.Skip(2).Select(w => w.Split('=', 2)).ToList());
+		if (button == null) output.WriteLine("-- no " + string.Join(" ", words.Skip(1)) + " here");
+		else if (!UICamera.CanClick(button.gameObject)) output.WriteLine("-- " + words[1] + " does not take the click");
 		else
 		{
 			button.SendMessage("OnClick");
 			Frames(1);
 		}
-		if (made) UnityEngine.Object.Destroy(button.gameObject);
 	}
 
 	static FieldInfo FieldOf(Type type, string name) =>

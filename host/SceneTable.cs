@@ -8,9 +8,6 @@ public static partial class SceneTable
 {
 	static bool registered;
 
-	/// <summary>Buttons that only one scene holds (a base type and the scene): the console makes none of them in another.</summary>
-	public static readonly Dictionary<Type, string> HomeScenes = new Dictionary<Type, string>();
-
 	public static void Register()
 	{
 		if (!registered) Engine.SceneLoaded += HidePanels;
@@ -29,6 +26,7 @@ public static partial class SceneTable
 	static Component Root(Type type)
 	{
 		var go = new GameObject(type.Name);
+		if (Engine.IsButton(type)) go.AddComponent<BoxCollider>();
 		return go.AddComponent(type);
 	}
 
@@ -49,6 +47,15 @@ public static partial class SceneTable
 		var overlay = Child<UISprite>(parent, name).gameObject;
 		overlay.AddComponent<BoxCollider>();
 		return overlay;
+	}
+
+	/// <summary>A backdrop: a screen-wide collider on the GUI layer; while active it takes the touches on everything laid before it.</summary>
+	static GameObject Backdrop(Component parent, string name)
+	{
+		var backdrop = new GameObject(name) { layer = LayerMask.NameToLayer("GUI") };
+		backdrop.transform.parent = parent.transform;
+		backdrop.AddComponent<BoxCollider>().size = new Vector3(100000, 100000, 1);
+		return backdrop;
 	}
 
 	/// <summary>The scenes' panels are laid out hidden: the game's scripts fade each one in when it shows it.</summary>

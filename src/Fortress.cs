@@ -271,6 +271,9 @@ public class Fortress : MonoBehaviour {
 	#region VISUALS
 	public void Highlight(bool on) {
 		highlight.SetActive(on);
+		// A highlighted fort stands in front of the map overlay, which takes the taps on the others.
+		Vector3 p = transform.localPosition;
+		transform.localPosition = new Vector3(p.x, p.y, on ? -10f : 0f);
 	}
 	
 	public void UpdateSprite() {

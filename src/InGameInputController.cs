@@ -272,7 +272,8 @@ public class InGameInputController : MonoBehaviour {
         switch (state) {
             case STATE.TARGETING:
             case STATE.TARGETING_SKILL:
-                if (IsTargetValid(chara)) {
+                // A unit in the reserve only shows its status: it neither attacks nor casts.
+                if (selectedCharacter.Range != ZenvonixConstants.RANGE_RESERVE && IsTargetValid(chara)) {
                     selectedTarget = chara;
                     if (state == STATE.TARGETING)
                         PlayerAttack(selectedCharacter.Attack(chara));
@@ -492,7 +493,8 @@ public class InGameInputController : MonoBehaviour {
     /// Plays the player's attack, then the turn goes on unless the battle is over.
     /// </summary>
     public Coroutine PlayerAttack(AttackResult result) {
-        return StartCoroutine(PlayerAction(PlayAttackResult(result)));
+        // No result (AP short) plays nothing.
+        return result == null ? null : StartCoroutine(PlayerAction(PlayAttackResult(result)));
     }
 
     public Coroutine PlayerAttack(SkillResult result) {

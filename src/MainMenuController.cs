@@ -430,6 +430,8 @@ public class MainMenuController : MonoBehaviour
                 }
             case MainMenuButton.ACTION.HIDE_SHOP_CHEST:
                 {
+                    HideBackground();
+                    lastShownGUI = null;
                     yield return shopChestController.Hide();
                     break;
                 }

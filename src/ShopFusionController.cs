@@ -97,8 +97,10 @@ public class ShopFusionController : MainMenuGUIController {
 				atlases[i].spriteMaterial.shader = defaultShader;
 			}
 			equipmentRoot.SetActive(true);
+			// The fade switches the panel on first, so the items have refreshed their counts when the first one is picked.
+			Coroutine fade = StartCoroutine(Interpolate());
 			AutoSelectTab();
-			return StartCoroutine(Interpolate());
+			return fade;
 		}
 		return null;
 	}

@@ -169,7 +169,7 @@ public class WorldTests : GameTest
 		Run("wait 1", "click AssignUnitButton action=SHOW_DEFENDER", "wait 1");
 		int before = capital.Units.Count(u => u != null);
 		// The selector starts at the first unlocked unit; page to the mage.
-		while (Object.FindObjectOfType<SelectUnitController>().unitName.text.ToUpper() != "MAGE") Run("click SelectUnitNavigateButton direction=DOWN");
+		for (int i = 0; i < 20 && Object.FindObjectOfType<SelectUnitController>().unitName.text.ToUpper() != "MAGE"; i++) Run("click SelectUnitNavigateButton direction=DOWN");
 		Run("click SelectUnitButton", "click AssignUnitButton action=CLOSE", "wait 1");
 		Assert.Equal(before + 1, capital.Units.Count(u => u != null));
 		Assert.Contains(capital.Units, u => u != null && u.ID == 3);

@@ -7,8 +7,6 @@ public static partial class SceneTable
 {
 	static void RegisterBattle()
 	{
-		foreach (var type in new[] { typeof(ButtonInGame), typeof(BattleResultButton), typeof(ConfirmRetreatButton), typeof(OrganizeButton), typeof(InGameItemElement) })
-			HomeScenes[type] = "BattleSimulator";
 		Engine.Scenes["BattleSimulator"] = () => {
 			RegisterEffects();
 			var cam = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();

@@ -23,7 +23,19 @@ public static partial class SceneTable
 		Engine.ArrayLengths["ShopFusionSpecialController.items"] = Engine.ArrayLengths["ShopFusionSpecialController.materials"] = 3;
 		Engine.ArrayLengths["AchievementController.groups"] = 1;
 		Engine.Scenes["MainMenu"] = () => {
-			Roots(typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController), typeof(MainMenuController),
+			// The main screen's buttons, laid first: the backdrops and screens laid after them lie over them.
+			var home = new GameObject("mainScreen").transform;
+			foreach (var a in new[] { MainMenuButton.ACTION.RANK_INFO, MainMenuButton.ACTION.SHOW_SHOP_JEWEL, MainMenuButton.ACTION.SHOW_SHOP,
+				MainMenuButton.ACTION.SHOW_SELECT_HERO, MainMenuButton.ACTION.SHOW_BATTLE_TOP, MainMenuButton.ACTION.SHOW_ACHIEVEMENT,
+				MainMenuButton.ACTION.SHOW_CREDITS, MainMenuButton.ACTION.PVP_SHOW, MainMenuButton.ACTION.FB_LIKE_REDIRECT,
+				MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL })
+				Button<MainMenuButton>(home, a);
+			// The menu's background, hidden until a screen shows it: its dark and plain layers lie over the main screen.
+			var menu = Root<MainMenuController>();
+			menu.backgroundPanel = Child<UIPanel>(menu, "backgroundPanel");
+			(menu.darkTransparentBackground, menu.plainBackground) = (Backdrop(menu.backgroundPanel, "darkTransparentBackground"), Backdrop(menu.backgroundPanel, "plainBackground"));
+			menu.backgroundPanel.gameObject.SetActive(false);
+			Roots(typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController),
 				typeof(ShopJewelController), typeof(ShopController),
 				typeof(OpenBoxController), typeof(ShopFusionHelpController), typeof(FusionAnimationController),
 				typeof(SelectMapController), typeof(SelectHeroSkirmishController), typeof(BattleTopController),
@@ -118,7 +130,7 @@ public static partial class SceneTable
 			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back.
 			var tutorial = Root<TutorialModuleEquipHero>();
 			tutorial.moduleID = 2;
-			tutorial.heroesButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.SHOW_SELECT_HERO).collider };
+			tutorial.heroesButton = new[] { home.Find("SHOW_SELECT_HERO").GetComponent<Collider>() };
 			tutorial.backButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.HIDE_SELECT_HERO).collider };
 			tutorial.heroButton = new[] { select.heroes.First(h => h.unitID == 9).collider };
 			tutorial.statusButton = new[] { Button<SelectHeroDetailButton>(select, SelectHeroDetailButton.ACTION.SHOW).collider };
@@ -130,10 +142,19 @@ public static partial class SceneTable
 			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
 			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
 			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
-			// The dungeon: the battle menu's own dungeon button and lock, a pick-list item a player unit, six slots, the milestones.
+			// The battle menu: the maps, the dungeon's button (unlock, then assemble) and lock, and its unlock prompt; back.
 			var top = UnityEngine.Object.FindObjectOfType<BattleTopController>();
-			top.dungeonButton = Button<MainMenuButton>(top, MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON);
-			top.dungeonLock = Child<UISprite>(top, "dungeonLock").gameObject;
+			top.panel = Child<UIPanel>(top, "panel");
+			Button<MainMenuButton>(top.panel, MainMenuButton.ACTION.SHOW_MAPS);
+			top.dungeonButton = Button<MainMenuButton>(top.panel, MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON);
+			top.dungeonLock = Child<UISprite>(top.panel, "dungeonLock").gameObject;
+			Button<MainMenuButton>(top.panel, MainMenuButton.ACTION.HIDE_BATTLE_TOP);
+			top.unlockConfirm = Child<UIPanel>(top.panel, "unlockConfirm");
+			Button<MainMenuButton>(top.unlockConfirm, MainMenuButton.ACTION.UNLOCK_DUNGEON);
+			Button<MainMenuButton>(top.unlockConfirm, MainMenuButton.ACTION.HIDE_UNLOCK_DUNGEON);
+			top.unlockConfirm.gameObject.SetActive(false);
+			top.panel.gameObject.SetActive(false);
+			// The dungeon: a pick-list item a player unit, six slots, the milestones.
 			var dungeon = UnityEngine.Object.FindObjectOfType<SelectUnitDungeonController>();
 			dungeon.grid = Child<UIGrid>(dungeon, "grid");
 			foreach (var id in ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)))

@@ -15,7 +15,11 @@ public static partial class SceneTable
 				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
 				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown));
 			Root<TopBarController>().gameObject.AddComponent<AzureTweener>();
-			Root<MapOverlayController>().gameObject.AddComponent<Renderer>();
+			// The map overlay lies over the forts (a highlighted fort stands in front of it), and takes the taps on those it covers.
+			var overlay = Root<MapOverlayController>().gameObject;
+			overlay.AddComponent<Renderer>();
+			(overlay.layer, overlay.transform.position) = (LayerMask.NameToLayer("Overlay"), new Vector3(0, 0, -5));
+			overlay.AddComponent<BoxCollider>().size = new Vector3(100000, 100000, 1);
 			Root<ScoutAnimationController>().iconPrefab = Icon();
 			Root<RiotAnimationController>().iconPrefab = Icon();
 			Root<AssassinateAnimationController>().iconPrefab = Icon();
@@ -118,6 +122,7 @@ public static partial class SceneTable
 			var map = Root<WorldController>();
 			map.mainCamera = Child<Camera>(map, "mainCamera");
 			map.mainCamera.gameObject.tag = "MainCamera";
+			map.mainCamera.nearClipPlane = -100; // the camera moves to the forts' depth: its rays start behind the map
 			// The unit list is its own panel: the guild switches it off when it closes and on again through the panel.
 			var units = Root<UnitMenuController>();
 			units.panel = units.gameObject.AddComponent<UIPanel>();

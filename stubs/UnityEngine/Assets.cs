@@ -152,7 +152,7 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float farClipPlane = 1000, depth;
+		public float nearClipPlane, farClipPlane = 1000, depth;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main =>
 			Engine.Find(typeof(Camera), false).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.CompareTag("MainCamera") ? 0 : 1).FirstOrDefault();
@@ -167,7 +167,7 @@ namespace UnityEngine
 			var c = transform.position;
 			return new Vector3(((w.x - c.x) / (orthographicSize * aspect) + 1) / 2 * Screen.width, ((w.y - c.y) / orthographicSize + 1) / 2 * Screen.height, w.z - c.z);
 		}
-		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward);
+		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), Vector3.forward);
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
