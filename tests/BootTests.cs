@@ -22,6 +22,15 @@ public abstract class MenuGameTest : GameTest
 	}
 
 	protected string Show() => Printed("show");
+
+	/// <summary>A fresh profile back from the finished tutorial map: the main menu with its notices done.</summary>
+	protected void BootFinished()
+	{
+		Boot();
+		Data.FinishTutorial();
+		LoadingController.LoadLevel("MainMenu");
+		Run("wait 10", "click MainMenuEventButton", "wait 2");
+	}
 }
 
 /// <summary>The boot to the main menu (M1), starting over (M2), the main-menu tutorial (M7) and the save.</summary>
@@ -84,7 +93,7 @@ public class BootTests : MenuGameTest
 	[Fact]
 	public void ResetButtonWipesTheSaveAndRestartsTheSplash()
 	{
-		Boot();
+		BootFinished();
 		PlayerController.Instance.AddEmerald(50);
 
 		Run("click ResetButton", "wait 1");
@@ -114,7 +123,7 @@ public class BootTests : MenuGameTest
 		Assert.Equal(23, Data.LoadHeroEquipment(9));
 		Assert.Equal(0, PlayerController.Instance.GetEquipAmount(23));
 		Assert.Equal(3, ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL));
-		Assert.Contains("SelectHeroDetailController.equipmentName: HErO AmULET", Output.ToString());
+		Assert.Contains("equipmentRoot.equipmentName: HErO AmULET", Output.ToString());
 		Assert.DoesNotContain("panel SelectHeroDetailController", Show());
 		Assert.Empty(Engine.Errors);
 	}

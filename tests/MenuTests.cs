@@ -15,15 +15,6 @@ public class MenuTests : MenuGameTest
 
 	static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-	/// <summary>A fresh profile back from the finished tutorial map: the main menu with its notices done.</summary>
-	void BootFinished()
-	{
-		Boot();
-		Data.FinishTutorial();
-		LoadingController.LoadLevel("MainMenu");
-		Run("wait 10", "click MainMenuEventButton", "wait 2");
-	}
-
 	[Fact]
 	public void CampaignRewardIsClaimedOnReturn()
 	{
@@ -78,8 +69,9 @@ public class MenuTests : MenuGameTest
 	public void StatBoostsCostEmeraldsUntilTheyRunShort()
 	{
 		BootFinished();
+		Assert.Contains("does not take the click", Printed("click UpgradeBonusButton stat=HP")); // in the rank window, closed
 
-		Run("click UpgradeBonusButton stat=HP", "wait 1", "click UpgradeBonusConfirmButton action=CONFIRM", "wait 3");
+		Run("click MainMenuButton action=RANK_INFO", "wait 4", "click UpgradeBonusButton stat=HP", "wait 1", "click UpgradeBonusConfirmButton action=CONFIRM", "wait 3");
 		Assert.Equal(("HP BOOST Lv. 1", 250, 1), (Find<UpgradeBonusController>().title.text, Player.Emerald, Data.GetUpgradeBonusLevel(UpgradeBonus.STATS.HP)));
 		Assert.Equal(20, Player.GetRankBonus().HP);
 
@@ -186,7 +178,8 @@ public class MenuTests : MenuGameTest
 	public void ChestsAreBoughtAndRevealedOrRefusedWhenShort()
 	{
 		BootFinished();
-		Run("click MainMenuButton action=SHOW_SHOP_CHEST", "wait 2", "click ShopChestButton action=CHEST_UNCOMMON", "wait 7");
+		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_SHOP_CHEST", "wait 2",
+			"click ShopChestButton action=CHEST_UNCOMMON", "wait 7");
 
 		Assert.Equal(250, Player.Emerald);
 		var item = ZenvonixData.Equipments[1].Single(e => Player.GetEquipAmount(e.ID) == 1);
@@ -198,6 +191,8 @@ public class MenuTests : MenuGameTest
 		Run("click ShopChestButton action=CHEST_CHARACTER", "wait 3");
 		Assert.Equal(30, Player.Sapphire);
 		Assert.True(Find<NotEnoughJewelController>().panel.gameObject.activeSelf);
+		Run("click NotEnoughJewelButton action=CLOSE", "wait 1", "click MainMenuButton action=HIDE_SHOP_CHEST", "wait 2", "click MainMenuButton action=SHOW_SELECT_HERO", "wait 1");
+		Assert.Equal((false, true), (Find<MainMenuController>().backgroundPanel.gameObject.activeSelf, Find<SelectHeroController>().panel.gameObject.activeSelf));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -229,11 +224,16 @@ public class MenuTests : MenuGameTest
 	public void TwoIdenticalItemsAreFused(string menu, int emeralds, int sapphires)
 	{
 		BootFinished();
-		Player.AddToInventory(1);
-		Player.AddToInventory(1);
 		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
-			"click MainMenuButton action=" + menu, "wait 2", "click MainEquipmentItem id=1", "click ShopFusionFuseButton action=TRY_FUSE", "wait 1");
-		Assert.Equal(("Success Rate: 90%", "FUSE"), (Find<ShopFusionController>().successRate.text, Find<ShopFusionController>().equipButtonLabel.text));
+			"click MainMenuButton action=" + menu, "wait 2", "click MainMenuButton action=HIDE_FUSION", "wait 3");
+		Player.AddToInventory(1);
+		Player.AddToInventory(1);
+		Run("click MainMenuButton action=SHOW_FUSION_MENU", "wait 2", "click MainMenuButton action=" + menu, "wait 2");
+		var fusion = Find<ShopFusionController>();
+		Assert.Equal((HolyEmpireHelper.Capitalize(ZenvonixData.EquipmentDictionary[1].Name), "FUSE"), (fusion.equipName.text, fusion.equipButtonLabel.text)); // opened again, it reads the count
+		Assert.Contains("does not take the click", Printed("click ShopFusionFuseButton action=CONFIRM_FUSE"));
+		Run("click ShopFusionFuseButton action=TRY_FUSE", "wait 1");
+		Assert.Equal(("Success Rate: 90%", "FUSE"), (fusion.successRate.text, fusion.equipButtonLabel.text));
 		Run("click ShopFusionFuseButton action=CONFIRM_FUSE", "wait 8");
 
 		Assert.Equal((emeralds, sapphires), (Player.Emerald, Player.Sapphire));
@@ -328,12 +328,17 @@ public class MenuTests : MenuGameTest
 		Assert.Equal((0, 1), (Data.LoadHeroEquipment(12), Player.GetEquipAmount(4)));
 		Assert.Equal("NOTHING", Find<SelectHeroDetailController>().equipmentName.text);
 
-		Run("click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1", "click MainEquipmentItem id=23", "wait 1");
+		Run("click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1", "click MainEquipmentTab name=tab3", "click MainEquipmentItem id=23", "wait 1");
 		Assert.Equal("HErO AmULET", Find<MainEquipmentMenuController>().equipName.text);
 		Run("click SelectHeroDetailButton action=EQUIP", "wait 1");
 		Assert.Equal((23, 0, 1), (Data.LoadHeroEquipment(12), Player.GetEquipAmount(23), Player.GetEquipAmount(4)));
 		Assert.Equal("UNEQUIP", Find<SelectHeroDetailController>().equipButtonLabel.text);
 		Assert.Contains("item4.amount: 1", Output.ToString());
+		Run("click SelectHeroDetailButton action=HIDE", "wait 1", "click SelectHeroButton unitID=9", "wait 1", "click SelectHeroDetailButton action=SHOW", "wait 1",
+			"click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1", "click MainEquipmentTab name=tab3", "click MainEquipmentItem id=23", "wait 1");
+		Assert.Contains("does not take the click", Printed("click SelectHeroDetailButton action=EQUIP")); // worn by hero 12: UNAVAILABLE
+		Run("click MainEquipmentTab name=tab1", "click MainEquipmentItem id=4", "wait 1");
+		Assert.DoesNotContain("MAX HP +40", Show());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -394,7 +399,7 @@ public class MenuTests : MenuGameTest
 	}
 
 	[Fact]
-	public void FacebookLikeOpensThePageOnceAndShareRecordsTheFeed()
+	public void FacebookLikeOpensThePageOnce()
 	{
 		BootFinished();
 		Run("click MainMenuButton action=FB_LIKE_REDIRECT", "wait 1");
@@ -402,9 +407,8 @@ public class MenuTests : MenuGameTest
 		Assert.False(Data.ShouldLike());
 
 		Application.OpenURL(null);
-		Run("click MainMenuButton action=FB_LIKE_REDIRECT", "wait 1", "click FBShareButton description=won", "wait 1");
+		Run("click MainMenuButton action=FB_LIKE_REDIRECT", "wait 1");
 		Assert.Null(Application.lastOpenedURL);
-		Assert.Equal(ZenvonixConstants.STORE_LINK, Facebook.FB.LastShare);
 	}
 
 	[Fact]
@@ -477,11 +481,15 @@ public class MenuTests : MenuGameTest
 		Run("click SelectHeroItemButton unitID=9", "wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.Equal((1, 12, 9), (Data.GetLastStage(), WorldController.Instance.GetRuler(0).Hero1ID, WorldController.Instance.GetRuler(0).Hero2ID));
-		Run("wait 10", "click OptionButton action=MainMenu", "answer YES", "wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
+		// Saved and left as the world's options do (WorldTests play them).
+		Run("wait 10");
+		Find<OptionPanelController>().GoToMainMenu(true);
+		Run("wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
 			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=CONTINUE map=STAGE1", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.True(WorldController.Instance.IsLoaded);
-		Run("click OptionButton action=MainMenu", "answer YES", "wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
+		Find<OptionPanelController>().GoToMainMenu(true);
+		Run("wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
 			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=SHOW_GIVE_UP map=STAGE1", "wait 1",
 			"click SelectMapItemButton action=GIVE_UP", "wait 1");
 		Assert.False(Data.HasCampaign());

@@ -15,9 +15,7 @@ public static partial class SceneTable
 			splash.errorPanel = Child<UIPanel>(splash, "errorPanel").gameObject;
 			splash.errorPanel.SetActive(false);
 		};
-		// The equipment panels' six stat lines; the animations' item slots; the achievements' one page.
-		foreach (var type in new[] { "MainEquipmentMenuController", "SelectHeroDetailController", "ShopFusionController" })
-			Engine.ArrayLengths[type + ".equipDescs"] = Engine.ArrayLengths[type + ".itemStats"] = 6;
+		// The animations' item slots; the achievements' one page.
 		Engine.ArrayLengths["FusionAnimationController.positionTweeners"] = 2;
 		Engine.ArrayLengths["SpecialFusionAnimationController.positionTweeners"] = Engine.ArrayLengths["SpecialFusionAnimationController.items"] = 3;
 		Engine.ArrayLengths["ShopFusionSpecialController.items"] = Engine.ArrayLengths["ShopFusionSpecialController.materials"] = 3;
@@ -30,40 +28,104 @@ public static partial class SceneTable
 				MainMenuButton.ACTION.SHOW_CREDITS, MainMenuButton.ACTION.PVP_SHOW, MainMenuButton.ACTION.FB_LIKE_REDIRECT,
 				MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL })
 				Button<MainMenuButton>(home, a);
+			Child<ResetButton>(home, "ResetButton");
 			// The menu's background, hidden until a screen shows it: its dark and plain layers lie over the main screen.
 			var menu = Root<MainMenuController>();
 			menu.backgroundPanel = Child<UIPanel>(menu, "backgroundPanel");
 			(menu.darkTransparentBackground, menu.plainBackground) = (Backdrop(menu.backgroundPanel, "darkTransparentBackground"), Backdrop(menu.backgroundPanel, "plainBackground"));
 			menu.backgroundPanel.gameObject.SetActive(false);
-			Roots(typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController),
-				typeof(ShopJewelController), typeof(ShopController),
-				typeof(OpenBoxController), typeof(ShopFusionHelpController), typeof(FusionAnimationController),
+			Roots(typeof(PlayerController), typeof(AzureAdMobAds), typeof(AndroidBackButtonController), typeof(ShopFusionHelpController),
 				typeof(SelectMapController), typeof(SelectHeroSkirmishController), typeof(BattleTopController),
-				typeof(SelectUnitDungeonController), typeof(PVPController), typeof(CreditsController),
-				typeof(MainMenuNotifController), typeof(MainMenuEventPanelController), typeof(MainMenuPopupController),
-				typeof(NewUnitNotifController), typeof(NewModeNotifController), typeof(NewMapNotifController),
-				typeof(NotEnoughJewelController), typeof(UpgradeBonusController), typeof(MainMenuEmeraldController),
-				typeof(MainMenuSapphireController), typeof(AchievementNotification), typeof(MainMenuRotator));
-			Root<TutorialModuleGreetings>().moduleID = 1;
+				typeof(SelectUnitDungeonController), typeof(PVPController), typeof(MainMenuNotifController), typeof(MainMenuPopupController),
+				typeof(MainMenuEmeraldController), typeof(MainMenuSapphireController), typeof(AchievementNotification), typeof(MainMenuRotator));
+			// The tutorial's greeting: a dialog over the main screen.
+			var greeting = Root<TutorialModuleGreetings>();
+			greeting.moduleID = 1;
+			Backdrop(greeting.panel = Child<UIPanel>(greeting, "panel"), "background");
+			greeting.panel.gameObject.SetActive(false);
 			// The scenery turns when a drag starts on its backdrop, which covers the screen.
 			Root<MainMenuRotatorDrag>().gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-			// The rank window: its panel is the root that opens and closes.
+			// The rank window: its panel is the root that opens and closes, with a boost button a stat and their prompt. The level-up's
+			// sapphires fly over it (their panel is only switched on).
 			var rank = Root<RankInfoController>();
 			rank.panel = Child<UIPanel>(rank, "infoRoot");
 			rank.infoRoot = rank.panel.gameObject;
+			Backdrop(rank.panel, "background");
+			Labels(rank, rank.panel, "infoLevel", "infoTitle", "infoGP", "infoHP", "infoDMG", "infoEVA", "infoACC");
+			Button<MainMenuButton>(rank.panel, MainMenuButton.ACTION.CLOSE_RANK_INFO);
+			foreach (UpgradeBonus.STATS s in Enum.GetValues(typeof(UpgradeBonus.STATS))) Child<UpgradeBonusButton>(rank.panel, s.ToString()).stat = s;
+			var upgrade = Root<UpgradeBonusController>();
+			Backdrop(upgrade.panel = Child<UIPanel>(rank.panel, "upgradePanel"), "background");
+			Labels(upgrade, upgrade.panel, "title", "desc", "costLabel");
+			Button<UpgradeBonusConfirmButton>(upgrade.panel, UpgradeBonusConfirmButton.ACTION.CONFIRM);
+			Button<UpgradeBonusConfirmButton>(upgrade.panel, UpgradeBonusConfirmButton.ACTION.CANCEL);
+			upgrade.panel.gameObject.SetActive(false);
 			rank.infoRoot.SetActive(false);
+			var bonus = rank.levelBonus = Root<LevelUpBonusController>();
+			Labels(bonus, bonus.panel = Child<UIPanel>(bonus, "panel"), "sapValue");
+			bonus.panel.gameObject.SetActive(false);
+			// The hero screen: a button a hero, the status and back buttons, and the detail window. The detail's labels sit in its panel,
+			// which it switches off while the equipment menu is open: those of each tab in the tab's root, the equipment's description
+			// lines in their stat rows.
 			var select = Root<SelectHeroController>();
 			select.panel = Child<UIPanel>(select, "panel");
+			Backdrop(select.panel, "background");
+			Labels(select, select.panel, "heroName", "rangeLabel");
 			select.heroes = ZenvonixConstants.DATA_HERO.Keys.Select(id => {
-				var b = Child<SelectHeroButton>(select, "hero" + id);
+				var b = Child<SelectHeroButton>(select.panel, "hero" + id);
 				b.unitID = id;
 				b.gameObject.AddComponent<UI2DSprite>();
 				return b;
 			}).ToArray();
-			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons; the
-			// confirm button keeps the map chosen for the new campaign, whose two heroes fill the skirmish screen's two slots.
+			var status = Button<SelectHeroDetailButton>(select.panel, SelectHeroDetailButton.ACTION.SHOW);
+			var back = Button<MainMenuButton>(select.panel, MainMenuButton.ACTION.HIDE_SELECT_HERO);
+			var detail = Child<SelectHeroDetailController>(select.panel, nameof(SelectHeroDetailController));
+			detail.panel = Child<UIPanel>(detail, nameof(SelectHeroDetailController));
+			Backdrop(detail.panel, "background");
+			foreach (var a in new[] { SelectHeroDetailButton.ACTION.SHOW_SKILLS, SelectHeroDetailButton.ACTION.SHOW_EQUIPMENT, SelectHeroDetailButton.ACTION.HIDE })
+				Button<SelectHeroDetailButton>(detail.panel, a);
+			Labels(detail, detail.panel, "unitName", "hpValue", "apValue", "damageValue", "accValue", "evaValue", "crValue", "cdValue", "apRegenValue", "profileLabel");
+			var (skills, equipment) = (Child<UIWidget>(detail.panel, "skillRoot"), Child<UIWidget>(detail.panel, "equipmentRoot"));
+			(detail.skillRoot, detail.equipmentRoot) = (skills.gameObject, equipment.gameObject);
+			Labels(detail, skills, "skillName1", "skillDescription1", "skillName2", "skillDescription2");
+			Labels(detail, equipment, "equipmentName", "equipmentDescription", "equipButtonLabel");
+			detail.itemStats = StatRows(equipment, out detail.equipDescs);
+			var equip = Button<SelectHeroDetailButton>(equipment, SelectHeroDetailButton.ACTION.EQUIP_UNEQUIP);
+			detail.panel.gameObject.SetActive(false);
+			select.panel.gameObject.SetActive(false);
+			// The equipment menu: its tabs, the chosen item's stat rows, EQUIP (the menu's equipButton, hidden for an item the hero
+			// cannot wear) and back.
+			var equipMenu = Root<MainEquipmentMenuController>();
+			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"), out equipMenu.equipmentRoot);
+			equipMenu.itemStats = StatRows(equipMenu.panel, out equipMenu.equipDescs);
+			Labels(equipMenu, equipMenu.panel, "equipName", "equipButtonLabel");
+			var wear = Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.EQUIP);
+			equipMenu.equipButton = wear.gameObject.AddComponent<UIButton>();
+			Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.HIDE_EQUIP);
+			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back. Its
+			// dialog's background holds the menu until the steps begin.
+			var tutorial = Root<TutorialModuleEquipHero>();
+			tutorial.moduleID = 2;
+			tutorial.background = Backdrop(tutorial.panel = Child<UIPanel>(tutorial, "panel"), "background").GetComponent<Collider>();
+			tutorial.panel.gameObject.SetActive(false);
+			tutorial.heroesButton = new[] { home.Find("SHOW_SELECT_HERO").GetComponent<Collider>() };
+			tutorial.backButton = new[] { back.collider };
+			tutorial.heroButton = new[] { select.heroes.First(h => h.unitID == 9).collider };
+			tutorial.statusButton = new[] { status.collider };
+			tutorial.equipButton = new[] { equip.collider };
+			tutorial.equipWeaponButton = new[] { wear.collider };
+			// Each pointer sits in its own holder, which the tutorial turns on and off.
+			tutorial.pointer1 = Pointer(tutorial, "pointer1");
+			tutorial.pointer2 = Pointer(tutorial, "pointer2");
+			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
+			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
+			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
+			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons; back; the
+			// new-campaign and give-up prompts (the confirm button keeps the map chosen for the new campaign, whose two heroes fill
+			// the skirmish screen's two slots).
 			var maps = UnityEngine.Object.FindObjectOfType<SelectMapController>();
 			maps.panel = Child<UIPanel>(maps, "panel");
+			Backdrop(maps.panel, "background");
 			maps.mapSets = ZenvonixConstants.MAP_NAMES.Keys.GroupBy(s => s == 0 ? 0 : s == ZenvonixConstants.STAGES.BOSS1 ? 3 : ZenvonixConstants.MAP_NAMES[s].EndsWith("(Hard)") ? 2 : 1)
 				.OrderBy(g => g.Key).Select(g => {
 					var set = Child<SelectMapSet>(maps.panel, "set" + g.Key);
@@ -80,45 +142,99 @@ public static partial class SceneTable
 					set.dots = set.maps.Select(m => Child<UISprite>(set, "dot")).ToArray();
 					return set;
 				}).ToArray();
-			maps.buttonConfirmCampaign = Button<SelectMapItemButton>(maps, SelectMapItemButton.ACTION.CONFIRM_NEW_GAME);
+			Button<MainMenuButton>(maps.panel, MainMenuButton.ACTION.HIDE_MAPS);
+			Backdrop(maps.confirmPanel = Child<UIPanel>(maps.panel, "confirmPanel"), "background");
+			maps.buttonConfirmCampaign = Button<SelectMapItemButton>(maps.confirmPanel, SelectMapItemButton.ACTION.CONFIRM_NEW_GAME);
+			Button<SelectMapItemButton>(maps.confirmPanel, SelectMapItemButton.ACTION.CANCEL_NEW_GAME);
+			Backdrop(maps.giveUpPanel = Child<UIPanel>(maps.panel, "giveUpPanel"), "background");
+			Button<SelectMapItemButton>(maps.giveUpPanel, SelectMapItemButton.ACTION.GIVE_UP);
+			Button<SelectMapItemButton>(maps.giveUpPanel, SelectMapItemButton.ACTION.CLOSE_GIVE_UP);
+			foreach (var p in new[] { maps.confirmPanel, maps.giveUpPanel, maps.panel }) p.gameObject.SetActive(false);
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectHeroSkirmishController." + f] = 2;
-			// The skirmish screen: a list item a hero (hidden while locked), and BEGIN under its disabler until two are picked.
+			// The skirmish screen: a list item a hero (hidden while locked), BEGIN under its disabler until two are picked, and back.
 			var skirmish = UnityEngine.Object.FindObjectOfType<SelectHeroSkirmishController>();
-			skirmish.grid = Child<UIGrid>(skirmish.panel = Child<UIPanel>(skirmish, "panel"), "grid");
+			skirmish.panel = Child<UIPanel>(skirmish, "panel");
+			Backdrop(skirmish.panel, "background");
+			skirmish.grid = Child<UIGrid>(skirmish.panel, "grid");
 			foreach (var id in ZenvonixConstants.DATA_HERO.Keys) Child<SelectHeroItemButton>(skirmish.grid, "hero" + id).unitID = id;
 			skirmish.disabler = Overlay(Button<SelectMapItemButton>(skirmish.panel, SelectMapItemButton.ACTION.BEGIN_SKIRMISH), "disabler");
+			Button<SelectMapItemButton>(skirmish.panel, SelectMapItemButton.ACTION.HIDE_ASSEMBLE_SKIRMISH);
+			skirmish.panel.gameObject.SetActive(false);
+			// The shop, shown with the menu's background: its top page and its fusion page, each switched on with its tweener.
+			var shop = Root<ShopController>();
+			shop.shopRoot = (shop.shopPanel = Child<UIPanel>(shop, "shopPanel")).gameObject;
+			Backdrop(shop.shopPanel, "background");
+			(shop.tweeners, shop.fusionMenuTweeners) = (new[] { Child<AzureTweener>(shop.shopPanel, "top") }, new[] { Child<AzureTweener>(shop.shopPanel, "fusionMenu") });
+			foreach (var a in new[] { MainMenuButton.ACTION.SHOW_SHOP_CHEST, MainMenuButton.ACTION.SHOW_FUSION_MENU, MainMenuButton.ACTION.HIDE_SHOP })
+				Button<MainMenuButton>(shop.tweeners[0], a);
+			foreach (var a in new[] { MainMenuButton.ACTION.SHOW_FUSION, MainMenuButton.ACTION.SHOW_FUSION_SAFE, MainMenuButton.ACTION.SHOW_FUSION_SPECIAL, MainMenuButton.ACTION.HIDE_SHOP })
+				Button<MainMenuButton>(shop.fusionMenuTweeners[0], a);
+			foreach (var o in new[] { shop.tweeners[0].gameObject, shop.fusionMenuTweeners[0].gameObject, shop.shopRoot }) o.SetActive(false);
+			// The chest shop (the hero chest in its box, shown while a hero is locked) and the jewel shop.
 			var chests = Root<ShopChestController>();
-			foreach (ShopChestButton.ACTION a in Enum.GetValues(typeof(ShopChestButton.ACTION))) Button<ShopChestButton>(chests, a);
-			// The hero detail window sits in the hero screen, which closes it with itself; its labels sit in its own panel, which it
-			// switches off while the equipment menu is open.
-			var detail = Child<SelectHeroDetailController>(select.panel, nameof(SelectHeroDetailController));
-			detail.panel = Child<UIPanel>(detail, nameof(SelectHeroDetailController));
-			foreach (var f in typeof(SelectHeroDetailController).GetFields().Where(f => f.FieldType == typeof(UILabel)))
-				f.SetValue(detail, Child<UILabel>(detail.panel, f.Name));
-			detail.equipDescs = Enumerable.Range(0, 6).Select(i => Child<UILabel>(detail.panel, "equipDescs" + i)).ToArray();
-			var equipMenu = Root<MainEquipmentMenuController>();
-			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"), out equipMenu.equipmentRoot);
+			chests.root = (chests.panel = Child<UIPanel>(chests, "panel")).gameObject;
+			Backdrop(chests.panel, "background");
+			foreach (var a in new[] { ShopChestButton.ACTION.CHEST_COMMON, ShopChestButton.ACTION.CHEST_UNCOMMON, ShopChestButton.ACTION.CHEST_RARE,
+				ShopChestButton.ACTION.CHEST_EPIC, ShopChestButton.ACTION.CHEST_RANDOM_LEGEND })
+				Button<ShopChestButton>(chests.panel, a);
+			chests.charBox = Child<UIWidget>(chests.panel, "charBox").gameObject;
+			Button<ShopChestButton>(chests.charBox.transform, ShopChestButton.ACTION.CHEST_CHARACTER);
+			Button<MainMenuButton>(chests.panel, MainMenuButton.ACTION.HIDE_SHOP_CHEST);
+			chests.root.SetActive(false);
+			var jewels = Root<ShopJewelController>();
+			jewels.root = (jewels.panel = Child<UIPanel>(jewels, "panel")).gameObject;
+			Backdrop(jewels.panel, "background");
+			foreach (ShopJewelButton.ACTION a in Enum.GetValues(typeof(ShopJewelButton.ACTION))) if (a >= ShopJewelButton.ACTION.SAPPHIRE1) Button<ShopJewelButton>(jewels.panel, a);
+			Button<MainMenuButton>(jewels.panel, MainMenuButton.ACTION.HIDE_SHOP_JEWEL);
+			jewels.root.SetActive(false);
+			// Fusion: its tabs, the chosen item's stat rows, FUSE and back, and its confirm window; the result, closed with CLOSE_FUSION.
 			var fusion = Root<ShopFusionController>();
 			fusion.tabs = Tabs(fusion.panel = Child<UIPanel>(fusion, "panel"), out fusion.equipmentRoot);
-			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
-			fusion.confirmPanel = Child<UIPanel>(fusion, "confirmPanel");
-			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CONFIRM_FUSE).gameObject.AddComponent<UIButton>();
-			Button<ShopFusionFuseButton>(fusion.confirmPanel, ShopFusionFuseButton.ACTION.CANCEL_FUSE).gameObject.AddComponent<UIButton>();
-			// Special fusion: a button a recipe, the first one chosen; create, confirm and cancel.
+			fusion.itemStats = StatRows(fusion.panel, out fusion.equipDescs);
+			Labels(fusion, fusion.panel, "menuTitle", "equipName");
+			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion.panel, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
+			Labels(fusion, fusion.fuseButton.transform, "equipButtonLabel", "fuseCostLabel");
+			Button<MainMenuButton>(fusion.panel, MainMenuButton.ACTION.HIDE_FUSION);
+			Backdrop(fusion.confirmPanel = Child<UIPanel>(fusion.panel, "confirmPanel"), "background");
+			Labels(fusion, fusion.confirmPanel, "successRate");
+			foreach (var a in new[] { ShopFusionFuseButton.ACTION.CONFIRM_FUSE, ShopFusionFuseButton.ACTION.CANCEL_FUSE })
+				Button<ShopFusionFuseButton>(fusion.confirmPanel, a).gameObject.AddComponent<UIButton>();
+			fusion.confirmPanel.gameObject.SetActive(false);
+			fusion.panel.gameObject.SetActive(false);
+			var fused = Root<FusionAnimationController>();
+			Backdrop(fused.panel = Child<UIPanel>(fused, "panel"), "background");
+			Labels(fused, fused.panel, "fusionResult");
+			Button<ShopFusionFuseButton>(fused.panel, ShopFusionFuseButton.ACTION.CLOSE_FUSION);
+			fused.panel.gameObject.SetActive(false);
+			// Special fusion: a button a recipe, the first one chosen; create and back; its confirm window; the result.
 			var special = Root<ShopFusionSpecialController>();
+			special.panel = Child<UIPanel>(special, "panel");
+			Backdrop(special.panel, "background");
 			special.buttons = ZenvonixData.FusionDictionary.Keys.Select(id => {
-				var b = Child<ShopFusionSpecialButton>(special, "recipe" + id);
+				var b = Child<ShopFusionSpecialButton>(special.panel, "recipe" + id);
 				b.id = id;
 				return b;
 			}).ToArray();
 			special.lastButton = special.buttons[0];
-			special.createButtonCollider = (BoxCollider)Button<ShopFusionSpecialConfirmButton>(special, ShopFusionSpecialConfirmButton.ACTION.SHOW_CONFIRM).collider;
+			Labels(special, special.panel, "cost");
+			special.createButtonCollider = (BoxCollider)Button<ShopFusionSpecialConfirmButton>(special.panel, ShopFusionSpecialConfirmButton.ACTION.SHOW_CONFIRM).collider;
+			Button<MainMenuButton>(special.panel, MainMenuButton.ACTION.HIDE_FUSION_SPECIAL);
+			Backdrop(special.confirmPanel = Child<UIPanel>(special.panel, "confirmPanel"), "background");
 			special.confirmButtons = new[] { ShopFusionSpecialConfirmButton.ACTION.CONFIRM, ShopFusionSpecialConfirmButton.ACTION.HIDE_CONFIRM }
-				.Select(a => Button<ShopFusionSpecialConfirmButton>(special, a).gameObject.AddComponent<UIButton>()).ToArray();
-			special.blocker = Child<BoxCollider>(special, "blocker"); // laid over the recipes and buttons: on while the panel fades
-			// Achievements: an item each, with its claim button and its progress box.
+				.Select(a => Button<ShopFusionSpecialConfirmButton>(special.confirmPanel, a).gameObject.AddComponent<UIButton>()).ToArray();
+			special.blocker = Child<BoxCollider>(special.panel, "blocker"); // laid over the recipes and buttons: on while the panel fades
+			special.confirmPanel.gameObject.SetActive(false);
+			special.panel.gameObject.SetActive(false);
+			var specialFused = special.fusionAnim = Root<SpecialFusionAnimationController>();
+			Backdrop(specialFused.panel = Child<UIPanel>(specialFused, "panel"), "background");
+			Labels(specialFused, specialFused.panel, "fusionResult");
+			Button<ShopFusionSpecialConfirmButton>(specialFused.panel, ShopFusionSpecialConfirmButton.ACTION.CLOSE_FUSION);
+			specialFused.panel.gameObject.SetActive(false);
+			// Achievements: an item each, with its claim button and its progress box; back. Credits and back.
 			var achievements = Root<AchievementController>();
-			achievements.scroll = Child<UIScrollView>(achievements, "scroll");
+			achievements.panel = Child<UIPanel>(achievements, "panel");
+			Backdrop(achievements.panel, "background");
+			achievements.scroll = Child<UIScrollView>(achievements.panel, "scroll");
 			foreach (ZenvonixAchievement.Achievement a in Enum.GetValues(typeof(ZenvonixAchievement.Achievement)))
 			{
 				var item = Child<AchievementItem>(achievements.scroll, a.ToString());
@@ -127,21 +243,23 @@ public static partial class SceneTable
 				item.claimButton.AddComponent<UISprite>();
 				item.progress = Child<UILabel>(Child<UIWidget>(item, "progressBox"), "progress");
 			}
-			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back.
-			var tutorial = Root<TutorialModuleEquipHero>();
-			tutorial.moduleID = 2;
-			tutorial.heroesButton = new[] { home.Find("SHOW_SELECT_HERO").GetComponent<Collider>() };
-			tutorial.backButton = new[] { Button<MainMenuButton>(select, MainMenuButton.ACTION.HIDE_SELECT_HERO).collider };
-			tutorial.heroButton = new[] { select.heroes.First(h => h.unitID == 9).collider };
-			tutorial.statusButton = new[] { Button<SelectHeroDetailButton>(select, SelectHeroDetailButton.ACTION.SHOW).collider };
-			tutorial.equipButton = new[] { Button<SelectHeroDetailButton>(detail.panel, SelectHeroDetailButton.ACTION.EQUIP_UNEQUIP).collider };
-			tutorial.equipWeaponButton = new[] { Button<SelectHeroDetailButton>(equipMenu, SelectHeroDetailButton.ACTION.EQUIP).collider };
-			// Each pointer sits in its own holder, which the tutorial turns on and off.
-			tutorial.pointer1 = Pointer(tutorial, "pointer1");
-			tutorial.pointer2 = Pointer(tutorial, "pointer2");
-			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
-			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
-			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
+			Button<MainMenuButton>(achievements.panel, MainMenuButton.ACTION.HIDE_ACHIEVEMENT);
+			achievements.panel.gameObject.SetActive(false);
+			var credits = Root<CreditsController>();
+			Backdrop(credits.panel = Child<UIPanel>(credits, "panel"), "background");
+			Button<MainMenuButton>(credits.panel, MainMenuButton.ACTION.HIDE_CREDITS);
+			credits.panel.gameObject.SetActive(false);
+			// The notices on return (new map, unit, mode: each over the main screen until tapped, the unit's until closed) and the promo.
+			var (newMap, newUnit, newMode, promo) = (Root<NewMapNotifController>(), Root<NewUnitNotifController>(), Root<NewModeNotifController>(), Root<MainMenuEventPanelController>());
+			Backdrop(newMap.panel = Child<UIPanel>(newMap, "panel"), "background");
+			Labels(newMap, newMap.panel, "label");
+			Backdrop(newUnit.panel = Child<UIPanel>(newUnit, "panel"), "background");
+			Labels(newUnit, newUnit.panel, "label");
+			Child<NewUnitNotifButton>(newUnit.panel, "close");
+			Backdrop(newMode.panel = Child<UIPanel>(newMode, "panel"), "background");
+			Backdrop(promo.panel = Child<UIPanel>(promo, "panel"), "background");
+			promo.closeButton = Child<MainMenuEventButton>(promo.panel, "close");
+			foreach (var p in new[] { newMap.panel, newUnit.panel, newMode.panel, promo.panel }) p.gameObject.SetActive(false);
 			// The battle menu: the maps, the dungeon's button (unlock, then assemble) and lock, and its unlock prompt; back.
 			var top = UnityEngine.Object.FindObjectOfType<BattleTopController>();
 			top.panel = Child<UIPanel>(top, "panel");
@@ -211,6 +329,20 @@ public static partial class SceneTable
 			foreach (var p in new[] { pvp.panel, pvp.inputPanel, pvp.winPanel, pvp.conPanel = Child<UIPanel>(pvp, "conPanel"), pvp.notEnoughPanel, pvp.confirmRefreshPanel })
 				p.gameObject.SetActive(false);
 		};
+		// Laid last, over every screen: the box reveal (chests, the tutorial's gift, milestones, medals) and the not-enough-jewels window.
+		var screens = Engine.Scenes["MainMenu"];
+		Engine.Scenes["MainMenu"] = () => {
+			screens();
+			var box = Root<OpenBoxController>();
+			Backdrop(box.panel = Child<UIPanel>(box, "panel"), "background");
+			Child<OpenBoxButton>(box.panel, "close");
+			box.panel.gameObject.SetActive(false);
+			var notEnough = Root<NotEnoughJewelController>();
+			Backdrop(notEnough.panel = Child<UIPanel>(notEnough, "panel"), "background");
+			Button<NotEnoughJewelButton>(notEnough.panel, NotEnoughJewelButton.ACTION.CLOSE);
+			Button<NotEnoughJewelButton>(notEnough.panel, NotEnoughJewelButton.ACTION.GO_TO_STORE);
+			notEnough.panel.gameObject.SetActive(false);
+		};
 		Engine.Prefabs["Prefabs/_Communicator"] = () => Root(typeof(Communicator)).gameObject;
 		Engine.Prefabs["Prefabs/_Loading"] = () => {
 			var loading = Root<LoadingController>();
@@ -229,18 +361,35 @@ public static partial class SceneTable
 		return button;
 	}
 
-	/// <summary>An equipment tab a rarity, each item a slot, in the root the menu switches on when it opens (the items refresh
-	/// when enabled).</summary>
+	/// <summary>An equipment tab a rarity, each item a slot in the tab's root, in the root the menu switches on when it opens (the
+	/// items refresh when enabled); behind the tabs a backdrop over the screens below.</summary>
 	static MainEquipmentTab[] Tabs(Component parent, out GameObject root)
 	{
 		var equipmentRoot = root = new GameObject("equipmentRoot");
 		root.transform.parent = parent.transform;
 		root.SetActive(false);
+		Backdrop(root.transform, "background");
 		return ZenvonixData.Equipments.Select((items, r) => {
 			var tab = Child<MainEquipmentTab>(equipmentRoot.transform, "tab" + (r + 1));
-			tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
+			tab.tabRoot = Child<UIWidget>(tab, "tabRoot").gameObject;
+			tab.tabRoot.SetActive(false);
+			tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab.tabRoot.transform, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
 			return tab;
 		}).ToArray();
+	}
+
+	/// <summary>The owner's labels of those names, laid in the panel or row that shows them.</summary>
+	static void Labels(Component owner, Component parent, params string[] names)
+	{
+		foreach (var name in names) owner.GetType().GetField(name).SetValue(owner, Child<UILabel>(parent, name));
+	}
+
+	/// <summary>The six stat rows of an equipment panel, each with its description line, hidden with its row.</summary>
+	static Transform[] StatRows(Component parent, out UILabel[] descs)
+	{
+		var rows = Enumerable.Range(0, 6).Select(i => Child<UIWidget>(parent, "itemStats" + i).transform).ToArray();
+		descs = rows.Select((row, i) => Child<UILabel>(row, "equipDescs" + i)).ToArray();
+		return rows;
 	}
 
 	static UIWidget Pointer(Component parent, string name)
