@@ -227,6 +227,8 @@ public class PvpTests : MenuGameTest, IDisposable
 		Run("click PVPNavigationButton action=Reward", "wait 1");
 		Assert.Equal("10", Pvp.currentMedal.text);
 		Assert.False(Pvp.claimBlocker.activeSelf);
+		Assert.Contains("does not take the click", Printed("click PVPNavigationButton action=Front", "wait 1", "click UIButton name=Claim")); // on the reward page
+		Run("click PVPNavigationButton action=Reward", "wait 1");
 
 		int sapphire = Player.Sapphire;
 		Press("Claim");

@@ -169,46 +169,74 @@ public static partial class SceneTable
 			dungeon.disabler = Overlay(Button<SelectUnitDungeonButton>(dungeon.panel = Child<UIPanel>(dungeon, "panel"), SelectUnitDungeonButton.ACTION.BEGIN), "disabler");
 			dungeon.claimButton = Button<SelectUnitDungeonButton>(dungeon.rewardPanel = Child<UIPanel>(dungeon, "rewardPanel"), SelectUnitDungeonButton.ACTION.REWARD_CLAIM).gameObject;
 			dungeon.claimBlocker = Overlay(dungeon.claimButton.transform, "claimBlocker");
-			// PVP: four formation slots, three ranking rows, the medal rewards (the scene's table), a button a unit the player
-			// can field, the buttons bound to PVPController on its panels, and its windows, hidden until shown.
+			// PVP: its screen (close, the three page buttons and the pages: front, rewards, ranking), the formation windows over
+			// it, and the windows (team name, network error, connecting, no ticket, the refill's confirmation), each hidden until
+			// shown; four formation slots; the medal rewards are the scene's table.
 			var pvp = UnityEngine.Object.FindObjectOfType<PVPController>();
 			foreach (var f in new[] { "units", "circles", "enemyUnits", "enemyCircles" }) Engine.ArrayLengths["PVPController." + f] = 4;
-			Engine.ArrayLengths["PVPController.rankItems"] = 3;
 			pvp.rewards = new[] { (10, PlayerReward.Type.Sapphire, 20, "20 Sapphires"), (50, PlayerReward.Type.Equipment, 1, "Uncommon Chest"),
 				(175, PlayerReward.Type.Equipment, 2, "Rare Chest"), (400, PlayerReward.Type.Sapphire, 100, "100 Sapphires"),
 				(725, PlayerReward.Type.Equipment, 6, "Mystery Chest"), (1500, PlayerReward.Type.Hero, ZenvonixConstants.HERO_REWARD_PVP, "Anthara") }
 				.Select(r => new PlayerReward { Requirement = r.Item1, RewardType = r.Item2, RewardValue = r.Item3, RewardName = r.Item4 }).ToArray();
-			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames", "rewardMedals" }) Engine.ArrayLengths["PVPController." + f] = pvp.rewards.Length;
+			(pvp.textColorCurrent, pvp.textColorDisabled, pvp.textColorClaimed) = (Color.white, Color.gray, Color.gray);
+			pvp.lockedPanel = Child<UIPanel>(pvp, "lockedPanel");
 			pvp.panel = Child<UIPanel>(pvp, "panel");
-			pvp.unitButtons = ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)).Select(id => {
-				var b = Child<SelectUnitPVPItem>(pvp.panel, "unit" + id);
-				b.unitID = id;
-				return b;
-			}).ToArray();
+			Backdrop(pvp.panel, "backdrop");
+			Button<MainMenuButton>(pvp.panel, MainMenuButton.ACTION.PVP_CLOSE);
 			(pvp.battleButton, pvp.rewardButton, pvp.rankingButton) = (Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Front).gameObject.AddComponent<UIButton>(),
 				Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Reward).gameObject.AddComponent<UIButton>(),
 				Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Ranking).gameObject.AddComponent<UIButton>());
-			pvp.inputPanel = Child<UIPanel>(pvp, "inputPanel");
+			// The front page: the player's and the rival's data, the tickets, the re-roll's cooldown.
+			pvp.frontPanel = Child<UIPanel>(pvp.panel, "frontPanel");
+			foreach (var f in new[] { "playerName", "playerPoints", "playerRank", "playerTicket", "ticketResetLabel", "enemyName", "enemyPoints", "enemyRank", "refreshCooldown" })
+				typeof(PVPController).GetField(f).SetValue(pvp, Child<UILabel>(pvp.frontPanel, f));
+			// The reward page: the player's medals, a row a reward, the next reward's requirement.
+			pvp.currentMedal = Child<UILabel>(pvp.rewardPanel = Child<UIPanel>(pvp.panel, "rewardPanel"), "currentMedal");
+			pvp.rewardFrames = pvp.rewards.Select((r, i) => Child<UISprite>(pvp.rewardPanel, "reward" + i)).ToArray();
+			(pvp.rewardRequirements, pvp.rewardLabels) = (pvp.rewardFrames.Select(r => Child<UILabel>(r, "requirement")).ToArray(), pvp.rewardFrames.Select(r => Child<UILabel>(r, "name")).ToArray());
+			pvp.rewardMedals = pvp.rewardFrames.Select(r => Child<UISprite>(r, "medal")).ToArray();
+			pvp.medalRequirement = Child<UILabel>(pvp.rewardPanel, "medalRequirement");
+			pvp.sapphireAnim = Child<LevelUpBonusController>(pvp, "sapphireAnim"); // the claimed sapphires, shown over the page
+			pvp.sapphireAnim.sapValue = Child<UILabel>(pvp.sapphireAnim.panel = Child<UIPanel>(pvp.sapphireAnim, "panel"), "sapValue");
+			// The ranking page: three rows and the player's rank.
+			pvp.rankingPanel = Child<UIPanel>(pvp.panel, "rankingPanel");
+			pvp.rankItems = Enumerable.Range(0, 3).Select(i => Child<PvpRankItem>(pvp.rankingPanel, "rank" + i)).ToArray();
+			pvp.myRankLabel = Child<UILabel>(pvp.rankingPanel, "myRankLabel");
+			foreach (var (parent, name, call) in new (Component, string, EventDelegate.Callback)[] { (pvp.frontPanel, "ShowFormation", pvp.ShowFormation),
+				(pvp.frontPanel, "ShowFormationEnemy", pvp.ShowFormationEnemy), (pvp.frontPanel, "RefreshEnemy", pvp.RefreshEnemy), (pvp.frontPanel, "DoBattle", pvp.DoBattle),
+				(pvp.frontPanel, "ShowConfirmRefresh", pvp.ShowConfirmRefresh), (pvp.rewardPanel, "Claim", pvp.Claim),
+				(pvp.rankingPanel, "PrevRankPage", pvp.PrevRankPage), (pvp.rankingPanel, "NextRankPage", pvp.NextRankPage) })
+				Child<UIButton>(parent, name).onClick.Add(new EventDelegate(call));
+			pvp.claimButton = pvp.rewardPanel.transform.Find("Claim").gameObject;
+			pvp.promptRefreshButton = pvp.frontPanel.transform.Find("ShowConfirmRefresh").GetComponent<Collider>();
+			// The windows, each with its backdrop first: the formation (a button a unit the player can field, in its grid) and the
+			// rival's formation over the pages; the team name, the network error, connecting, no ticket, the refill's confirmation.
+			foreach (var (f, parent) in new (string, Component)[] { ("formPanel", pvp.panel), ("enemyFormationPanel", pvp.panel), ("inputPanel", pvp),
+				("winPanel", pvp), ("conPanel", pvp), ("notEnoughPanel", pvp), ("confirmRefreshPanel", pvp) })
+			{
+				var window = Child<UIPanel>(parent, f);
+				Backdrop(window, "backdrop");
+				typeof(PVPController).GetField(f).SetValue(pvp, window);
+			}
+			pvp.unitGrid = Child<UIGrid>(pvp.formPanel, "unitGrid");
+			pvp.unitButtons = ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)).Select(id => {
+				var b = Child<SelectUnitPVPItem>(pvp.unitGrid, "unit" + id);
+				b.unitID = id;
+				return b;
+			}).ToArray();
 			pvp.teamName = Child<UILabel>(pvp.inputPanel, "teamName");
 			pvp.teamName.text = "Tap here";
 			Child<PVPConfirmTeamButton>(pvp.inputPanel, "confirm");
-			pvp.winPanel = Child<UIPanel>(pvp, "winPanel");
-			pvp.infoText = Child<UILabel>(pvp.winPanel, "infoText");
-			pvp.notEnoughPanel = Child<UIPanel>(pvp, "notEnoughPanel");
-			pvp.confirmRefreshPanel = Child<UIPanel>(pvp, "confirmRefreshPanel");
-			foreach (var (parent, name, call) in new (Component, string, EventDelegate.Callback)[] { (pvp.inputPanel, "PromptName", pvp.PromptName),
-				(pvp.panel, "ShowFormation", pvp.ShowFormation), (pvp.panel, "HideFormation", pvp.HideFormation), (pvp.panel, "ShowFormationEnemy", pvp.ShowFormationEnemy),
-				(pvp.panel, "RefreshEnemy", pvp.RefreshEnemy), (pvp.panel, "DoBattle", pvp.DoBattle), (pvp.panel, "Claim", pvp.Claim),
-				(pvp.panel, "NextRankPage", pvp.NextRankPage), (pvp.panel, "PrevRankPage", pvp.PrevRankPage), (pvp.panel, "ShowConfirmRefresh", pvp.ShowConfirmRefresh),
-				(pvp.confirmRefreshPanel, "RefreshTickets", pvp.RefreshTickets), (pvp.notEnoughPanel, "HideNotEnoughTicket", pvp.HideNotEnoughTicket),
-				(pvp.winPanel, "HideWindow", () => pvp.SendMessage("HideWindow")) })
+			(pvp.infoText, pvp.confirmRefreshPriceLabel) = (Child<UILabel>(pvp.winPanel, "infoText"), Child<UILabel>(pvp.confirmRefreshPanel, "price"));
+			foreach (var (parent, name, call) in new (Component, string, EventDelegate.Callback)[] { (pvp.formPanel, "HideFormation", pvp.HideFormation),
+				(pvp.enemyFormationPanel, "HideFormationEnemy", pvp.HideFormationEnemy), (pvp.inputPanel, "PromptName", pvp.PromptName),
+				(pvp.winPanel, "HideWindow", () => pvp.SendMessage("HideWindow")), (pvp.notEnoughPanel, "HideNotEnoughTicket", pvp.HideNotEnoughTicket),
+				(pvp.confirmRefreshPanel, "RefreshTickets", pvp.RefreshTickets), (pvp.confirmRefreshPanel, "HideConfirmRefresh", pvp.HideConfirmRefresh) })
 				Child<UIButton>(parent, name).onClick.Add(new EventDelegate(call));
-			pvp.claimButton = pvp.panel.transform.Find("Claim").gameObject;
-			// Blockers over the claim (medals short), the enemy refresh (cooling down) and the formation's save (DoBattle checks the tickets itself).
+			// Blockers over the claim (medals short), the rival's re-roll (cooling down) and the formation's save (DoBattle checks the tickets itself).
 			(pvp.claimBlocker, pvp.refreshBlocker, pvp.saveBlocker) = (Overlay(pvp.claimButton.transform, "claimBlocker"),
-				Overlay(pvp.panel.transform.Find("RefreshEnemy"), "refreshBlocker"), Overlay(pvp.panel.transform.Find("HideFormation"), "saveBlocker"));
-			pvp.promptRefreshButton = pvp.panel.transform.Find("ShowConfirmRefresh").GetComponent<Collider>();
-			foreach (var p in new[] { pvp.panel, pvp.inputPanel, pvp.winPanel, pvp.conPanel = Child<UIPanel>(pvp, "conPanel"), pvp.notEnoughPanel, pvp.confirmRefreshPanel })
+				Overlay(pvp.frontPanel.transform.Find("RefreshEnemy"), "refreshBlocker"), Overlay(pvp.formPanel.transform.Find("HideFormation"), "saveBlocker"));
+			foreach (var p in new[] { pvp.lockedPanel, pvp.panel, pvp.sapphireAnim.panel, pvp.formPanel, pvp.enemyFormationPanel, pvp.inputPanel, pvp.winPanel, pvp.conPanel, pvp.notEnoughPanel, pvp.confirmRefreshPanel })
 				p.gameObject.SetActive(false);
 		};
 		Engine.Prefabs["Prefabs/_Communicator"] = () => Root(typeof(Communicator)).gameObject;
