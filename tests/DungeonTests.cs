@@ -30,8 +30,10 @@ public class DungeonTests : MenuGameTest
 	public void DungeonUnlocksForSapphiresOrAStage4Win()
 	{
 		MainMenu();
-		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2", "click MainMenuButton action=SHOW_UNLOCK_DUNGEON", "wait 1",
-			"click MainMenuButton action=UNLOCK_DUNGEON", "wait 1");
+		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2");
+		// Locked, the dungeon button offers the unlock, not the squad.
+		Assert.Contains("no MainMenuButton action=SHOW_ASSEMBLE_DUNGEON here", Printed("click MainMenuButton action=SHOW_ASSEMBLE_DUNGEON"));
+		Run("click MainMenuButton action=SHOW_UNLOCK_DUNGEON", "wait 1", "click MainMenuButton action=UNLOCK_DUNGEON", "wait 1");
 		Assert.False(Data.IsStageUnlocked(ZenvonixConstants.STAGES.DUNGEON));
 		Assert.True(Find<NotEnoughJewelController>().panel.alpha > 0);
 
@@ -41,6 +43,8 @@ public class DungeonTests : MenuGameTest
 		Assert.Equal(5, Player.Sapphire);
 		Assert.Equal(MainMenuButton.ACTION.SHOW_ASSEMBLE_DUNGEON, Find<BattleTopController>().dungeonButton.action);
 		Assert.False(Find<BattleTopController>().dungeonLock.activeSelf);
+		// The prompt has closed: no second unlock.
+		Assert.Contains("does not take the click", Printed("click MainMenuButton action=UNLOCK_DUNGEON"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -144,7 +148,10 @@ public class DungeonTests : MenuGameTest
 	public void SixUnitsBeginTheDungeonWithItsItemKit()
 	{
 		MainMenu(Unlock);
-		OpenSquad();
+		// From the battle menu, the squad screen takes no pick until it is open.
+		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2");
+		Assert.Contains("does not take the click", Printed("click SelectUnitDungeonItem unitID=1"));
+		Run("click MainMenuButton action=SHOW_ASSEMBLE_DUNGEON", "wait 2");
 		BeginWithSquad();
 
 		Assert.True(Communicator.IsDungeon);
@@ -193,6 +200,8 @@ public class DungeonTests : MenuGameTest
 		MainMenu(Unlock);
 		OpenSquad();
 		BeginWithSquad();
+		// No revive before the squad falls.
+		Assert.Contains("does not take the click", Printed("click DungeonGameOverButton action=REVIVE"));
 		var knight = Battle.allies[0];
 		knight.ReduceHealth(100);
 		knight.ReduceAP(knight.AP);

@@ -22,14 +22,10 @@ public static partial class SceneTable
 			// Windows the game shows by activating them hold their labels and buttons.
 			var retreat = Root<ConfirmRetreatController>();
 			retreat.allies = input.allies;
-			retreat.ConfirmRetreatWindow = Window(retreat, "window", "miniLabel").gameObject;
-			foreach (ConfirmRetreatButton.ACTION a in Enum.GetValues(typeof(ConfirmRetreatButton.ACTION)))
-				Button<ConfirmRetreatButton>(a == ConfirmRetreatButton.ACTION.SHOW ? retreat : retreat.ConfirmRetreatWindow.transform, a).gameObject.AddComponent<UIButton>();
+			Button<ConfirmRetreatButton>(retreat, ConfirmRetreatButton.ACTION.SHOW).gameObject.AddComponent<UIButton>();
 			var organize = Root<OrganizeController>();
-			(organize.panel, organize.confirmWindow) = (Window(organize, "panel"), Window(organize, "confirmWindow").gameObject);
+			organize.panel = Window(organize, "panel");
 			organize.buttonLabel = Child<UILabel>(Button<OrganizeButton>(organize.panel, OrganizeButton.ACTION.SHOW_OR_END), "buttonLabel");
-			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.START_ORGANIZE);
-			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.HIDE_CONFIRM);
 			// The action panel (shown while an ally is selected): attack, the two skills, close; items and skip stay on screen.
 			var actions = Root<ActionController>();
 			actions.tweener = Child<AzurePositionTweener>(actions, "panel");
@@ -45,6 +41,9 @@ public static partial class SceneTable
 			Root<InGameOptionButtonHelper>().button = Button<OptionButton>(actions, OptionButton.ACTION.Option).gameObject;
 			var status = Root<StatusBarContoller>();
 			status.panel = Window(status, "panel", "charName", "damage", "rangeLabel");
+			// The buff and ailment icons, each with its turns left.
+			status.buffs = Enumerable.Range(0, 4).Select(i => Child<UISprite>(status.panel, "buff" + i)).ToArray();
+			status.buffsDuration = status.buffs.Select(b => Child<UILabel>(b, "duration")).ToArray();
 			var skillName = Root<SkillNameController>();
 			skillName.panel = Window(skillName, "panel", "skillNameLabel");
 			var itemInfo = Root<InGameItemDescriptionController>();
@@ -64,8 +63,19 @@ public static partial class SceneTable
 			middle.textTweeners = new[] { Child<AzureScaleTweener>(middle, "text") };
 			middle.textTweeners[0].gameObject.AddComponent<UILabel>();
 			(middle.barTweener = Child<AzureTweener>(middle, "bar")).gameObject.AddComponent<UISprite>();
+			// The retreat and arrange confirm windows, laid after the battle's buttons: their dark backgrounds lie over them.
+			retreat.ConfirmRetreatWindow = Window(retreat, "window").gameObject;
+			retreat.background = Backdrop(retreat.ConfirmRetreatWindow.transform, "background").AddComponent<UISprite>();
+			retreat.miniLabel = Child<UILabel>(retreat.ConfirmRetreatWindow.transform, "miniLabel");
+			foreach (var a in new[] { ConfirmRetreatButton.ACTION.RETREAT, ConfirmRetreatButton.ACTION.HIDE })
+				Button<ConfirmRetreatButton>(retreat.ConfirmRetreatWindow.transform, a).gameObject.AddComponent<UIButton>();
+			organize.confirmWindow = Window(organize, "confirmWindow").gameObject;
+			organize.confirmBackground = Backdrop(organize.confirmWindow.transform, "confirmBackground").AddComponent<UISprite>();
+			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.START_ORGANIZE);
+			Button<OrganizeButton>(organize.confirmWindow.transform, OrganizeButton.ACTION.HIDE_CONFIRM);
+			// The result window (hidden by its controller until shown) over the battle: title, rewards, OK back to the map.
 			var result = Root<BattleResultController>();
-			result.panel = Child<UIPanel>(result, "panel");
+			Backdrop(result.panel = Child<UIPanel>(result, "panel"), "backdrop");
 			(result.title, result.gold, result.stone, result.crown) =
 				(Child<UILabel>(result.panel, "title"), Child<UILabel>(result.panel, "gold"), Child<UILabel>(result.panel, "stone"), Child<UILabel>(result.panel, "crown"));
 			Child<BattleResultButton>(result.panel, "ok");
@@ -82,16 +92,32 @@ public static partial class SceneTable
 					module.moduleID = id;
 					t.GetField("mainCam")?.SetValue(module, cam);
 				}
+			// The options, opened by the option button, over the battle: resume.
+			var options = Root<OptionPanelController>();
+			options.OptionPanel = Window(options, "OptionPanel").gameObject;
+			Backdrop(options.OptionPanel.transform, "backdrop");
+			Button<OptionButton>(options.OptionPanel.transform, OptionButton.ACTION.Resume);
 			// The PVP medal result shows on its own panel, hidden until it plays.
 			var medals = UnityEngine.Object.FindObjectOfType<InGamePVPResultAnimation>();
 			(medals.panel = Child<UIPanel>(medals, "panel")).gameObject.SetActive(false);
-			// The dungeon's game-over window, then the revive offer on its own panel with its price and the player's emeralds.
-			(dungeon.panel, dungeon.revivePanel) = (Child<UIPanel>(dungeon, "panel"), Child<UIPanel>(dungeon, "revivePanel"));
+			// The dungeon's revive offer, then its game-over window, each hidden until shown and over the battle: the offer's price,
+			// the player's emeralds, REVIVE (red when short, else blinking), BUY_JEWEL and SHOW_GAMEOVER; the window's title, wave,
+			// best wave and rewards, and its OK to the menu, each shown in turn.
+			Backdrop(dungeon.revivePanel = Window(dungeon, "revivePanel"), "backdrop");
 			(dungeon.reviveCost, dungeon.ownedJewel) = (Child<UILabel>(dungeon.revivePanel, "reviveCost"), Child<UILabel>(dungeon.revivePanel, "ownedJewel"));
+			var revive = Button<DungeonGameOverButton>(dungeon.revivePanel, DungeonGameOverButton.ACTION.REVIVE);
+			(dungeon.redder, dungeon.blinker) = (Child<UISprite>(revive, "redder").gameObject, Child<UISprite>(revive, "blinker").gameObject);
+			Button<DungeonGameOverButton>(dungeon.revivePanel, DungeonGameOverButton.ACTION.BUY_JEWEL);
+			Button<DungeonGameOverButton>(dungeon.revivePanel, DungeonGameOverButton.ACTION.SHOW_GAMEOVER);
+			Backdrop(dungeon.panel = Window(dungeon, "panel"), "backdrop");
+			(dungeon.gameover, dungeon.score, dungeon.best, dungeon.jewelValue, dungeon.expValue) = (Child<UIWidget>(dungeon.panel, "gameover"),
+				Child<UILabel>(dungeon.panel, "score"), Child<UILabel>(dungeon.panel, "best"), Child<UILabel>(dungeon.panel, "jewelValue"), Child<UILabel>(dungeon.panel, "expValue"));
+			var ok = Button<DungeonGameOverButton>(dungeon.panel, DungeonGameOverButton.ACTION.MAIN_MENU);
+			(dungeon.ok, dungeon.okButton) = (ok.gameObject.AddComponent<UIWidget>(), ok.gameObject.AddComponent<UIButton>());
 		};
 		// The units get their health bars from the prefab when they are set up.
 		Engine.EmptyFields.Add("InGameCharacter.healthbar");
-		foreach (var (field, n) in new[] { ("PopUpTextController.textAnimations", 12), ("StatusBarContoller.buffs", 4), ("StatusBarContoller.buffsDuration", 4),
+		foreach (var (field, n) in new[] { ("PopUpTextController.textAnimations", 12),
 			("HandPointersController.pointers", 6), ("TargetArrowShower.hitRates", 4), ("SlideArrowController.tweeners", 2),
 			("InGameInventoryController.tweeners", 1), ("InGameItemDescriptionController.tweeners", 1), ("SkillDescriptionController.tweeners", 1),
 			("OrganizeController.tweenRoots", 4), ("SkillAnimationRevive.heals", 6), ("SkillAnimationBuffAll.buffs", 6),

@@ -154,21 +154,37 @@ public static partial class SceneTable
 			Button<MainMenuButton>(top.unlockConfirm, MainMenuButton.ACTION.HIDE_UNLOCK_DUNGEON);
 			top.unlockConfirm.gameObject.SetActive(false);
 			top.panel.gameObject.SetActive(false);
-			// The dungeon: a pick-list item a player unit, six slots, the milestones.
+			// The dungeon squad screen, hidden until shown, over the main menu: back, the pick list (an item a player unit) in its
+			// scroll, six slots, BEGIN under its disabler until six units are picked, the milestones.
 			var dungeon = UnityEngine.Object.FindObjectOfType<SelectUnitDungeonController>();
-			dungeon.grid = Child<UIGrid>(dungeon, "grid");
+			Backdrop(dungeon.panel = Child<UIPanel>(dungeon, "panel"), "backdrop");
+			Button<MainMenuButton>(dungeon.panel, MainMenuButton.ACTION.HIDE_ASSEMBLE_DUNGEON);
+			dungeon.grid = Child<UIGrid>(dungeon.scroll = Child<UIScrollView>(dungeon.panel, "scroll"), "grid");
 			foreach (var id in ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)))
 				Child<SelectUnitDungeonItem>(dungeon.grid, "unit" + id).unitID = id;
+			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
+			(Engine.ArrayLengths["DungeonInfoPopup.tweeners"], Engine.ArrayLengths["DungeonInfoPopup.texts"]) = (1, 2);
+			dungeon.disabler = Overlay(Button<SelectUnitDungeonButton>(dungeon.panel, SelectUnitDungeonButton.ACTION.BEGIN), "disabler");
+			Button<SelectUnitDungeonButton>(dungeon.panel, SelectUnitDungeonButton.ACTION.REWARD_SHOW);
+			// The milestones' panel, hidden until shown, over the squad: back, and the paper (hidden while a reward opens) with a row
+			// a milestone, the best wave and the claim, under its blocker until the wave is reached.
 			dungeon.rewards = new[] { (5, 1, "Uncommon Chest"), (10, 2, "Rare Chest"), (20, 6, "Mystery Chest"), (30, ZenvonixConstants.HERO_REWARD_DUNGEON, "Amdier") }
 				.Select(r => new PlayerReward { Requirement = r.Item1, RewardValue = r.Item2, RewardName = r.Item3,
 					RewardType = r.Item2 == ZenvonixConstants.HERO_REWARD_DUNGEON ? PlayerReward.Type.Hero : PlayerReward.Type.Equipment }).ToArray();
-			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
-			foreach (var f in new[] { "rewardRequirements", "rewardLabels", "rewardFrames" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = dungeon.rewards.Length;
-			(Engine.ArrayLengths["DungeonInfoPopup.tweeners"], Engine.ArrayLengths["DungeonInfoPopup.texts"]) = (1, 2);
-			// BEGIN under its disabler until six units are picked; the milestones' claim under its blocker until the wave is reached.
-			dungeon.disabler = Overlay(Button<SelectUnitDungeonButton>(dungeon.panel = Child<UIPanel>(dungeon, "panel"), SelectUnitDungeonButton.ACTION.BEGIN), "disabler");
-			dungeon.claimButton = Button<SelectUnitDungeonButton>(dungeon.rewardPanel = Child<UIPanel>(dungeon, "rewardPanel"), SelectUnitDungeonButton.ACTION.REWARD_CLAIM).gameObject;
+			Backdrop(dungeon.rewardPanel = Child<UIPanel>(dungeon, "rewardPanel"), "backdrop");
+			dungeon.rewardBack = Button<SelectUnitDungeonButton>(dungeon.rewardPanel, SelectUnitDungeonButton.ACTION.REWARD_HIDE).gameObject;
+			var paper = dungeon.rewardPaper = Child<UIWidget>(dungeon.rewardPanel, "rewardPaper");
+			dungeon.rewardFrames = dungeon.rewards.Select((r, i) => Child<UISprite>(paper, "reward" + i)).ToArray();
+			(dungeon.rewardRequirements, dungeon.rewardLabels) = (dungeon.rewardFrames.Select(f => Child<UILabel>(f, "requirement")).ToArray(),
+				dungeon.rewardFrames.Select(f => Child<UILabel>(f, "label")).ToArray());
+			(dungeon.currentBest, dungeon.bestRequirement) = (Child<UILabel>(paper, "currentBest"), Child<UILabel>(paper, "bestRequirement"));
+			// The rows' colours: the next milestone white, the later ones grey, the claimed ones dark.
+			(dungeon.textColorCurrent, dungeon.textColorDisabled, dungeon.textColorClaimed) =
+				(dungeon.frameColorCurrent, dungeon.frameColorDisabled, dungeon.frameColorClaimed) = (Color.white, Color.gray, Color.black);
+			dungeon.claimButton = Button<SelectUnitDungeonButton>(paper, SelectUnitDungeonButton.ACTION.REWARD_CLAIM).gameObject;
 			dungeon.claimBlocker = Overlay(dungeon.claimButton.transform, "claimBlocker");
+			dungeon.panel.gameObject.SetActive(false);
+			dungeon.rewardPanel.gameObject.SetActive(false);
 			// PVP: four formation slots, three ranking rows, the medal rewards (the scene's table), a button a unit the player
 			// can field, the buttons bound to PVPController on its panels, and its windows, hidden until shown.
 			var pvp = UnityEngine.Object.FindObjectOfType<PVPController>();
