@@ -163,7 +163,16 @@ public class BattleTests : GameTest
 	[Fact]
 	public void AnAttackCostsTwoAPAndHitsAStunnedEnemyForSure()
 	{
-		StartBattle();
+		Setup();
+		Communicator.Allies[4] = new Character(2, 5);
+		Load();
+		// An archer in the reserve, selected after the knight, only shows its status: it does not attack.
+		int foe = Enemy(1).Health, reserveAP = Ally(4).AP;
+		Tap(Ally(0));
+		Tap(Ally(4));
+		Run("click ButtonAttack");
+		Tap(Enemy(1));
+		Assert.Equal((foe, reserveAP), (Enemy(1).Health, Ally(4).AP));
 		int ap = Ally(0).AP, hp = Enemy(0).Health;
 		Enemy(0).ApplyStun(1);
 		Attack(Ally(0), Enemy(0));
@@ -184,13 +193,25 @@ public class BattleTests : GameTest
 		Run("click ButtonAttack");
 		Tap(Enemy(0));
 		Assert.Equal((hp, 1), (Enemy(0).Health, Ally(0).AP));
+		// At 2 AP: the attack, then ButtonAttack again while the action panel tweens away, and a tap: nothing more is played.
+		Ally(0).RecoverAP(1, false);
+		Tap(Ally(0));
+		Run("click ButtonAttack");
+		Tap(Enemy(0));
+		hp = Enemy(0).Health;
+		Run("click ButtonAttack");
+		Tap(Enemy(0));
+		WaitIdle();
+		Assert.Equal((hp, 0), (Enemy(0).Health, Ally(0).AP));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void ASkillIsAimedWithItsButtonAndPaysItsAPCost()
 	{
-		StartBattle();
+		Setup();
+		Communicator.Allies[4] = new Character(2, 5);
+		Load();
 		// The mage's Heal on the wounded knight.
 		Ally(0).ReduceHealth(200);
 		int ap = Ally(2).AP, hp = Ally(0).Health;
@@ -204,6 +225,12 @@ public class BattleTests : GameTest
 		// Heal restores a share of the mage's damage (250% at skill level 1).
 		Assert.Equal(ap - Battle.SelectedSkill.APCost, Ally(2).AP);
 		Assert.Equal(hp + (int)(2.5f * Ally(2).TotalDamage), Ally(0).Health);
+		// An archer in the reserve only shows its status: its skill strikes no one.
+		(hp, ap) = (Enemy(1).Health, Ally(4).AP);
+		Tap(Ally(4));
+		Run("click ButtonSkill skillIndex=0");
+		Tap(Enemy(1));
+		Assert.Equal((hp, ap), (Enemy(1).Health, Ally(4).AP));
 		Assert.Empty(Engine.Errors);
 	}
 
