@@ -5,15 +5,17 @@ public abstract class UIRect : MonoBehaviour
 {
     public abstract float alpha { get; set; }
 
-    // The alpha on screen: its own times that of the nearest panel above (a panel's own included).
+    // The alpha on screen: its own times that of the nearest rect above (a widget's own panel included).
     public float finalAlpha
     {
         get
         {
-            for (Transform t = this is UIPanel ? transform.parent : transform; t != null; t = t.parent)
+            UIPanel own = this is UIPanel ? null : GetComponent<UIPanel>();
+            if (own != null) return alpha * own.finalAlpha;
+            for (Transform t = transform.parent; t != null; t = t.parent)
             {
-                UIPanel panel = t.GetComponent<UIPanel>();
-                if (panel != null) return alpha * panel.finalAlpha;
+                UIRect rect = t.GetComponent<UIRect>();
+                if (rect != null) return alpha * rect.finalAlpha;
             }
             return alpha;
         }
