@@ -267,7 +267,8 @@ public static partial class SceneTable
 			top.dungeonButton = Button<MainMenuButton>(top.panel, MainMenuButton.ACTION.SHOW_UNLOCK_DUNGEON);
 			top.dungeonLock = Child<UISprite>(top.panel, "dungeonLock").gameObject;
 			Button<MainMenuButton>(top.panel, MainMenuButton.ACTION.HIDE_BATTLE_TOP);
-			top.unlockConfirm = Child<UIPanel>(top.panel, "unlockConfirm");
+			Backdrop(top.unlockConfirm = Child<UIPanel>(top.panel, "unlockConfirm"), "background");
+			top.unlockDesc = Child<UILabel>(top.unlockConfirm, "unlockDesc");
 			Button<MainMenuButton>(top.unlockConfirm, MainMenuButton.ACTION.UNLOCK_DUNGEON);
 			Button<MainMenuButton>(top.unlockConfirm, MainMenuButton.ACTION.HIDE_UNLOCK_DUNGEON);
 			top.unlockConfirm.gameObject.SetActive(false);
