@@ -185,7 +185,10 @@ public class WorldTests : GameTest
 		var before = Player.TotalResources;
 		var cost = fort.GetLevelUpCost();
 		TapFort(fort);
-		Run("wait 1", "click UpgradeFortressButton action=SHOW", "wait 1", "click UpgradeFortressButton action=UPGRADE", "wait 5");
+		Run("wait 1", "click UpgradeFortressButton action=SHOW", "wait 1");
+		// The window lies over the map: a tap on a fort behind it changes nothing.
+		TapFort(World.GetFortresses().First(f => f.Owner == 0));
+		Run("click UpgradeFortressButton action=UPGRADE", "wait 5");
 		Assert.Equal(2, fort.Level);
 		Assert.Equal(before - cost, Player.TotalResources);
 		Assert.Equal(new Resource(35, 0), fort.Income);
@@ -199,7 +202,11 @@ public class WorldTests : GameTest
 		Player.EP = 6;
 		var target = World.GetFortresses().First(f => f.Owner == 0 && f.Units.Count(u => u != null) == 2);
 		Run("click ScoutButton action=SCOUT_ON", "wait 1");
-		Assert.DoesNotContain("no such ScoutButton", Output.ToString());
+		Assert.DoesNotContain("no ScoutButton", Output.ToString());
+		// The overlay takes a tap on the player's own capital: nothing is scouted.
+		TapFort(Player.Capital);
+		Run("wait 5");
+		Assert.Equal(6, Player.EP);
 		TapFort(target);
 		Run("wait 5");
 		Assert.True(target.IsScouted);
@@ -305,7 +312,7 @@ public class WorldTests : GameTest
 		Assert.True(World.GetRuler(0).IsDefeated);
 		// The loser's reward scales with the crowns won (25 of 50 here): half of 75% of the tutorial's 100.
 		Assert.Equal(37, Data.LoadCampaignReward().GP);
-		Run("wait 15", "click OptionButton action=MainMenuNoSave", "wait 5");
+		Run("wait 15", "click OptionButton name=ok action=MainMenuNoSave", "wait 5");
 		Assert.Equal("MainMenu", Engine.SceneName);
 	}
 
@@ -321,6 +328,9 @@ public class WorldTests : GameTest
 		Communicator.FortressIndexAttacker = -1;
 		ReturnFromBattle(true, false, new Character(1, Player));
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorldVictoryController>().earnedGP.text == "200", 30));
+		// The OK takes no click until it fades in at the end of the screen's animation.
+		Run("click OptionButton name=ok action=MainMenuNoSave");
+		Assert.False(LoadingController.IsLoading);
 		Assert.False(Data.HasCampaign());
 		Assert.Equal(1, Data.GetVictoryCount(ZenvonixConstants.STAGES.STAGE4));
 		var reward = Data.LoadCampaignReward();
@@ -352,21 +362,27 @@ public class WorldTests : GameTest
 		StartWorld();
 		var res = Player.TotalResources;
 		int knights = Player.GetTotalUnitCount(1);
-		Run("click GuildButton action=SHOW", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY", "wait 1");
+		Player.AddNewUnit(4);
+		int thieves = Player.GetTotalUnitCount(4);
+		Run("click GuildButton action=SHOW", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY unitItem=unit1", "wait 1");
 		Assert.Equal(knights + 1, Player.GetTotalUnitCount(1));
 		Assert.Equal(res - ZenvonixConstants.UNIT_COST[1], Player.TotalResources);
 		res = Player.TotalResources;
-		Run("click UnitMenuButton action=UNIT_INFO", "click GuildButton action=SHOW_UNIT_STATUS", "wait 2",
+		Run("click UnitMenuButton action=UNIT_INFO unitItem=unit1", "wait 2",
 			"click UnitStatusMenuButton action=CONFIRM_UNIT", "wait 1", "click UnitStatusMenuButton action=CONFIRM_OK", "wait 1");
 		Assert.Equal(2, Player.GetCurrentUnitLevel(1));
 		Assert.Equal(res - ZenvonixConstants.UNIT_UPGRADE_COST[1][1], Player.TotalResources);
 		Run("click UnitStatusMenuButton action=TAB_SKILL1", "click UnitStatusMenuButton action=CONFIRM_SKILL", "wait 1", "click UnitStatusMenuButton action=CONFIRM_OK", "wait 1");
 		Assert.Equal(2, Player.GetCurrentSkill1Level(1));
-		Run("click GuildButton action=HIDE_UNIT_STATUS", "wait 2", "click UnitMenuButton action=UNIT_EXPEL", "click UnitMenuButton action=UNIT_EXPEL_OK", "wait 1");
+		Run("click GuildButton action=HIDE_UNIT_STATUS", "wait 2", "click UnitMenuButton action=UNIT_EXPEL unitItem=unit1", "click UnitMenuButton action=UNIT_EXPEL_OK", "wait 1");
 		Assert.Equal(knights, Player.GetTotalUnitCount(1));
+		// Each row dismisses its own unit: a thief's leaves the knights.
+		Run("click UnitMenuButton action=UNIT_EXPEL unitItem=unit4", "click UnitMenuButton action=UNIT_EXPEL_OK", "wait 1");
+		Assert.Equal((knights, thieves - 1), (Player.GetTotalUnitCount(1), Player.GetTotalUnitCount(4)));
 		res = Player.TotalResources;
 		int potions = Player.Items[1];
-		Run("click GuildButton action=HIDE_UNIT", "wait 2", "click GuildButton action=SHOW_ITEM", "wait 2", "click GuildItemButton ItemID=1",
+		// Closing the unit list closes the guild: it opens again for its item shop.
+		Run("click GuildButton action=HIDE_UNIT", "wait 2", "click GuildButton action=SHOW", "wait 2", "click GuildButton action=SHOW_ITEM", "wait 2", "click GuildItemButton ItemID=1",
 			"wait 1", "click GuildItemDescriptionButton action=BUY", "wait 1");
 		Assert.Equal(potions + 1, Player.Items[1]);
 		Assert.Equal(res.gold - ZenvonixData.ItemDictionary[1].Price, Player.TotalResources.gold);
@@ -388,8 +404,6 @@ public class WorldTests : GameTest
 		Player.AddResources(new Resource(500, 0));
 		var box = Object.FindObjectOfType<RandomEventMysteriousBox>();
 		var potion = Object.FindObjectOfType<RandomEventMysteriousPotion>();
-		box.panel.gameObject.SetActive(false);
-		potion.panel.gameObject.SetActive(false);
 		for (int round = 0; round < 6 && !box.panel.gameObject.activeSelf && !potion.panel.gameObject.activeSelf; round++)
 		{
 			EndTurn();
@@ -410,7 +424,12 @@ public class WorldTests : GameTest
 	{
 		StartWorld();
 		var clock = Object.FindObjectOfType<ClockController>();
-		for (int round = 0; round < 15 && clock.CurrentWeather == 0; round++) EndTurn();
+		// The leprechaun's offers, which lie over the map, are turned down.
+		for (int round = 0; round < 15 && clock.CurrentWeather == 0; round++)
+		{
+			EndTurn();
+			Run("wait 1", "click RandomEventButton action=NO", "wait 2");
+		}
 		int weather = clock.CurrentWeather;
 		Assert.NotEqual(0, weather);
 		Assert.Contains("may occur in " + ZenvonixConstants.WEATHER_REGION_NAME[weather], Output.ToString());
@@ -444,8 +463,12 @@ public class WorldTests : GameTest
 		Assert.True(panel.activeSelf);
 		Run("click OptionButton action=Resume");
 		Assert.False(panel.activeSelf);
+		// With the options closed, their buttons take no click, nor does an end screen's OK in the middle of play.
+		Run("click OptionButton action=MainMenu", "click OptionButton name=ok action=MainMenuNoSave");
+		Assert.Null(AndroidDialog.Pending);
+		Assert.False(LoadingController.IsLoading);
 		Player.AddResources(new Resource(7, 0));
-		Run("click OptionButton action=MainMenu", "answer NO", "wait 1");
+		Run("click OptionButton action=Option", "click OptionButton action=MainMenu", "answer NO", "wait 1");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Run("click OptionButton action=MainMenu", "answer YES", "wait 5");
 		Assert.Equal("MainMenu", Engine.SceneName);
@@ -454,7 +477,7 @@ public class WorldTests : GameTest
 		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.EnableInput, 30));
 		var gold = Player.TotalResources.gold;
 		Player.AddResources(new Resource(9, 0));
-		Run("click OptionButton action=MainMenuNoSave", "wait 5");
+		Run("click OptionButton action=Option", "click OptionButton action=MainMenuNoSave", "wait 5");
 		Assert.Equal("MainMenu", Engine.SceneName);
 		Engine.LoadScene("WorldMap1");
 		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.EnableInput, 30));
@@ -576,8 +599,14 @@ public class WorldTests : GameTest
 	public void TheWorldTutorialTeachesResourcesThenTheMap()
 	{
 		StartMenu();
-		Run("click SelectMapItemButton action=TUTORIAL", "wait 12");
-		for (int i = 0; i < 7; i++) Run("tap", "wait 1.5");
+		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 1", "click MainMenuButton action=SHOW_MAPS", "wait 2",
+			"click SelectMapItemButton action=TUTORIAL", "wait 12");
+		for (int i = 0; i < 3; i++) Run("tap", "wait 1.5");
+		// The tour holds every button, the side bar's and the HUD's.
+		Run("click GuildButton action=SHOW", "click EnergyBoostButton", "wait 1");
+		Assert.False(Object.FindObjectOfType<GuildController>().GuildPanel.gameObject.activeSelf);
+		Assert.NotNull(Object.FindObjectOfType<EnergyBoostButton>());
+		for (int i = 0; i < 4; i++) Run("tap", "wait 1.5");
 		// The resources step leaves the player 1 EP; the map step points at both capitals and the player's other forts.
 		Assert.Equal(1, Player.EP);
 		Assert.Equal(22, ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL));

@@ -9,11 +9,14 @@ public static partial class SceneTable
 	{
 		Engine.Scenes["WorldMap1"] = () => {
 			Roots(typeof(ResourceIncomeVisualizer), typeof(ClockController), typeof(UnitMarchController),
-				typeof(UnitFormationController), typeof(TurnTransitionController), typeof(GuildQuestController), typeof(LeprechaunController),
-				typeof(TutorialLeprechaun), typeof(TutorialTactics), typeof(OptionPanelController),
-				typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController),
+				typeof(TurnTransitionController), typeof(LeprechaunController),
+				typeof(TutorialLeprechaun), typeof(TutorialTactics), typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController),
 				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
-				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown));
+				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown), typeof(CapitalButton));
+			Root<OptionButton>().action = OptionButton.ACTION.Option;
+			// A fort's units (scouted, or the invading fort's own) pop up with their close button.
+			var formation = Root<UnitFormationController>();
+			Child<UnitFormationButton>(formation.panel = Child<UIPanel>(formation, "panel"), "close");
 			Root<TopBarController>().gameObject.AddComponent<AzureTweener>();
 			// The map overlay lies over the forts (a highlighted fort stands in front of it), and takes the taps on those it covers.
 			var overlay = Root<MapOverlayController>().gameObject;
@@ -47,37 +50,33 @@ public static partial class SceneTable
 			command.scoutButton = Button<ScoutButton>(command.panel, ScoutButton.ACTION.SCOUT_ON).gameObject;
 			command.riotButton = Button<RiotButton>(command.panel, RiotButton.ACTION.RIOT_ON).gameObject;
 			command.assassinateButton = Button<AssassinateButton>(command.panel, AssassinateButton.ACTION.ASSASSINATE_ON).gameObject;
-			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save); the victory's share button.
-			var victory = Root<WorldVictoryController>();
-			victory.okButton = MenuButton(victory);
-			victory.fbShare = Child<FBShareButton>(victory.panel = Child<UIPanel>(victory, "panel"), "fb");
-			victory.fbButton = victory.fbShare.gameObject.AddComponent<UIButton>();
-			var gameOver = Root<WorldGameOverController>();
-			gameOver.okButton = MenuButton(gameOver);
 			var invasion = Root<InvasionPanelController>();
 			var cancel = Child<InvadeButton>(invasion, "cancel");
 			cancel.action = InvadeButton.ACTION.INVADE_OFF;
 			invasion.cancelButton = cancel.gameObject.AddComponent<UIPanel>();
+			// The side bar: end the turn (ConfirmShowButton, then ConfirmButton runs NextTurn) and the guild.
+			var side = Root<SideBarController>();
+			side.gameObject.AddComponent<AzureTweener>();
+			var endTurn = Child<ConfirmShowButton>(side, "endTurn").gameObject.AddComponent<UIButton>();
+			var confirm = Child<ConfirmButton>(side, "confirmEndTurn").gameObject.AddComponent<UIButton>();
+			confirm.onClick.Add(new EventDelegate(() => WorldController.Instance.NextTurn()));
+			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() };
+			// The windows below lie over the map and the HUD (each from its backdrop).
 			var upgrade = Root<UpgradeFortressController>();
-			var doUpgrade = Child<UpgradeFortressButton>(upgrade.panel = Child<UIPanel>(upgrade, "panel"), "upgrade");
-			upgrade.panel.gameObject.SetActive(false);
-			doUpgrade.action = UpgradeFortressButton.ACTION.UPGRADE;
+			Backdrop(upgrade.panel = Window(upgrade, "panel"), "backdrop");
+			var doUpgrade = Button<UpgradeFortressButton>(upgrade.panel, UpgradeFortressButton.ACTION.UPGRADE);
 			upgrade.upgradeButton = doUpgrade.gameObject.AddComponent<UIButton>();
+			Button<UpgradeFortressButton>(upgrade.panel, UpgradeFortressButton.ACTION.HIDE);
+			// The formation window: attack, close, and the unit selector with its arrows.
 			var arrange = Root<ArrangeUnitController>();
-			arrange.panel = Child<UIPanel>(arrange, "panel");
+			Backdrop(arrange.panel = Window(arrange, "panel"), "backdrop");
 			arrange.attackButton = Child<ArrangeAttackButton>(arrange.panel, "attack").gameObject;
 			arrange.attackButton.AddComponent<UIButton>();
+			Button<AssignUnitButton>(arrange.panel, AssignUnitButton.ACTION.CLOSE);
 			var select = Child<SelectUnitController>(arrange.panel, "selectUnit");
 			select.selectButtonFrame = Child<SelectUnitButton>(select, "select").gameObject.AddComponent<UISprite>();
-			arrange.panel.gameObject.SetActive(false);
-			// The guild's back button; the unit status window's train, skill and confirm buttons.
-			var guild = Root<GuildController>();
-			guild.backButtonController = Child<GuildButton>(guild, "back");
-			guild.BackButton = guild.backButtonController.gameObject.AddComponent<UIButton>();
-			var status = Root<UnitStatusMenuController>();
-			status.trainButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_UNIT);
-			status.skillUpgradeButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_SKILL);
-			status.confirmOKButton = StatusButton(status, UnitStatusMenuButton.ACTION.CONFIRM_OK);
+			foreach (SelectUnitNavigateButton.DIRECTION d in Enum.GetValues(typeof(SelectUnitNavigateButton.DIRECTION)))
+				Child<SelectUnitNavigateButton>(select, d.ToString()).direction = d;
 			var popups = Root<WorldStagePopupController>();
 			popups.popups = new PopupNotifModule[14];
 			popups.popups[1] = Child<WorldStage1Popup>(popups, "stage1");
@@ -90,15 +89,11 @@ public static partial class SceneTable
 			quests.modules = new QuestEventModule[] { Quest<QuestEventBandit>(quests, "Bandits raid the road.", "#H drove them off.", "#H had to flee."),
 				Quest<QuestEventThief>(quests, "A thief hides in town.", "#H caught the thief.", "The thief got away."),
 				Quest<QuestEventVillager>(quests, "Villagers ask for help.", "#H helped them.", "#H could not help.") };
+			// The leprechaun's events, each in its window with YES and NO.
 			var events = Root<RandomEventController>();
-			events.modules = new RandomEventModule[] { Child<RandomEventMysteriousBox>(events, "box"), Child<RandomEventMysteriousPotion>(events, "potion") };
-			// The side bar: end the turn (ConfirmShowButton, then ConfirmButton runs NextTurn) and the guild.
-			var side = Root<SideBarController>();
-			side.gameObject.AddComponent<AzureTweener>();
-			var endTurn = Child<ConfirmShowButton>(side, "endTurn").gameObject.AddComponent<UIButton>();
-			var confirm = Child<ConfirmButton>(side, "confirmEndTurn").gameObject.AddComponent<UIButton>();
-			confirm.onClick.Add(new EventDelegate(() => WorldController.Instance.NextTurn()));
-			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() };
+			var (box, potion) = (Child<RandomEventMysteriousBox>(events, "box"), Child<RandomEventMysteriousPotion>(events, "potion"));
+			(box.buttons, potion.buttons) = (EventWindow(box, out box.panel), EventWindow(potion, out potion.panel));
+			events.modules = new RandomEventModule[] { box, potion };
 			for (int id = 25; id <= 48; id++)
 				if (Type.GetType("TutorialModule" + id + ", Game") is Type t) ((TutorialModule)Root(t)).moduleID = id;
 			for (int id = 67; id <= 70; id++) ((TutorialModule)Root(Type.GetType("TutorialModule" + id + ", Game"))).moduleID = id;
@@ -110,7 +105,8 @@ public static partial class SceneTable
 			var m69 = UnityEngine.Object.FindObjectOfType<TutorialModule69>();
 			(m69.root, m69.touchArea) = TouchArea(m69);
 			UnityEngine.Object.FindObjectOfType<TutorialModule43>().button = organize;
-			Root<TutorialWorldResources>().moduleID = 21;
+			var tour = Root<TutorialWorldResources>();
+			tour.moduleID = 21;
 			Root<TutorialWorldFortress>().moduleID = 22;
 			var info = Root<TutorialWorldFortressInfoUpgrade>();
 			info.moduleID = 23;
@@ -123,7 +119,19 @@ public static partial class SceneTable
 			map.mainCamera = Child<Camera>(map, "mainCamera");
 			map.mainCamera.gameObject.tag = "MainCamera";
 			map.mainCamera.nearClipPlane = -100; // the camera moves to the forts' depth: its rays start behind the map
-			// The unit list is its own panel: the guild switches it off when it closes and on again through the panel.
+			// The scout, riot and assassination banners with their off buttons, moved off screen until their mode is on.
+			map.scoutPanel = Banner<ScoutButton>(map, ScoutButton.ACTION.SCOUT_OFF);
+			map.riotPanel = Banner<RiotButton>(map, RiotButton.ACTION.RIOT_OFF);
+			map.assassinatePanel = Banner<AssassinateButton>(map, AssassinateButton.ACTION.ASSASSINATE_OFF);
+			// The guild, a full screen: its background, the top menu (units, items, quest); then its menus, each over the one before.
+			var guild = Root<GuildController>();
+			guild.Background = Backdrop(guild.GuildPanel = Window(guild, "GuildPanel"), "Background").AddComponent<UIWidget>();
+			guild.TopMenu = Child<UIWidget>(guild.GuildPanel, "TopMenu").gameObject;
+			var top = new[] { GuildButton.ACTION.SHOW_UNIT, GuildButton.ACTION.SHOW_ITEM, GuildButton.ACTION.SHOW_QUEST }
+				.Select(a => Button<GuildButton>(guild.TopMenu.transform, a).gameObject.AddComponent<AzureTweener>()).ToArray();
+			(guild.topUnitButton, guild.topItemButton, guild.topQuestButton) = (top[0], top[1], top[2]);
+			// The unit list is its own panel: the guild switches it off when it closes and on again through the panel. A row each
+			// with its hire (a hero's revive), dismiss and info buttons.
 			var units = Root<UnitMenuController>();
 			units.panel = units.gameObject.AddComponent<UIPanel>();
 			units.UnitItems = new[] { Row<UnitItem>(units, "unit1"), Row<UnitItem>(units, "unit2"), Row<UnitItem>(units, "unit3"), Row<UnitItem>(units, "unit4") };
@@ -131,8 +139,63 @@ public static partial class SceneTable
 			units.UnitHeroes = new[] { Row<UnitItemHero>(units, "hero1"), Row<UnitItemHero>(units, "hero2") };
 			((UnitItemHero)units.UnitHeroes[1]).heroIndex = UnitItemHero.HERO_INDEX.HERO2;
 			units.UnitDuelist = Row<UnitItem>(units, "duelist");
+			// The unit status window: its tabs, train, and the skill upgrade in the skill page; the confirm window.
+			var status = Root<UnitStatusMenuController>();
+			Backdrop(status.panel = Window(status, "panel"), "backdrop");
+			guild.UnitStatusMenu = status.panel.gameObject;
+			(status.skill1Button, status.skill2Button, status.equipmentButton) = (StatusButton(status.panel, UnitStatusMenuButton.ACTION.TAB_SKILL1),
+				StatusButton(status.panel, UnitStatusMenuButton.ACTION.TAB_SKILL2), StatusButton(status.panel, UnitStatusMenuButton.ACTION.TAB_EQUIPMENT));
+			status.trainButton = StatusButton(status.panel, UnitStatusMenuButton.ACTION.CONFIRM_UNIT);
+			status.skillRoot = Child<UIWidget>(status.panel, "skillRoot").gameObject;
+			status.skillUpgradeButton = StatusButton(status.skillRoot.transform, UnitStatusMenuButton.ACTION.CONFIRM_SKILL);
+			status.ConfirmWindow = Window(status.panel, "ConfirmWindow").transform;
+			status.confirmOKButton = StatusButton(status.ConfirmWindow, UnitStatusMenuButton.ACTION.CONFIRM_OK);
+			StatusButton(status.ConfirmWindow, UnitStatusMenuButton.ACTION.CONFIRM_CLOSE);
+			// The item shop: an item each, and the description's buy button.
 			var items = Root<GuildItemMenuController>();
-			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items, "item" + id); b.ItemID = id; return b; }).ToArray();
+			Backdrop(items.panel = Window(items, "panel"), "backdrop");
+			guild.ItemMenu = items.panel.gameObject;
+			items.Items = ZenvonixData.ItemDictionary.Keys.Select(id => { var b = Child<GuildItemButton>(items.panel, "item" + id); b.ItemID = id; return b; }).ToArray();
+			items.BuyButton = Button<GuildItemDescriptionButton>(items.panel, GuildItemDescriptionButton.ACTION.BUY).gameObject.AddComponent<UIButton>();
+			// The guild's back button (its action follows the menu open) over its menus; the dismiss prompt and the quest window over it.
+			guild.backButtonController = Child<GuildButton>(guild.GuildPanel, "back");
+			guild.BackButton = guild.backButtonController.gameObject.AddComponent<UIButton>();
+			var expel = Window(units, "ExpelWindow");
+			Backdrop(expel, "backdrop");
+			units.ExpelWindow = expel.gameObject;
+			Button<UnitMenuButton>(expel, UnitMenuButton.ACTION.UNIT_EXPEL_OK);
+			Button<UnitMenuButton>(expel, UnitMenuButton.ACTION.UNIT_EXPEL_CANCEL);
+			var quest = Root<GuildQuestController>();
+			Backdrop(quest.panel = Window(quest, "panel"), "backdrop");
+			quest.heroNames = new[] { Child<UILabel>(quest.panel, "heroName1"), Child<UILabel>(quest.panel, "heroName2") };
+			for (int i = 0; i < 2; i++) Child<GuildQuestSelectHeroButton>(quest.panel, "hero" + (i + 1)).heroIndex = i;
+			Child<GuildQuestBeginButton>(quest.panel, "begin");
+			Button<GuildButton>(quest.panel, GuildButton.ACTION.HIDE_QUEST);
+			// The options: resume, leave saving (after the prompt) or not.
+			var option = Root<OptionPanelController>();
+			var options = Window(option, "OptionPanel");
+			Backdrop(options, "backdrop");
+			option.OptionPanel = options.gameObject;
+			foreach (var a in new[] { OptionButton.ACTION.Resume, OptionButton.ACTION.MainMenu, OptionButton.ACTION.MainMenuNoSave })
+				Button<OptionButton>(options, a).gameObject.AddComponent<UIButton>();
+			// The end screens' OK goes back to the main menu (the campaign is over: nothing to save); the victory's share button.
+			// Both fade in at the end of the screen's animation.
+			var victory = Root<WorldVictoryController>();
+			Backdrop(victory.panel = Window(victory, "panel"), "backdrop");
+			(victory.ok, victory.okButton) = MenuButton(victory.panel);
+			victory.fbShare = Child<FBShareButton>(victory.panel, "fb");
+			(victory.fb, victory.fbButton) = (victory.fbShare.gameObject.AddComponent<UIWidget>(), victory.fbShare.gameObject.AddComponent<UIButton>());
+			victory.fb.gameObject.SetActive(false);
+			var gameOver = Root<WorldGameOverController>();
+			Backdrop(gameOver.panel = Window(gameOver, "panel"), "backdrop");
+			(gameOver.ok, gameOver.okButton) = MenuButton(gameOver.panel);
+			// The resources tour holds every button: each of its panels lies over the map and the HUD.
+			foreach (var f in typeof(TutorialWorldResources).GetFields().Where(f => f.FieldType == typeof(UIPanel)))
+			{
+				var panel = Window(tour, f.Name);
+				Backdrop(panel, "backdrop");
+				f.SetValue(tour, panel);
+			}
 		};
 		foreach (var (field, n) in new[] { ("EnemyInfoController.sprites", 6), ("WorldController.scoutTweeners", 1), ("WorldController.riotTweeners", 1),
 			("WorldController.assassinateTweeners", 1), ("LevelUnitLabelController.labels", 20), ("FortressIconController.iconAttackRed", 6),
@@ -140,7 +203,7 @@ public static partial class SceneTable
 			("ArrangeUnitController.arrows", 1), ("UnitFormationController.sprites", 6), ("UnitFormationController.levels", 6),
 			("UnitStatusMenuController.unitLevel", 5), ("UnitItem.tweeners", 1), ("UnitItem.stars", 5), ("UnitItemHero.lifeBoxes", 3),
 			("UnitItemHero.lifeTweeners", 3), ("UnitItemHero.lifeLabels", 3), ("SelectUnitController.stars", 5), ("UnitMenuController.ones", 1),
-			("GuildItemMenuController.ones", 1), ("GuildQuestController.heroImages", 2), ("GuildQuestController.heroNames", 2),
+			("GuildItemMenuController.ones", 1), ("GuildQuestController.heroImages", 2),
 			("GuildQuestController.sprites", 2), ("GuildQuestController.circles", 2), ("QuestEventBandit.tweeners", 1),
 			("QuestEventThief.tweeners", 1), ("QuestEventVillager.tweeners", 1), ("QuestEventVillager.rewards", 3),
 			("QuestEventVillager.rewardTweeners", 3), ("RandomEventMysteriousBox.tweeners", 1), ("RandomEventMysteriousBox.itemSprites", 3),
@@ -155,16 +218,17 @@ public static partial class SceneTable
 
 	static bool worldLaidOut;
 
-	/// <summary>After HidePanels: the bottom panel slides in and the tactics panel is on screen; the pop-ups are switched on, not
-	/// faded, so they are opaque (the pop-ups switched off); a screen's labels sit in its panel.</summary>
+	/// <summary>After HidePanels: the bottom panel slides in and the tactics panel and the mode banners are on screen; the pop-ups
+	/// are switched on, not faded, so they are opaque (the pop-ups switched off); a screen's labels sit in its panel.</summary>
 	static void LayOutWorld(string scene)
 	{
 		if (scene != "WorldMap1") return;
 		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = UnityEngine.Object.FindObjectOfType<CommandPanelController>().panel.alpha = 1;
+		var map = UnityEngine.Object.FindObjectOfType<WorldController>();
+		map.scoutPanel.alpha = map.riotPanel.alpha = map.assassinatePanel.alpha = 1;
 		foreach (var c in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<EnemyInfoController>(), UnityEngine.Object.FindObjectOfType<ClockController>(),
 			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(),
-			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>(),
-			UnityEngine.Object.FindObjectOfType<WorldVictoryController>(), UnityEngine.Object.FindObjectOfType<WorldGameOverController>() })
+			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>() })
 		{
 			var panel = (UIPanel)c.GetType().GetField("panel").GetValue(c);
 			panel.alpha = 1;
@@ -192,18 +256,33 @@ public static partial class SceneTable
 		return (root, area);
 	}
 
-	static UIButton StatusButton(Component status, UnitStatusMenuButton.ACTION action)
+	static UIButton StatusButton(Component parent, UnitStatusMenuButton.ACTION action) =>
+		Button<UnitStatusMenuButton>(parent, action).gameObject.AddComponent<UIButton>();
+
+	/// <summary>An end screen's OK, hidden until it fades in.</summary>
+	static (UIWidget, UIButton) MenuButton(Component panel)
 	{
-		var b = Child<UnitStatusMenuButton>(status, action.ToString());
-		b.action = action;
-		return b.gameObject.AddComponent<UIButton>();
+		var ok = Child<OptionButton>(panel, "ok");
+		ok.action = OptionButton.ACTION.MainMenuNoSave;
+		ok.gameObject.SetActive(false);
+		return (ok.gameObject.AddComponent<UIWidget>(), ok.gameObject.AddComponent<UIButton>());
 	}
 
-	static UIButton MenuButton(Component screen)
+	/// <summary>A leprechaun event's window over the map and the HUD, with its YES and NO.</summary>
+	static Collider[] EventWindow(Component module, out UIPanel panel)
 	{
-		var ok = Child<OptionButton>(screen, "ok");
-		ok.action = OptionButton.ACTION.MainMenuNoSave;
-		return ok.gameObject.AddComponent<UIButton>();
+		var window = panel = Window(module, "panel");
+		Backdrop(window, "backdrop");
+		return new[] { RandomEventButton.ACTION.YES, RandomEventButton.ACTION.NO }.Select(a => Button<RandomEventButton>(window, a).collider).ToArray();
+	}
+
+	/// <summary>A mode's banner with its off button, off screen.</summary>
+	static UIPanel Banner<T>(Component map, object off) where T : Component
+	{
+		var banner = Child<UIPanel>(map, off.ToString().Split('_')[0].ToLower() + "Panel");
+		(banner.transform.localPosition, banner.widgetsAreStatic) = (new Vector3(0, 5000, 0), true);
+		Button<T>(banner, off);
+		return banner;
 	}
 
 	/// <summary>A hero quest with its lines (the scene's text).</summary>
@@ -214,14 +293,16 @@ public static partial class SceneTable
 		return quest;
 	}
 
-	/// <summary>A row of the guild's unit list with its hire button (a hero's revives).</summary>
+	/// <summary>A row of the guild's unit list with its hire button (a hero's revives), its dismiss button (not a hero's) and its
+	/// info button, which also opens the status window.</summary>
 	static T Row<T>(Component parent, string name) where T : UnitItem
 	{
 		var row = Child<T>(parent, name);
-		row.buyButtonHandler = Child<UnitMenuButton>(row, "buy");
-		if (row is UnitItemHero) row.buyButtonHandler.action = UnitMenuButton.ACTION.UNIT_REVIVE;
-		row.buyButtonHandler.unitItem = row;
+		UnitMenuButton RowButton(UnitMenuButton.ACTION a) { var b = Button<UnitMenuButton>(row, a); b.unitItem = row; return b; }
+		row.buyButtonHandler = RowButton(row is UnitItemHero ? UnitMenuButton.ACTION.UNIT_REVIVE : UnitMenuButton.ACTION.UNIT_BUY);
 		row.buyButton = row.buyButtonHandler.gameObject.AddComponent<UIButton>();
+		if (!(row is UnitItemHero)) row.expelButton = RowButton(UnitMenuButton.ACTION.UNIT_EXPEL).gameObject.AddComponent<UIButton>();
+		RowButton(UnitMenuButton.ACTION.UNIT_INFO).gameObject.AddComponent<GuildButton>().action = GuildButton.ACTION.SHOW_UNIT_STATUS;
 		return row;
 	}
 
