@@ -588,11 +588,15 @@ public class WorldTests : GameTest
 	}
 
 	/// <summary>Boots to the main menu as the host does.</summary>
+	/// <summary>A fresh profile through the main-menu tutorial, which holds the menu until its last step.</summary>
 	void StartMenu()
 	{
 		Console.Start();
-		Run("wait 15", "tap", "wait 10");
-		Assert.Equal("MainMenu", Engine.SceneName);
+		Run("wait 15", "tap", "wait 10", "tap", "wait 2", "tap", "wait 5", "click OpenBoxButton", "wait 3", "tap", "wait 3",
+			"click MainMenuButton action=SHOW_SELECT_HERO", "wait 2", "tap", "wait 2", "click SelectHeroButton unitID=9", "wait 1",
+			"click SelectHeroDetailButton action=SHOW", "wait 1", "click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1",
+			"click SelectHeroDetailButton action=EQUIP", "wait 1", "click MainMenuButton action=HIDE_SELECT_HERO", "wait 2");
+		Assert.Equal(3, ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL));
 	}
 
 	[Fact]
