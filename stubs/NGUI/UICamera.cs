@@ -6,24 +6,26 @@ public class UICamera : MonoBehaviour
     public bool useTouch = true;
 
     // For the host: whether a touch on go reaches it. Every UICamera must take touches; an inactive
-    // object, one without an enabled collider and one in a panel faded out (alpha 0) get none.
+    // object, one without an enabled collider, one in a panel faded out (alpha 0) and one moved off the
+    // screen (NGUI's units: pixels from its middle) get none.
     // An overlay (an active collider with no click or press handler: a blocker, a disabler) drawn over
     // go takes the touch instead; an overlay lies over its parent and what is laid before it in its parent,
     // and a backdrop (an overlay on the GUI layer as wide as the screen) over everything laid before it in the scene.
     public static bool CanClick(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy) return false;
+        if (go == null || !go.activeInHierarchy || Faded(go.transform)) return false;
         foreach (UICamera cam in FindObjectsOfType<UICamera>())
             if (!cam.useTouch || !cam.enabled) return false;
         Collider c = go.GetComponent<Collider>();
         if (c == null || !c.enabled) return false;
+        Vector3 p = go.transform.position;
+        if (Mathf.Abs(p.x) > Screen.width || Mathf.Abs(p.y) > Screen.height) return false;
         foreach (BoxCollider b in FindObjectsOfType<BoxCollider>())
             if (b.gameObject.layer == LayerMask.NameToLayer("GUI") && b.size.x >= Screen.width && IsOverlay(b.gameObject)
                 && Engine.objects.IndexOf(b.gameObject) > Engine.objects.IndexOf(go))
                 return false;
         for (Transform t = go.transform, below = null; t != null; below = t, t = t.parent)
         {
-            if (t.GetComponent<UIPanel>() is UIPanel panel && panel.alpha <= 0) return false;
             bool over = below == null;
             foreach (Transform child in t)
             {
@@ -34,10 +36,17 @@ public class UICamera : MonoBehaviour
         return true;
     }
 
+    static bool Faded(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (t.GetComponent<UIPanel>() is UIPanel panel && panel.alpha <= 0) return true;
+        return false;
+    }
+
     static bool IsOverlay(GameObject go)
     {
         Collider c = go.GetComponent<Collider>();
-        if (c == null || !c.enabled || !go.activeInHierarchy) return false;
+        if (c == null || !c.enabled || !go.activeInHierarchy || Faded(go.transform)) return false;
         foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>())
             if (Engine.IsButton(m.GetType())) return false;
         return true;
