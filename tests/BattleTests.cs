@@ -633,11 +633,17 @@ public class BattleTests : GameTest
 		// The same buff again refreshes its duration and does not stack.
 		unit.ApplyBuff(new Buff { buffName = "Lethal Focus", atk = 10, duration = 2 });
 		Assert.Equal(dmg + 10, unit.TotalDamage);
+		Tap(unit);
 		unit.ProgressBuff();
 		Assert.Equal(dmg + 10, unit.TotalDamage);
 		unit.ProgressBuff();
 		Assert.Equal(dmg, unit.TotalDamage);
 		Assert.False(unit.HasActiveBuff());
+		// The expired buff's icon is cleared with its turns left.
+		Tap(unit);
+		int shown = Output.ToString().Length;
+		Run("show");
+		Assert.DoesNotContain("buff0.duration", Output.ToString().Substring(shown));
 
 		// A stunned unit neither attacks nor uses skills, a silenced one only attacks; a new ailment keeps the longer duration.
 		unit.ApplyStun(2);
