@@ -201,8 +201,12 @@ public class WorldTests : GameTest
 		StartWorld();
 		Player.EP = 6;
 		var target = World.GetFortresses().First(f => f.Owner == 0 && f.Units.Count(u => u != null) == 2);
-		Run("click ScoutButton action=SCOUT_ON", "wait 1");
-		Assert.DoesNotContain("no ScoutButton", Output.ToString());
+		// The tactics are off while a fort is selected; a tap on another fort clears the selection.
+		TapFort(Player.Capital);
+		Run("wait 1", "click ScoutButton action=SCOUT_ON", "wait 1");
+		Assert.Equal(WorldController.STATE.NORMAL, GetState());
+		TapFort(target);
+		Run("wait 1", "click ScoutButton action=SCOUT_ON", "wait 1");
 		// The overlay takes a tap on the player's own capital: nothing is scouted.
 		TapFort(Player.Capital);
 		Run("wait 5");
@@ -211,12 +215,12 @@ public class WorldTests : GameTest
 		Run("wait 5");
 		Assert.True(target.IsScouted);
 		Assert.Equal(5, Player.EP);
-		Run("click ScoutButton action=SCOUT_OFF", "wait 1", "click RiotButton action=RIOT_ON", "wait 1");
+		Run("click ScoutButton action=SCOUT_OFF", "wait 2", "click RiotButton action=RIOT_ON", "wait 1");
 		var empty = World.GetFortresses().First(f => f.Owner == 0 && f.IsEmpty);
 		TapFort(empty);
 		Run("wait 6");
 		// With no unit in it a riot always breaks out (RIOT_CHANCE[0] = 100); it lasts a round.
-		Assert.True(empty.IsRioted);
+		Assert.True(empty.IsRioted, Output.ToString().Substring(System.Math.Max(0, Output.ToString().Length - 3000)));
 		Assert.Equal(3, Player.EP);
 		Run("click AssassinateButton action=ASSASSINATE_ON", "wait 1");
 		TapFort(target);
@@ -542,7 +546,7 @@ public class WorldTests : GameTest
 		Player.EP = 1;
 		Run("click ScoutButton action=SCOUT_ON", "wait 1");
 		TapFort(target);
-		Run("wait 5", "click ScoutButton action=SCOUT_OFF", "wait 1");
+		Run("wait 5", "click ScoutButton action=SCOUT_OFF", "wait 2");
 		Assert.True(target.IsScouted);
 		int kills = 0, tries = 0;
 		for (; tries < 12; tries++)

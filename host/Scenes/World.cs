@@ -54,13 +54,15 @@ public static partial class SceneTable
 			var cancel = Child<InvadeButton>(invasion, "cancel");
 			cancel.action = InvadeButton.ACTION.INVADE_OFF;
 			invasion.cancelButton = cancel.gameObject.AddComponent<UIPanel>();
-			// The side bar: end the turn (ConfirmShowButton, then ConfirmButton runs NextTurn) and the guild.
+			// The side bar: end the turn (ConfirmShowButton, then ConfirmButton runs NextTurn), the guild, and the tactics, off while
+			// a fortress is selected or a mode is on.
 			var side = Root<SideBarController>();
 			side.gameObject.AddComponent<AzureTweener>();
 			var endTurn = Child<ConfirmShowButton>(side, "endTurn").gameObject.AddComponent<UIButton>();
 			var confirm = Child<ConfirmButton>(side, "confirmEndTurn").gameObject.AddComponent<UIButton>();
 			confirm.onClick.Add(new EventDelegate(() => WorldController.Instance.NextTurn()));
-			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() };
+			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() }
+				.Concat(new[] { command.questButton, command.scoutButton, command.riotButton, command.assassinateButton }.Select(b => b.AddComponent<UIButton>())).ToArray();
 			// The windows below lie over the map and the HUD (each from its backdrop).
 			var upgrade = Root<UpgradeFortressController>();
 			Backdrop(upgrade.panel = Window(upgrade, "panel"), "backdrop");
@@ -280,8 +282,8 @@ public static partial class SceneTable
 	static UIPanel Banner<T>(Component map, object off) where T : Component
 	{
 		var banner = Child<UIPanel>(map, off.ToString().Split('_')[0].ToLower() + "Panel");
-		(banner.transform.localPosition, banner.widgetsAreStatic) = (new Vector3(0, 5000, 0), true);
 		Button<T>(banner, off);
+		(banner.transform.localPosition, banner.widgetsAreStatic) = (new Vector3(0, 5000, 0), true);
 		return banner;
 	}
 
