@@ -373,11 +373,7 @@ public static partial class SceneTable
 				Overlay(pvp.frontPanel.transform.Find("RefreshEnemy"), "refreshBlocker"), Overlay(pvp.formPanel.transform.Find("HideFormation"), "saveBlocker"));
 			foreach (var p in new[] { pvp.lockedPanel, pvp.panel, pvp.sapphireAnim.panel, pvp.formPanel, pvp.enemyFormationPanel, pvp.inputPanel, pvp.winPanel, pvp.conPanel, pvp.notEnoughPanel, pvp.confirmRefreshPanel })
 				p.gameObject.SetActive(false);
-		};
-		// Laid last, over every screen: the box reveal (chests, the tutorial's gift, milestones, medals) and the not-enough-jewels window.
-		var screens = Engine.Scenes["MainMenu"];
-		Engine.Scenes["MainMenu"] = () => {
-			screens();
+			// Laid last, over every screen: the box reveal (chests, the tutorial's gift, milestones, medals) and the not-enough-jewels window.
 			var box = Root<OpenBoxController>();
 			Backdrop(box.panel = Child<UIPanel>(box, "panel"), "background");
 			Child<OpenBoxButton>(box.panel, "close");
