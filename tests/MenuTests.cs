@@ -481,14 +481,13 @@ public class MenuTests : MenuGameTest
 		Run("click SelectHeroItemButton unitID=9", "wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.Equal((1, 12, 9), (Data.GetLastStage(), WorldController.Instance.GetRuler(0).Hero1ID, WorldController.Instance.GetRuler(0).Hero2ID));
-		// Saved and left as the world's options do (WorldTests play them).
-		Run("wait 10");
-		Find<OptionPanelController>().GoToMainMenu(true);
+		// Saved and left through the world's options.
+		Run("wait 10", "tap", "wait 8", "click OptionButton action=Option", "click OptionButton action=MainMenu", "answer YES");
 		Run("wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
 			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=CONTINUE map=STAGE1", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.True(WorldController.Instance.IsLoaded);
-		Find<OptionPanelController>().GoToMainMenu(true);
+		Run("click OptionButton action=Option", "click OptionButton action=MainMenu", "answer YES");
 		Run("wait 8", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
 			"click MainMenuButton action=SHOW_MAPS", "wait 2", "click SelectMapItemButton action=SHOW_GIVE_UP map=STAGE1", "wait 1",
 			"click SelectMapItemButton action=GIVE_UP", "wait 1");
