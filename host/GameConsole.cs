@@ -161,7 +161,7 @@ public class GameConsole
 	{
 		if (AndroidDialog.Pending != null) output.WriteLine("dialog: " + AndroidDialog.Pending.Title + ": " + AndroidDialog.Pending.Message);
 		foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
-			if (panel.alpha > 0 && InView(panel)) output.WriteLine("panel " + Name(panel));
+			if (panel.alpha > 0 && UICamera.InView(panel.transform)) output.WriteLine("panel " + Name(panel));
 		foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && OnScreen(l)))
 			output.WriteLine("  " + Name(label) + ": " + label.text);
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => !string.IsNullOrEmpty(t.text)))
@@ -176,11 +176,8 @@ public class GameConsole
 			for (var t = c.transform; t != null && panel == null; t = t.parent) panel = t.GetComponent<UIPanel>();
 			panels[c] = panel ??= c.transform.root.GetComponentsInChildren<UIPanel>().FirstOrDefault();
 		}
-		return (!(c is UIRect r) || r.finalAlpha > 0) && InView(c) && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
+		return (!(c is UIRect r) || r.finalAlpha > 0) && UICamera.InView(c.transform) && (panel == null || (panel.gameObject.activeInHierarchy && panel.alpha > 0));
 	}
-
-	/// <summary>Not moved off the screen (NGUI's units: pixels from its middle), as the scout banners and the units pop-up hide.</summary>
-	static bool InView(Component c) => Math.Abs(c.transform.position.x) <= Screen.width && Math.Abs(c.transform.position.y) <= Screen.height;
 
 	static string Name(Component c) => c.transform.parent != null ? c.transform.parent.name + "." + c.name : c.name;
 

@@ -41,6 +41,12 @@ public static partial class SceneTable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>The owner's labels of those names, laid in the panel or row that shows them.</summary>
+	static void Labels(Component owner, Component parent, params string[] names)
+	{
+		foreach (var name in names) owner.GetType().GetField(name).SetValue(owner, Child<UILabel>(parent, name));
+	}
+
 	/// <summary>A blocker or disabler laid over its parent (a button): while active, its collider takes the button's touches.</summary>
 	static GameObject Overlay(Component parent, string name)
 	{

@@ -133,7 +133,7 @@ public static partial class SceneTable
 	{
 		var window = Child<UIPanel>(owner, name);
 		window.gameObject.SetActive(false);
-		foreach (var label in labels) owner.GetType().GetField(label).SetValue(owner, Child<UILabel>(window, label));
+		Labels(owner, window, labels);
 		return window;
 	}
 

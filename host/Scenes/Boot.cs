@@ -323,8 +323,7 @@ public static partial class SceneTable
 				Button<PVPNavigationButton>(pvp.panel, PVPController.Page.Ranking).gameObject.AddComponent<UIButton>());
 			// The front page: the player's and the rival's data, the tickets, the re-roll's cooldown.
 			pvp.frontPanel = Child<UIPanel>(pvp.panel, "frontPanel");
-			foreach (var f in new[] { "playerName", "playerPoints", "playerRank", "playerTicket", "ticketResetLabel", "enemyName", "enemyPoints", "enemyRank", "refreshCooldown" })
-				typeof(PVPController).GetField(f).SetValue(pvp, Child<UILabel>(pvp.frontPanel, f));
+			Labels(pvp, pvp.frontPanel, "playerName", "playerPoints", "playerRank", "playerTicket", "ticketResetLabel", "enemyName", "enemyPoints", "enemyRank", "refreshCooldown");
 			// The reward page: the player's medals, a row a reward, the next reward's requirement.
 			pvp.currentMedal = Child<UILabel>(pvp.rewardPanel = Child<UIPanel>(pvp.panel, "rewardPanel"), "currentMedal");
 			pvp.rewardFrames = pvp.rewards.Select((r, i) => Child<UISprite>(pvp.rewardPanel, "reward" + i)).ToArray();
@@ -417,12 +416,6 @@ public static partial class SceneTable
 			tab.items = items.Select(e => { var item = Child<MainEquipmentItem>(tab.tabRoot.transform, "item" + e.ID); item.id = e.ID; return item; }).ToArray();
 			return tab;
 		}).ToArray();
-	}
-
-	/// <summary>The owner's labels of those names, laid in the panel or row that shows them.</summary>
-	static void Labels(Component owner, Component parent, params string[] names)
-	{
-		foreach (var name in names) owner.GetType().GetField(name).SetValue(owner, Child<UILabel>(parent, name));
 	}
 
 	/// <summary>The six stat rows of an equipment panel, each with its description line, hidden with its row.</summary>

@@ -17,12 +17,10 @@ public class UICamera : MonoBehaviour
         foreach (UICamera cam in FindObjectsOfType<UICamera>())
             if (!cam.useTouch || !cam.enabled) return false;
         Collider c = go.GetComponent<Collider>();
-        if (c == null || !c.enabled) return false;
-        Vector3 p = go.transform.position;
-        if (Mathf.Abs(p.x) > Screen.width || Mathf.Abs(p.y) > Screen.height) return false;
+        if (c == null || !c.enabled || !InView(go.transform)) return false;
+        int gui = LayerMask.NameToLayer("GUI"), laid = Engine.objects.IndexOf(go);
         foreach (BoxCollider b in FindObjectsOfType<BoxCollider>())
-            if (b.gameObject.layer == LayerMask.NameToLayer("GUI") && b.size.x >= Screen.width && IsOverlay(b.gameObject)
-                && Engine.objects.IndexOf(b.gameObject) > Engine.objects.IndexOf(go))
+            if (b.gameObject.layer == gui && b.size.x >= Screen.width && IsOverlay(b.gameObject) && Engine.objects.IndexOf(b.gameObject) > laid)
                 return false;
         for (Transform t = go.transform, below = null; t != null; below = t, t = t.parent)
         {
@@ -35,6 +33,9 @@ public class UICamera : MonoBehaviour
         }
         return true;
     }
+
+    // For the host: not moved off the screen (NGUI's units: pixels from its middle).
+    public static bool InView(Transform t) => Mathf.Abs(t.position.x) <= Screen.width && Mathf.Abs(t.position.y) <= Screen.height;
 
     static bool Faded(Transform t)
     {
