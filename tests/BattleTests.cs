@@ -216,7 +216,10 @@ public class BattleTests : GameTest
 		Ally(0).ReduceHealth(200);
 		int ap = Ally(2).AP, hp = Ally(0).Health;
 		Tap(Ally(2));
-		Run("click ButtonSkill skillIndex=0");
+		Assert.Contains("does not take the click", Printed("click ButtonCloseSkill")); // in the skill's description, closed
+		Run("click ButtonSkill skillIndex=0", "wait 1", "click ButtonCloseSkill");
+		Assert.Equal(STATE.ACTION, state); // back to the action menu, nothing cast
+		Run("wait 1", "click ButtonSkill skillIndex=0");
 		Assert.Equal(STATE.TARGETING_SKILL, state);
 		Assert.Equal("Heal", Battle.SelectedSkill.Name);
 		Tap(Ally(0));
@@ -242,6 +245,8 @@ public class BattleTests : GameTest
 		int hp = Ally(1).Health;
 		Run("click ButtonShowInventory", "wait 1");
 		Assert.Equal(STATE.INVENTORY, state);
+		Run("click InGameItemElement ID=1", "wait 1", "click ButtonInGameItemDescriptionClose", "wait 1");
+		Assert.Equal(STATE.INVENTORY, state); // the item is put back, the inventory shown again
 		Run("click InGameItemElement ID=1");
 		Assert.Equal(STATE.TARGETING_ITEM, state);
 		Tap(Ally(1));

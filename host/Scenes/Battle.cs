@@ -48,8 +48,10 @@ public static partial class SceneTable
 			skillName.panel = Window(skillName, "panel", "skillNameLabel");
 			var itemInfo = Root<InGameItemDescriptionController>();
 			itemInfo.panel = Window(itemInfo, "panel", "itemName", "itemDescription", "itemAmount");
+			Child<ButtonInGameItemDescriptionClose>(itemInfo.panel, "close");
 			var skillInfo = Root<SkillDescriptionController>();
 			skillInfo.panel = Window(skillInfo, "panel", "skillName", "skillDescription", "skillCost");
+			Child<ButtonCloseSkill>(skillInfo.panel, "close");
 			var hint = Root<InGameInfoController>();
 			hint.root = Window(hint, "root", "label").gameObject;
 			var pvp = Root<InGamePVPController>();
