@@ -302,6 +302,7 @@ public class GuildController : MonoBehaviour
 		// Scroll is reset while still active, before the menu object is disabled.
 		ItemScrollView.ResetPosition ();
 		ItemMenu.SetActive (false);
+		backButtonController.SetAction (GuildButton.ACTION.HIDE);
 		
 		yield return null;
 	}

@@ -32,6 +32,14 @@ public class WorldTests : GameTest
 
 	static Ruler Player => World.GetRuler(0);
 
+	/// <summary>Runs the commands and gives what they printed.</summary>
+	string Printed(params string[] commands)
+	{
+		int start = Output.ToString().Length;
+		Run(commands);
+		return Output.ToString().Substring(start);
+	}
+
 	/// <summary>Deselects (the bottom panel's close), then the side bar's end turn and its confirm; runs the rivals' turns.</summary>
 	void EndTurn()
 	{
@@ -205,6 +213,8 @@ public class WorldTests : GameTest
 		TapFort(Player.Capital);
 		Run("wait 1", "click ScoutButton action=SCOUT_ON", "wait 1");
 		Assert.Equal(WorldController.STATE.NORMAL, GetState());
+		// Each button shows its EP cost; the march's shows with the selected fort's actions.
+		Assert.All(new[] { "SHOW_QUEST.label: 1", "SCOUT_ON.label: 1", "RIOT_ON.label: 2", "ASSASSINATE_ON.label: 3", "invade.label: 3" }, s => Assert.Contains(s, Output.ToString()));
 		TapFort(target);
 		Run("wait 1", "click ScoutButton action=SCOUT_ON", "wait 1");
 		// The overlay takes a tap on the player's own capital: nothing is scouted.
@@ -353,10 +363,13 @@ public class WorldTests : GameTest
 		for (int i = 0; i < 8; i++) Run("tap", "wait 2");
 		Player.EP = 0;
 		var notice = Object.FindObjectOfType<NotEnoughEPController>().panel;
-		notice.gameObject.SetActive(false);
 		Run("click GuildQuestBeginButton", "wait 1");
 		Assert.True(notice.gameObject.activeSelf);
 		Assert.Equal(0, Player.EP);
+		// Its close button closes the notice, and takes no click once it is closed.
+		Run("click NotEnoughCloseButton", "wait 1");
+		Assert.False(notice.gameObject.activeSelf);
+		Assert.Contains("does not take the click", Printed("click NotEnoughCloseButton"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -393,7 +406,10 @@ public class WorldTests : GameTest
 		Assert.Contains(Player.ToString(), Data.LoadCampaign());
 		// The unit list opens again after the guild closed it; a dead hero is revived for its cost.
 		Player.Hero2 = new HeroPair(12, 4, 0, 0);
-		Run("click GuildButton action=HIDE_ITEM", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY", "wait 1");
+		// Back leaves the guild after its item shop.
+		Run("click GuildButton action=HIDE_ITEM", "wait 2", "click GuildButton name=back", "wait 2");
+		Assert.False(Object.FindObjectOfType<GuildController>().GuildPanel.gameObject.activeSelf);
+		Run("click GuildButton action=SHOW", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY", "wait 1");
 		Assert.Equal(knights + 1, Player.GetTotalUnitCount(1));
 		res = Player.TotalResources;
 		Run("click UnitMenuButton action=UNIT_REVIVE", "wait 1");
@@ -632,9 +648,11 @@ public class WorldTests : GameTest
 	public void HoldingTheWeatherButtonShowsTheRegionsWeatherAndTheFortificationNoteClosesIt()
 	{
 		StartWorld();
+		// With no fortress selected the bottom panel is away: the button takes no press.
+		Assert.Contains("does not take the press", Printed("press WeatherInfoButton"));
 		TapFort(Player.Capital);
 		int start = Output.ToString().Length;
-		Run("press WeatherInfoButton", "wait 1");
+		Run("wait 1", "press WeatherInfoButton", "wait 1");
 		Assert.Contains("WeatherInfoButton.activeLabel: INACTIVE", Output.ToString().Substring(start));
 		var weather = Object.FindObjectOfType<WeatherInfoButton>();
 		Assert.False(weather.panel.gameObject.activeSelf);

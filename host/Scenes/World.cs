@@ -11,8 +11,8 @@ public static partial class SceneTable
 			Roots(typeof(ResourceIncomeVisualizer), typeof(ClockController), typeof(UnitMarchController),
 				typeof(TurnTransitionController), typeof(LeprechaunController),
 				typeof(TutorialLeprechaun), typeof(TutorialTactics), typeof(ExitController), typeof(HintPanelController), typeof(LevelUnitLabelController),
-				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController), typeof(NotEnoughEPController),
-				typeof(WeatherInfoButton), typeof(FortificationButton), typeof(EnergyBoostButton), typeof(CheatCrown), typeof(CapitalButton));
+				typeof(FortressIconController), typeof(CapitalClaimedModule), typeof(WorldOpeningController),
+				typeof(EnergyBoostButton), typeof(CheatCrown), typeof(CapitalButton));
 			Root<OptionButton>().action = OptionButton.ACTION.Option;
 			// A fort's units (scouted, or the invading fort's own) pop up with their close button.
 			var formation = Root<UnitFormationController>();
@@ -26,9 +26,11 @@ public static partial class SceneTable
 			Root<ScoutAnimationController>().iconPrefab = Icon();
 			Root<RiotAnimationController>().iconPrefab = Icon();
 			Root<AssassinateAnimationController>().iconPrefab = Icon();
-			// The fortress panel at the bottom: its close button, under the blocker while the panel slides.
+			// The fortress panel at the bottom: its close, weather and fortification buttons, under the blocker while the panel slides.
 			var bottom = Root<BottomPanelController>();
 			Child<BottomPanelButton>(bottom.panel = Child<UIPanel>(bottom, "panel"), "close");
+			Child<WeatherInfoButton>(bottom.panel, "weather");
+			Child<FortificationButton>(bottom.panel, "fortification");
 			bottom.blocker = Overlay(bottom.panel, "blocker");
 			// The target's info panel, hidden until a target is tapped, holds its attack button.
 			var enemy = Root<EnemyInfoController>();
@@ -50,6 +52,10 @@ public static partial class SceneTable
 			command.scoutButton = Button<ScoutButton>(command.panel, ScoutButton.ACTION.SCOUT_ON).gameObject;
 			command.riotButton = Button<RiotButton>(command.panel, RiotButton.ACTION.RIOT_ON).gameObject;
 			command.assassinateButton = Button<AssassinateButton>(command.panel, AssassinateButton.ACTION.ASSASSINATE_ON).gameObject;
+			// The EP cost on the quest, the tactics and the march.
+			foreach (var (button, cost) in new[] { (command.questButton, ActionCostAdjuster.ACTION.QUEST), (command.scoutButton, ActionCostAdjuster.ACTION.SCOUT),
+				(command.riotButton, ActionCostAdjuster.ACTION.RIOT), (command.assassinateButton, ActionCostAdjuster.ACTION.ASSASSINATE), (actions.attackButton, ActionCostAdjuster.ACTION.MARCH) })
+				button.AddComponent<ActionCostAdjuster>().action = cost;
 			var invasion = Root<InvasionPanelController>();
 			var cancel = Child<InvadeButton>(invasion, "cancel");
 			cancel.action = InvadeButton.ACTION.INVADE_OFF;
@@ -173,6 +179,10 @@ public static partial class SceneTable
 			for (int i = 0; i < 2; i++) Child<GuildQuestSelectHeroButton>(quest.panel, "hero" + (i + 1)).heroIndex = i;
 			Child<GuildQuestBeginButton>(quest.panel, "begin");
 			Button<GuildButton>(quest.panel, GuildButton.ACTION.HIDE_QUEST);
+			// The notice of no EP left for a quest, over the quest window, with its close button.
+			var noEP = Root<NotEnoughEPController>();
+			Backdrop(noEP.panel = Window(noEP, "panel"), "backdrop");
+			Child<NotEnoughCloseButton>(noEP.panel, "close");
 			// The options: resume, leave saving (after the prompt) or not.
 			var option = Root<OptionPanelController>();
 			var options = Window(option, "OptionPanel");
