@@ -58,6 +58,10 @@ public class PromoSapphireInjector : MonoBehaviour {
 		}
 	}
 	
+	void OnDestroy() {
+		Unregister();
+	}
+	
 	void Unregister() {
 		if (registered) {
 			AzureIAP.ProductBought -= HandleProductBought;

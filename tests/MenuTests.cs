@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 using Achievement = ZenvonixAchievement.Achievement;
@@ -148,13 +149,19 @@ public class MenuTests : MenuGameTest
 	public void SapphirePacksArePaidOnlyByTheStore()
 	{
 		BootFinished();
-		Run("click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2", "click ShopJewelButton action=SAPPHIRE3", "wait 1");
+		Run("click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2");
+		Assert.Contains("does not take the click", Printed("click ShopJewelButton action=SAPPHIRE3")); // on the sapphire page, off the screen
+		Run("click ShopJewelNavigationButton action=GO_TO_SAPPHIRE", "wait 1", "click ShopJewelButton action=SAPPHIRE3", "wait 1");
 		Assert.Equal(30, Player.Sapphire);
 		Assert.True(Data.ShouldLoadAds());
 
 		AzureIAP.CompletePurchase(ZenvonixConstants.IAPJewelID[ShopJewelButton.ACTION.SAPPHIRE3]);
 		Assert.Equal(360, Player.Sapphire);
 		Assert.False(Data.ShouldLoadAds());
+		// The fourth pack, doubled by the promo until bought.
+		Assert.Contains("SAPPHIRE4.valueLabel: 1380", Output.ToString());
+		AzureIAP.CompletePurchase(ZenvonixConstants.IAPJewelID[ShopJewelButton.ACTION.SAPPHIRE4]);
+		Assert.Equal(360 + 2 * 690, Player.Sapphire);
 		// Closed, the shop opens again.
 		Run("click MainMenuButton action=HIDE_SHOP_JEWEL", "wait 2", "click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2");
 		Assert.Equal(1f, Find<ShopJewelController>().panel.alpha);
@@ -165,7 +172,9 @@ public class MenuTests : MenuGameTest
 	{
 		BootFinished();
 		AzureSoundManager2D.LastSFX.Clear();
-		Run("click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2", "click ShopJewelButton action=SAPPHIRE_TO_EMERALD2", "wait 1");
+		Run("click MainMenuButton action=SHOW_SHOP_JEWEL", "wait 2", "click ShopJewelNavigationButton action=GO_TO_SAPPHIRE", "wait 1");
+		Assert.Contains("does not take the click", Printed("click ShopJewelButton action=SAPPHIRE_TO_EMERALD2")); // the emerald page, scrolled away
+		Run("click ShopJewelNavigationButton action=GO_TO_EMERALD", "wait 1", "click ShopJewelButton action=SAPPHIRE_TO_EMERALD2", "wait 1");
 		Assert.Equal((405, 10), (Player.Emerald, Player.Sapphire));
 
 		Run("click ShopJewelButton action=SAPPHIRE_TO_EMERALD2", "wait 0.1");
@@ -179,7 +188,9 @@ public class MenuTests : MenuGameTest
 	{
 		BootFinished();
 		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_SHOP_CHEST", "wait 2",
-			"click ShopChestButton action=CHEST_UNCOMMON", "wait 7");
+			"click ShopChestButton action=CHEST_UNCOMMON", "wait 1", "click ShopChestCancelButton", "wait 3");
+		Assert.Equal(300, Player.Emerald); // cancelled during its countdown
+		Run("click ShopChestButton action=CHEST_UNCOMMON", "wait 7");
 
 		Assert.Equal(250, Player.Emerald);
 		var item = ZenvonixData.Equipments[1].Single(e => Player.GetEquipAmount(e.ID) == 1);
@@ -224,11 +235,16 @@ public class MenuTests : MenuGameTest
 	public void TwoIdenticalItemsAreFused(string menu, int emeralds, int sapphires)
 	{
 		BootFinished();
-		Run("click MainMenuButton action=SHOW_SHOP", "wait 2", "click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
+		ObscuredPrefs.DeleteKey("newjnal"); // a save from before fusion: the fusion menu's button wears the new-fusion badge
+		Run("click MainMenuButton action=SHOW_SHOP", "wait 2");
+		var badge = Find<NewFusionNotifController>().gameObject;
+		Run("click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
 			"click MainMenuButton action=" + menu, "wait 2", "click MainMenuButton action=HIDE_FUSION", "wait 3");
+		Assert.False(badge.activeSelf); // fusion opened, it hides
 		Player.AddToInventory(1);
 		Player.AddToInventory(1);
 		Run("click MainMenuButton action=SHOW_FUSION_MENU", "wait 2", "click MainMenuButton action=" + menu, "wait 2");
+		Assert.Contains("panel ShopFusionHelpController.panel", Printed("click MainMenuButton action=SHOW_FUSION_HELP", "wait 1", "show", "tap", "wait 1")); // a tap closes it
 		var fusion = Find<ShopFusionController>();
 		Assert.Equal((HolyEmpireHelper.Capitalize(ZenvonixData.EquipmentDictionary[1].Name), "FUSE"), (fusion.equipName.text, fusion.equipButtonLabel.text)); // opened again, it reads the count
 		Assert.Contains("does not take the click", Printed("click ShopFusionFuseButton action=CONFIRM_FUSE"));
@@ -323,6 +339,7 @@ public class MenuTests : MenuGameTest
 	public void HeroesAreUnequippedAndEquippedFromTheInventory()
 	{
 		BootFinished();
+		Assert.Contains("panel.equipName: HErO AmULET", Printed("click MainMenuButton action=SHOW_EQUIPMENT", "wait 1", "click MainMenuButton action=HIDE_EQUIPMENT", "wait 1")); // the inventory, from the main screen
 		Run("click MainMenuButton action=SHOW_SELECT_HERO", "wait 2", "click SelectHeroButton unitID=12", "wait 1",
 			"click SelectHeroDetailButton action=SHOW", "wait 1", "click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1");
 		Assert.Equal((0, 1), (Data.LoadHeroEquipment(12), Player.GetEquipAmount(4)));

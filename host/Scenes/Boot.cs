@@ -24,7 +24,7 @@ public static partial class SceneTable
 			// The main screen's buttons, laid first: the backdrops and screens laid after them lie over them.
 			var home = new GameObject("mainScreen").transform;
 			foreach (var a in new[] { MainMenuButton.ACTION.RANK_INFO, MainMenuButton.ACTION.SHOW_SHOP_JEWEL, MainMenuButton.ACTION.SHOW_SHOP,
-				MainMenuButton.ACTION.SHOW_SELECT_HERO, MainMenuButton.ACTION.SHOW_BATTLE_TOP, MainMenuButton.ACTION.SHOW_ACHIEVEMENT,
+				MainMenuButton.ACTION.SHOW_SELECT_HERO, MainMenuButton.ACTION.SHOW_EQUIPMENT, MainMenuButton.ACTION.SHOW_BATTLE_TOP, MainMenuButton.ACTION.SHOW_ACHIEVEMENT,
 				MainMenuButton.ACTION.SHOW_CREDITS, MainMenuButton.ACTION.PVP_SHOW, MainMenuButton.ACTION.FB_LIKE_REDIRECT,
 				MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL })
 				Button<MainMenuButton>(home, a);
@@ -94,7 +94,7 @@ public static partial class SceneTable
 			detail.panel.gameObject.SetActive(false);
 			select.panel.gameObject.SetActive(false);
 			// The equipment menu: its tabs, the chosen item's stat rows, EQUIP (the menu's equipButton, hidden for an item the hero
-			// cannot wear) and back.
+			// cannot wear), back to the hero, and back to the main screen (which opens it as the inventory).
 			var equipMenu = Root<MainEquipmentMenuController>();
 			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"), out equipMenu.equipmentRoot);
 			equipMenu.itemStats = StatRows(equipMenu.panel, out equipMenu.equipDescs);
@@ -102,6 +102,7 @@ public static partial class SceneTable
 			var wear = Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.EQUIP);
 			equipMenu.equipButton = wear.gameObject.AddComponent<UIButton>();
 			Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.HIDE_EQUIP);
+			Button<MainMenuButton>(equipMenu.panel, MainMenuButton.ACTION.HIDE_EQUIPMENT);
 			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back. Its
 			// dialog's background holds the menu until the steps begin.
 			var tutorial = Root<TutorialModuleEquipHero>();
@@ -167,6 +168,8 @@ public static partial class SceneTable
 			(shop.tweeners, shop.fusionMenuTweeners) = (new[] { Child<AzureTweener>(shop.shopPanel, "top") }, new[] { Child<AzureTweener>(shop.shopPanel, "fusionMenu") });
 			foreach (var a in new[] { MainMenuButton.ACTION.SHOW_SHOP_CHEST, MainMenuButton.ACTION.SHOW_FUSION_MENU, MainMenuButton.ACTION.HIDE_SHOP })
 				Button<MainMenuButton>(shop.tweeners[0], a);
+			// The fusion menu's button wears the new-fusion badge until fusion has been opened.
+			Child<NewFusionNotifController>(shop.tweeners[0].transform.Find("SHOW_FUSION_MENU").gameObject.AddComponent<NewFusionNotifButton>(), "badge");
 			foreach (var a in new[] { MainMenuButton.ACTION.SHOW_FUSION, MainMenuButton.ACTION.SHOW_FUSION_SAFE, MainMenuButton.ACTION.SHOW_FUSION_SPECIAL, MainMenuButton.ACTION.HIDE_SHOP })
 				Button<MainMenuButton>(shop.fusionMenuTweeners[0], a);
 			foreach (var o in new[] { shop.tweeners[0].gameObject, shop.fusionMenuTweeners[0].gameObject, shop.shopRoot }) o.SetActive(false);
@@ -179,12 +182,25 @@ public static partial class SceneTable
 				Button<ShopChestButton>(chests.panel, a);
 			chests.charBox = Child<UIWidget>(chests.panel, "charBox").gameObject;
 			Button<ShopChestButton>(chests.charBox.transform, ShopChestButton.ACTION.CHEST_CHARACTER);
+			// Each chest's countdown, shown while it runs, with its cancel button.
+			foreach (var chest in chests.panel.GetComponentsInChildren<ShopChestButton>(true)) Child<ShopChestCancelButton>(chest.confirm = Child<UIWidget>(chest, "confirm"), "cancel");
 			Button<MainMenuButton>(chests.panel, MainMenuButton.ACTION.HIDE_SHOP_CHEST);
 			chests.root.SetActive(false);
 			var jewels = Root<ShopJewelController>();
 			jewels.root = (jewels.panel = Child<UIPanel>(jewels, "panel")).gameObject;
 			Backdrop(jewels.panel, "background");
-			foreach (ShopJewelButton.ACTION a in Enum.GetValues(typeof(ShopJewelButton.ACTION))) if (a >= ShopJewelButton.ACTION.SAPPHIRE1) Button<ShopJewelButton>(jewels.panel, a);
+			// Its scroll: the emerald page (the conversions) at the start, the sapphire page (the packs; the fourth doubled by the promo
+			// until bought) 4,900 to the right; the page buttons spring the scroll to either.
+			jewels.scroll = Child<UIScrollView>(jewels.panel, "scroll");
+			var sapphirePage = Child<UIWidget>(jewels.scroll, "sapphirePage");
+			foreach (ShopJewelButton.ACTION a in Enum.GetValues(typeof(ShopJewelButton.ACTION))) if (a >= ShopJewelButton.ACTION.SAPPHIRE1)
+				Button<ShopJewelButton>(a.ToString().Contains("_TO_") ? jewels.scroll : sapphirePage, a);
+			var pack4 = sapphirePage.transform.Find("SAPPHIRE4").GetComponent<ShopJewelButton>();
+			var injector = pack4.gameObject.AddComponent<PromoSapphireInjector>();
+			Labels(pack4, pack4, "valueLabel");
+			(injector.value, injector.promo) = (pack4.valueLabel, Child<UIWidget>(pack4, "promo").gameObject);
+			sapphirePage.transform.localPosition = new Vector3(4900, 0, 0); // moved with its packs, once laid
+			foreach (ShopJewelNavigationButton.ACTION a in Enum.GetValues(typeof(ShopJewelNavigationButton.ACTION))) Button<ShopJewelNavigationButton>(jewels.panel, a);
 			Button<MainMenuButton>(jewels.panel, MainMenuButton.ACTION.HIDE_SHOP_JEWEL);
 			jewels.root.SetActive(false);
 			// Fusion: its tabs, the chosen item's stat rows, FUSE and back, and its confirm window; the result, closed with CLOSE_FUSION.
@@ -195,12 +211,17 @@ public static partial class SceneTable
 			fusion.fuseButton = Button<ShopFusionFuseButton>(fusion.panel, ShopFusionFuseButton.ACTION.TRY_FUSE).gameObject;
 			Labels(fusion, fusion.fuseButton.transform, "equipButtonLabel", "fuseCostLabel");
 			Button<MainMenuButton>(fusion.panel, MainMenuButton.ACTION.HIDE_FUSION);
+			Button<MainMenuButton>(fusion.panel, MainMenuButton.ACTION.SHOW_FUSION_HELP);
 			Backdrop(fusion.confirmPanel = Child<UIPanel>(fusion.panel, "confirmPanel"), "background");
 			Labels(fusion, fusion.confirmPanel, "successRate");
 			foreach (var a in new[] { ShopFusionFuseButton.ACTION.CONFIRM_FUSE, ShopFusionFuseButton.ACTION.CANCEL_FUSE })
 				Button<ShopFusionFuseButton>(fusion.confirmPanel, a).gameObject.AddComponent<UIButton>();
 			fusion.confirmPanel.gameObject.SetActive(false);
 			fusion.panel.gameObject.SetActive(false);
+			// The fusion help, over the fusion screen until a tap closes it.
+			var help = UnityEngine.Object.FindObjectOfType<ShopFusionHelpController>();
+			Backdrop(help.panel = Child<UIPanel>(help, "panel"), "background");
+			help.panel.gameObject.SetActive(false);
 			var fused = Root<FusionAnimationController>();
 			Backdrop(fused.panel = Child<UIPanel>(fused, "panel"), "background");
 			Labels(fused, fused.panel, "fusionResult");
