@@ -151,7 +151,8 @@ public class DungeonTests : MenuGameTest
 		// From the battle menu, the squad screen takes no pick until it is open.
 		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2");
 		Assert.Contains("does not take the click", Printed("click SelectUnitDungeonItem unitID=1"));
-		Run("click MainMenuButton action=SHOW_ASSEMBLE_DUNGEON", "wait 2");
+		Run("click MainMenuButton action=SHOW_ASSEMBLE_DUNGEON", "wait 2", "click SelectUnitDungeonButton action=HELP", "wait 1", "tap", "wait 1", "tap", "wait 2");
+		Assert.False(Data.ShouldShowDungeonInfo()); // the help was read to its end
 		BeginWithSquad();
 
 		Assert.True(Communicator.IsDungeon);

@@ -305,8 +305,10 @@ public class MenuTests : MenuGameTest
 		BootFinished();
 		Run("click MainMenuButton action=SHOW_SELECT_HERO", "wait 2");
 		Assert.Contains("does not take the click", Printed("click SelectHeroButton unitID=10"));
+		// Page 2 holds the second half of the heroes; page 1's are hidden.
+		Assert.Contains("does not take the click", Printed("click SelectHeroPageButton page=2", "wait 1", "click SelectHeroButton unitID=12"));
 
-		Run("click SelectHeroButton unitID=12", "wait 1", "click SelectHeroDetailButton action=SHOW", "wait 1",
+		Run("click SelectHeroPageButton page=1", "wait 1", "click SelectHeroButton unitID=12", "wait 1", "click SelectHeroDetailButton action=SHOW", "wait 1",
 			"click SelectHeroDetailButton action=SHOW_SKILLS", "wait 1");
 		var detail = Find<SelectHeroDetailController>();
 		var unit = ZenvonixData.UnitDictionary[12];
@@ -476,9 +478,13 @@ public class MenuTests : MenuGameTest
 			"click MainMenuButton action=SHOW_MAPS", "wait 2");
 		Assert.Contains("STAGE1.beginLabel: BEGIN", Output.ToString());
 		Assert.Contains("STAGE2.unlockDesc: Win Isle of The Heretic", Output.ToString());
+		Assert.All(new[] { "STAGE2.rewardExp: 40", "STAGE2.rewardJewel: 50" }, s => Assert.Contains(s, Output.ToString()));
 		Run("click SelectMapItemButton action=NEW_GAME map=STAGE1", "wait 2", "click SelectHeroItemButton unitID=12");
 		Assert.Contains("does not take the click", Printed("click SelectMapItemButton action=BEGIN_SKIRMISH")); // two heroes are needed
-		Run("click SelectHeroItemButton unitID=9", "wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
+		Run("click SelectHeroItemButton unitID=9", "wait 1");
+		// Slot 1's hero taken out: two are needed again.
+		Assert.Contains("does not take the click", Printed("click SelectHeroSkirmishUnassignButton index=SELECTED_1", "click SelectMapItemButton action=BEGIN_SKIRMISH"));
+		Run("click SelectHeroItemButton unitID=12", "wait 1", "click SelectMapItemButton action=BEGIN_SKIRMISH", "wait 10");
 		Assert.Equal("WorldMap1", Engine.SceneName);
 		Assert.Equal((1, 12, 9), (Data.GetLastStage(), WorldController.Instance.GetRuler(0).Hero1ID, WorldController.Instance.GetRuler(0).Hero2ID));
 		// Saved and left through the world's options.
@@ -493,6 +499,7 @@ public class MenuTests : MenuGameTest
 			"click SelectMapItemButton action=GIVE_UP", "wait 1");
 		Assert.False(Data.HasCampaign());
 		Assert.Equal("BEGIN", Find<SelectMapController>().mapSets[1].maps[0].beginLabel.text);
+		Assert.Contains("STAGE5.unlockDesc: Win Valley of The Apostles ", Printed("click SelectMapItemButton action=SWAP_DIFFICULTY_HARD", "wait 2"));
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -64,15 +64,22 @@ public static partial class SceneTable
 			var bonus = rank.levelBonus = Root<LevelUpBonusController>();
 			Labels(bonus, bonus.panel = Child<UIPanel>(bonus, "panel"), "sapValue");
 			bonus.panel.gameObject.SetActive(false);
-			// The hero screen: a button a hero, the status and back buttons, and the detail window. The detail's labels sit in its panel,
+			// The hero screen: two pages, each with its button (and the button's blacker, on while the page is not shown) and half the
+			// heroes, a button a hero; the status and back buttons, and the detail window. The detail's labels sit in its panel,
 			// which it switches off while the equipment menu is open: those of each tab in the tab's root, the equipment's description
 			// lines in their stat rows.
 			var select = Root<SelectHeroController>();
 			select.panel = Child<UIPanel>(select, "panel");
 			Backdrop(select.panel, "background");
 			Labels(select, select.panel, "heroName", "rangeLabel");
-			select.heroes = ZenvonixConstants.DATA_HERO.Keys.Select(id => {
-				var b = Child<SelectHeroButton>(select.panel, "hero" + id);
+			select.pages = new[] { 1, 2 }.Select(p => {
+				var b = Child<SelectHeroPageButton>(select.panel, "pageButton" + p);
+				(b.page, b.blacker) = (p, Child<UIWidget>(b, "blacker"));
+				return Child<UIWidget>(select.panel, "page" + p).gameObject;
+			}).ToArray();
+			int half = (ZenvonixConstants.DATA_HERO.Count + 1) / 2;
+			select.heroes = ZenvonixConstants.DATA_HERO.Keys.Select((id, i) => {
+				var b = Child<SelectHeroButton>(select.pages[i / half].transform, "hero" + id);
 				b.unitID = id;
 				b.gameObject.AddComponent<UI2DSprite>();
 				return b;
@@ -120,9 +127,9 @@ public static partial class SceneTable
 			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
 			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
 			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
-			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons; back; the
-			// new-campaign and give-up prompts (the confirm button keeps the map chosen for the new campaign, whose two heroes fill
-			// the skirmish screen's two slots).
+			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons and its win
+			// rewards' labels; the difficulty buttons; back; the new-campaign and give-up prompts (the confirm button keeps the map chosen
+			// for the new campaign, whose two heroes fill the skirmish screen's two slots).
 			var maps = UnityEngine.Object.FindObjectOfType<SelectMapController>();
 			maps.panel = Child<UIPanel>(maps, "panel");
 			Backdrop(maps.panel, "background");
@@ -137,11 +144,15 @@ public static partial class SceneTable
 						card.beginLabel = Child<UILabel>(card.beginButton, "beginLabel");
 						card.giveUpButton = Button<SelectMapItemButton>(card, SelectMapItemButton.ACTION.SHOW_GIVE_UP).gameObject;
 						card.beginButton.map = card.giveUpButton.GetComponent<SelectMapItemButton>().map = card;
+						var (exp, jewel) = (card.gameObject.AddComponent<SelectMapRewardExpAdjuster>(), card.gameObject.AddComponent<SelectMapRewardJewelAdjuster>());
+						(exp.stage, exp.label, jewel.stage, jewel.label) = (s, Child<UILabel>(card, "rewardExp"), s, Child<UILabel>(card, "rewardJewel"));
 						return card;
 					}).ToArray();
 					set.dots = set.maps.Select(m => Child<UISprite>(set, "dot")).ToArray();
 					return set;
 				}).ToArray();
+			foreach (SelectMapItemButton.ACTION a in Enum.GetValues(typeof(SelectMapItemButton.ACTION)))
+				if (a >= SelectMapItemButton.ACTION.SWAP_DIFFICULTY) Button<SelectMapItemButton>(maps.panel, a);
 			Button<MainMenuButton>(maps.panel, MainMenuButton.ACTION.HIDE_MAPS);
 			Backdrop(maps.confirmPanel = Child<UIPanel>(maps.panel, "confirmPanel"), "background");
 			maps.buttonConfirmCampaign = Button<SelectMapItemButton>(maps.confirmPanel, SelectMapItemButton.ACTION.CONFIRM_NEW_GAME);
@@ -151,12 +162,15 @@ public static partial class SceneTable
 			Button<SelectMapItemButton>(maps.giveUpPanel, SelectMapItemButton.ACTION.CLOSE_GIVE_UP);
 			foreach (var p in new[] { maps.confirmPanel, maps.giveUpPanel, maps.panel }) p.gameObject.SetActive(false);
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectHeroSkirmishController." + f] = 2;
-			// The skirmish screen: a list item a hero (hidden while locked), BEGIN under its disabler until two are picked, and back.
+			// The skirmish screen: a list item a hero (hidden while locked), an unassign button a slot, BEGIN under its disabler until two
+			// are picked, and back.
 			var skirmish = UnityEngine.Object.FindObjectOfType<SelectHeroSkirmishController>();
 			skirmish.panel = Child<UIPanel>(skirmish, "panel");
 			Backdrop(skirmish.panel, "background");
 			skirmish.grid = Child<UIGrid>(skirmish.panel, "grid");
 			foreach (var id in ZenvonixConstants.DATA_HERO.Keys) Child<SelectHeroItemButton>(skirmish.grid, "hero" + id).unitID = id;
+			foreach (SelectHeroSkirmishUnassignButton.INDEX i in Enum.GetValues(typeof(SelectHeroSkirmishUnassignButton.INDEX)))
+				Child<SelectHeroSkirmishUnassignButton>(skirmish.panel, i.ToString()).index = i;
 			skirmish.disabler = Overlay(Button<SelectMapItemButton>(skirmish.panel, SelectMapItemButton.ACTION.BEGIN_SKIRMISH), "disabler");
 			Button<SelectMapItemButton>(skirmish.panel, SelectMapItemButton.ACTION.HIDE_ASSEMBLE_SKIRMISH);
 			skirmish.panel.gameObject.SetActive(false);
@@ -274,7 +288,7 @@ public static partial class SceneTable
 			top.unlockConfirm.gameObject.SetActive(false);
 			top.panel.gameObject.SetActive(false);
 			// The dungeon squad screen, hidden until shown, over the main menu: back, the pick list (an item a player unit) in its
-			// scroll, six slots, BEGIN under its disabler until six units are picked, the milestones.
+			// scroll, six slots, BEGIN under its disabler until six units are picked, the milestones, help; the help's popup over it.
 			var dungeon = UnityEngine.Object.FindObjectOfType<SelectUnitDungeonController>();
 			Backdrop(dungeon.panel = Child<UIPanel>(dungeon, "panel"), "backdrop");
 			Button<MainMenuButton>(dungeon.panel, MainMenuButton.ACTION.HIDE_ASSEMBLE_DUNGEON);
@@ -285,6 +299,10 @@ public static partial class SceneTable
 			(Engine.ArrayLengths["DungeonInfoPopup.tweeners"], Engine.ArrayLengths["DungeonInfoPopup.texts"]) = (1, 2);
 			dungeon.disabler = Overlay(Button<SelectUnitDungeonButton>(dungeon.panel, SelectUnitDungeonButton.ACTION.BEGIN), "disabler");
 			Button<SelectUnitDungeonButton>(dungeon.panel, SelectUnitDungeonButton.ACTION.REWARD_SHOW);
+			Button<SelectUnitDungeonButton>(dungeon.panel, SelectUnitDungeonButton.ACTION.HELP);
+			var info = dungeon.info = Child<DungeonInfoPopup>(dungeon, "info");
+			Backdrop(info.panel = Child<UIPanel>(info, "panel"), "background");
+			info.panel.gameObject.SetActive(false);
 			// The milestones' panel, hidden until shown, over the squad: back, and the paper (hidden while a reward opens) with a row
 			// a milestone, the best wave and the claim, under its blocker until the wave is reached.
 			dungeon.rewards = new[] { (5, 1, "Uncommon Chest"), (10, 2, "Rare Chest"), (20, 6, "Mystery Chest"), (30, ZenvonixConstants.HERO_REWARD_DUNGEON, "Amdier") }
