@@ -62,14 +62,6 @@ public class BattleTests : GameTest
 	/// <summary>A drag across half the screen: rightward views the player's side, leftward the enemy's.</summary>
 	void Swipe(bool right) => Run(right ? "drag 320 360 960 360" : "drag 960 360 320 360");
 
-	/// <summary>Runs the commands and gives what they printed.</summary>
-	string Printed(params string[] commands)
-	{
-		int start = Output.ToString().Length;
-		Run(commands);
-		return Output.ToString().Substring(start);
-	}
-
 	void Attack(InGameCharacter attacker, InGameCharacter target)
 	{
 		Tap(attacker);

@@ -13,14 +13,6 @@ public abstract class MenuGameTest : GameTest
 		Run("wait 15", "tap", "wait 10");
 	}
 
-	/// <summary>Runs the commands and gives what they printed.</summary>
-	protected string Printed(params string[] commands)
-	{
-		int start = Output.ToString().Length;
-		Run(commands);
-		return Output.ToString().Substring(start);
-	}
-
 	protected string Show() => Printed("show");
 
 	/// <summary>A fresh profile back from the finished tutorial map: the main menu with its notices done.</summary>

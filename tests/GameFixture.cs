@@ -28,6 +28,14 @@ public abstract class GameTest : IDisposable
 		foreach (var c in commands) Console.Execute(c);
 	}
 
+	/// <summary>Runs the commands and gives what they printed.</summary>
+	protected string Printed(params string[] commands)
+	{
+		int start = Output.ToString().Length;
+		Run(commands);
+		return Output.ToString().Substring(start);
+	}
+
 	protected static WorldController World => WorldController.Instance;
 
 	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn.</summary>

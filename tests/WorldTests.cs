@@ -32,14 +32,6 @@ public class WorldTests : GameTest
 
 	static Ruler Player => World.GetRuler(0);
 
-	/// <summary>Runs the commands and gives what they printed.</summary>
-	string Printed(params string[] commands)
-	{
-		int start = Output.ToString().Length;
-		Run(commands);
-		return Output.ToString().Substring(start);
-	}
-
 	/// <summary>Deselects (the bottom panel's close), then the side bar's end turn and its confirm; runs the rivals' turns.</summary>
 	void EndTurn()
 	{
