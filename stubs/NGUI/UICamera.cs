@@ -13,11 +13,9 @@ public class UICamera : MonoBehaviour
     // and a backdrop (an overlay on the GUI layer as wide as the screen) over everything laid before it in the scene.
     public static bool CanClick(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy || Faded(go.transform)) return false;
+        if (go == null || !Touchable(go) || !InView(go.transform)) return false;
         foreach (UICamera cam in FindObjectsOfType<UICamera>())
             if (!cam.useTouch || !cam.enabled) return false;
-        Collider c = go.GetComponent<Collider>();
-        if (c == null || !c.enabled || !InView(go.transform)) return false;
         int gui = LayerMask.NameToLayer("GUI"), laid = Engine.objects.IndexOf(go);
         foreach (BoxCollider b in FindObjectsOfType<BoxCollider>())
             if (b.gameObject.layer == gui && b.size.x >= Screen.width && IsOverlay(b.gameObject) && Engine.objects.IndexOf(b.gameObject) > laid)
@@ -44,10 +42,16 @@ public class UICamera : MonoBehaviour
         return false;
     }
 
-    static bool IsOverlay(GameObject go)
+    // Active, with an enabled collider, in no faded-out panel.
+    static bool Touchable(GameObject go)
     {
         Collider c = go.GetComponent<Collider>();
-        if (c == null || !c.enabled || !go.activeInHierarchy || Faded(go.transform)) return false;
+        return c != null && c.enabled && go.activeInHierarchy && !Faded(go.transform);
+    }
+
+    static bool IsOverlay(GameObject go)
+    {
+        if (!Touchable(go)) return false;
         foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>())
             if (Engine.IsButton(m.GetType())) return false;
         return true;
