@@ -243,6 +243,7 @@ public class BattleTests : GameTest
 		Assert.Equal(STATE.TARGETING_ITEM, state);
 		Tap(Ally(1));
 		WaitIdle();
+		Run("wait 1"); // the sub-menu with the item button slides back in
 
 		Assert.Equal(hp + 100, Ally(1).Health);
 		Assert.Equal(1, Communicator.Items[1]);
@@ -261,6 +262,9 @@ public class BattleTests : GameTest
 		int enemyAP = Battle.enemies.Where(e => e.IsExist).Sum(e => e.AP);
 		Run("click ButtonSkip");
 		Assert.Equal(STATE.BATTLE, state);
+		// In the enemy's turn the sub-menu is away: no second skip, no items, no retreat.
+		string refused = Printed("wait 0.3", "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW");
+		Assert.Equal(3, refused.Split("does not take the click").Length - 1);
 		WaitIdle(120);
 
 		Assert.Equal(STATE.NONE, state);

@@ -22,18 +22,21 @@ public static partial class SceneTable
 			// Windows the game shows by activating them hold their labels and buttons.
 			var retreat = Root<ConfirmRetreatController>();
 			retreat.allies = input.allies;
-			Button<ConfirmRetreatButton>(retreat, ConfirmRetreatButton.ACTION.SHOW).gameObject.AddComponent<UIButton>();
 			var organize = Root<OrganizeController>();
 			organize.panel = Window(organize, "panel");
 			organize.buttonLabel = Child<UILabel>(Button<OrganizeButton>(organize.panel, OrganizeButton.ACTION.SHOW_OR_END), "buttonLabel");
-			// The action panel (shown while an ally is selected): attack, the two skills, close; items and skip stay on screen.
+			// The action panel (shown while an ally is selected): attack, the two skills, close.
 			var actions = Root<ActionController>();
 			actions.tweener = Child<AzurePositionTweener>(actions, "panel");
 			(Child<ButtonSkill>(actions.tweener, "skill1").skillIndex, Child<ButtonSkill>(actions.tweener, "skill2").skillIndex) = (0, 1);
 			Child<ButtonAttack>(actions.tweener, "attack");
 			Child<ButtonClose>(actions.tweener, "close");
-			Child<ButtonShowInventory>(actions, "inventory").gameObject.AddComponent<UIButton>();
-			Child<ButtonSkip>(actions, "skip");
+			// The sub-menu, which the game slides out (in 0.2 s) in the enemy's turn and its other busy states: items, skip, retreat.
+			var subMenu = Root<SubMenuController>();
+			(subMenu.tweener = Child<AzurePositionTweener>(subMenu, "panel")).duration = 0.2f;
+			Child<ButtonShowInventory>(subMenu.tweener, "inventory").gameObject.AddComponent<UIButton>();
+			Child<ButtonSkip>(subMenu.tweener, "skip");
+			Button<ConfirmRetreatButton>(subMenu.tweener, ConfirmRetreatButton.ACTION.SHOW).gameObject.AddComponent<UIButton>();
 			var items = Root<InGameInventoryController>();
 			items.panel = Window(items, "panel");
 			items.items = ZenvonixData.ItemDictionary.Keys.Select(id => { var e = Child<InGameItemElement>(items.panel, "item" + id); e.ID = id; e.gameObject.AddComponent<UIButton>(); return e; }).ToArray();
@@ -85,7 +88,7 @@ public static partial class SceneTable
 			(arrows.arrowLeft, arrows.arrowRight) = (Child<UISprite>(Child<Transform>(arrows, "left"), "arrow"), Child<UISprite>(Child<Transform>(arrows, "right"), "arrow"));
 			Root<BackgroundLoader>().position = BackgroundLoader.Position.RIGHT;
 			Roots(typeof(PlayerController), typeof(BackgroundLoader), typeof(PopUpTextController), typeof(InGamePVPResultAnimation),
-				typeof(HandPointersController), typeof(TargetArrowShower), typeof(SkillTargetAnimationController), typeof(SubMenuController),
+				typeof(HandPointersController), typeof(TargetArrowShower), typeof(SkillTargetAnimationController),
 				typeof(HealthbarGlowController), typeof(EmptySpaceController));
 			for (int id = 53; id <= 66; id++)
 				if (Type.GetType("TutorialModule" + id + ", Game") is Type t)

@@ -67,6 +67,10 @@ public static partial class SceneTable
 			var endTurn = Child<ConfirmShowButton>(side, "endTurn").gameObject.AddComponent<UIButton>();
 			var confirm = Child<ConfirmButton>(side, "confirmEndTurn").gameObject.AddComponent<UIButton>();
 			confirm.onClick.Add(new EventDelegate(() => WorldController.Instance.NextTurn()));
+			// The world tutorial's guild step: its blocker covers the map and the buttons laid before it; the guild's button and windows lie over it.
+			var guildStep = Root<TutorialWorldGuild>();
+			guildStep.moduleID = 24;
+			Backdrop(guildStep.blocker = Window(guildStep, "blocker"), "backdrop");
 			side.buttons = new[] { endTurn, confirm, Child<GuildButton>(side, "guild").gameObject.AddComponent<UIButton>() }
 				.Concat(new[] { command.questButton, command.scoutButton, command.riotButton, command.assassinateButton }.Select(b => b.AddComponent<UIButton>())).ToArray();
 			// The windows below lie over the map and the HUD (each from its backdrop).
@@ -121,7 +125,6 @@ public static partial class SceneTable
 			(info.showUpgradeButton, info.upgradeButton) = (new[] { actions.upgradeButton.collider }, new[] { doUpgrade.collider });
 			info.blocker = Child<UIPanel>(info, "blocker");
 			info.blocker.gameObject.AddComponent<BoxCollider>();
-			Root<TutorialWorldGuild>().moduleID = 24;
 			// WorldController starts after the screens that listen to it and before those that read its rulers at their start.
 			var map = Root<WorldController>();
 			map.mainCamera = Child<Camera>(map, "mainCamera");
@@ -230,14 +233,14 @@ public static partial class SceneTable
 
 	static bool worldLaidOut;
 
-	/// <summary>After HidePanels: the bottom panel slides in and the tactics panel and the mode banners are on screen; the pop-ups
+	/// <summary>After HidePanels: the bottom panel slides in and the tactics panel, the mode banners and the guild step's blocker are on screen; the pop-ups
 	/// are switched on, not faded, so they are opaque (the pop-ups switched off); a screen's labels sit in its panel.</summary>
 	static void LayOutWorld(string scene)
 	{
 		if (scene != "WorldMap1") return;
 		UnityEngine.Object.FindObjectOfType<BottomPanelController>().panel.alpha = UnityEngine.Object.FindObjectOfType<CommandPanelController>().panel.alpha = 1;
 		var map = UnityEngine.Object.FindObjectOfType<WorldController>();
-		map.scoutPanel.alpha = map.riotPanel.alpha = map.assassinatePanel.alpha = 1;
+		map.scoutPanel.alpha = map.riotPanel.alpha = map.assassinatePanel.alpha = UnityEngine.Object.FindObjectOfType<TutorialWorldGuild>().blocker.alpha = 1;
 		foreach (var c in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<EnemyInfoController>(), UnityEngine.Object.FindObjectOfType<ClockController>(),
 			UnityEngine.Object.FindObjectOfType<WorldActionButtonController>(),
 			UnityEngine.Object.FindObjectOfType<WeatherInfoButton>(), UnityEngine.Object.FindObjectOfType<FortificationButton>() })
