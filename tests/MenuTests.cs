@@ -341,7 +341,6 @@ public class MenuTests : MenuGameTest
 	public void HeroesAreUnequippedAndEquippedFromTheInventory()
 	{
 		BootFinished();
-		Assert.Contains("panel.equipName: HErO AmULET", Printed("click MainMenuButton action=SHOW_EQUIPMENT", "wait 1", "click MainMenuButton action=HIDE_EQUIPMENT", "wait 1")); // the inventory, from the main screen
 		Run("click MainMenuButton action=SHOW_SELECT_HERO", "wait 2", "click SelectHeroButton unitID=12", "wait 1",
 			"click SelectHeroDetailButton action=SHOW", "wait 1", "click SelectHeroDetailButton action=EQUIP_UNEQUIP", "wait 1");
 		Assert.Equal((0, 1), (Data.LoadHeroEquipment(12), Player.GetEquipAmount(4)));

@@ -24,7 +24,7 @@ public static partial class SceneTable
 			// The main screen's buttons, laid first: the backdrops and screens laid after them lie over them.
 			var home = new GameObject("mainScreen").transform;
 			foreach (var a in new[] { MainMenuButton.ACTION.RANK_INFO, MainMenuButton.ACTION.SHOW_SHOP_JEWEL, MainMenuButton.ACTION.SHOW_SHOP,
-				MainMenuButton.ACTION.SHOW_SELECT_HERO, MainMenuButton.ACTION.SHOW_EQUIPMENT, MainMenuButton.ACTION.SHOW_BATTLE_TOP, MainMenuButton.ACTION.SHOW_ACHIEVEMENT,
+				MainMenuButton.ACTION.SHOW_SELECT_HERO, MainMenuButton.ACTION.SHOW_BATTLE_TOP, MainMenuButton.ACTION.SHOW_ACHIEVEMENT,
 				MainMenuButton.ACTION.SHOW_CREDITS, MainMenuButton.ACTION.PVP_SHOW, MainMenuButton.ACTION.FB_LIKE_REDIRECT,
 				MainMenuButton.ACTION.DEBUG_GETGP, MainMenuButton.ACTION.DEBUG_GETJEWEL })
 				Button<MainMenuButton>(home, a);
@@ -109,7 +109,6 @@ public static partial class SceneTable
 			var wear = Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.EQUIP);
 			equipMenu.equipButton = wear.gameObject.AddComponent<UIButton>();
 			Button<SelectHeroDetailButton>(equipMenu.panel, SelectHeroDetailButton.ACTION.HIDE_EQUIP);
-			Button<MainMenuButton>(equipMenu.panel, MainMenuButton.ACTION.HIDE_EQUIPMENT);
 			// The tutorial's steps: the hero list, hero 9 (the only one without equipment), status, equip, the amulet, back. Its
 			// dialog's background holds the menu until the steps begin.
 			var tutorial = Root<TutorialModuleEquipHero>();
