@@ -435,6 +435,8 @@ public class MenuTests : MenuGameTest
 		BootFinished();
 		Run("back");
 		Assert.Equal("Are you sure want to quit the game?", AndroidDialog.Pending.Message);
+		// The dialog is modal: the screen under it takes no click.
+		Assert.Contains("does not take the click", Printed("click MainMenuButton action=SHOW_SHOP"));
 		Run("answer NO");
 		Assert.False(Engine.QuitRequested);
 		Run("back", "answer YES");

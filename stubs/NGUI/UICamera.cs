@@ -11,9 +11,10 @@ public class UICamera : MonoBehaviour
     // An overlay (an active collider with no click or press handler: a blocker, a disabler) drawn over
     // go takes the touch instead; an overlay lies over its parent and what is laid before it in its parent,
     // and a backdrop (an overlay on the GUI layer as wide as the screen) over everything laid before it in the scene.
+    // An open native dialog (AndroidDialog) is modal: it takes every touch.
     public static bool CanClick(GameObject go)
     {
-        if (go == null || !Touchable(go) || !InView(go.transform)) return false;
+        if (go == null || AndroidDialog.Pending != null || !Touchable(go) || !InView(go.transform)) return false;
         foreach (UICamera cam in FindObjectsOfType<UICamera>())
             if (!cam.useTouch || !cam.enabled) return false;
         int gui = LayerMask.NameToLayer("GUI"), laid = Engine.objects.IndexOf(go);
