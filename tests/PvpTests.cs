@@ -82,11 +82,11 @@ public class PvpTests : MenuGameTest, IDisposable
 
 		Run("wait 2");
 		Player.AddExp(1);
-		Enter("Alpha");
+		Enter("AlphaTheLongTeam20"); // the keyboard keeps 14 characters
 		Assert.True(Pvp.panel.gameObject.activeSelf);
-		Assert.Equal(("Alpha", "0", "4", "5 / 5 Tickets", "1"),
+		Assert.Equal(("AlphaTheLongTe", "0", "4", "5 / 5 Tickets", "1"),
 			(Pvp.playerName.text, Pvp.playerPoints.text, Pvp.playerRank.text, Pvp.playerTicket.text, Pvp.myRankLabel.text));
-		Assert.Equal("Alpha", Pvp.enemyName.text); // alone on the server, the player meets its own team
+		Assert.Equal("AlphaTheLongTe", Pvp.enemyName.text); // alone on the server, the player meets its own team
 
 		Run("click MainMenuButton action=PVP_CLOSE", "wait 1");
 		Assert.False(Pvp.panel.gameObject.activeSelf);
@@ -95,7 +95,7 @@ public class PvpTests : MenuGameTest, IDisposable
 
 		Reopen();
 		Assert.False(Pvp.inputPanel.gameObject.activeSelf);
-		Assert.Equal("Alpha", Pvp.playerName.text);
+		Assert.Equal("AlphaTheLongTe", Pvp.playerName.text);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -265,7 +265,9 @@ namespace UnityEngine
 		public static bool hideInput { get; set; }
 		public static bool visible => open != null && open.active;
 		public string text { get; set; }
-		public bool active { get; set; } = true;
+		// The frame from which it is closed: an answered keyboard stays open, holding its text, for one more frame.
+		int closesAt = int.MaxValue;
+		public bool active => Time.frameCount < closesAt;
 		public bool done { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true,
@@ -276,7 +278,7 @@ namespace UnityEngine
 		{
 			if (!visible) return false;
 			if (text != null) { open.text = text; open.done = true; }
-			open.active = false;
+			open.closesAt = Time.frameCount + 2;
 			return true;
 		}
 		internal static void Reset() => open = null;
