@@ -495,7 +495,7 @@ public class MenuTests : MenuGameTest
 		Run("wait 10", "tap", "wait 3", "click MainMenuEventButton", "wait 2", "click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2",
 			"click MainMenuButton action=SHOW_MAPS", "wait 2");
 		Assert.Contains("STAGE1.beginLabel: BEGIN", Output.ToString());
-		Assert.Contains("STAGE2.unlockDesc: Win Isle of The Heretic", Output.ToString());
+		Assert.Contains("lockGroup.unlockDesc: Win Isle of The Heretic", Output.ToString());
 		Assert.All(new[] { "STAGE2.rewardExp: 40", "STAGE2.rewardJewel: 50" }, s => Assert.Contains(s, Output.ToString()));
 		Run("click SelectMapItemButton action=NEW_GAME map=STAGE1", "wait 2", "click SelectHeroItemButton unitID=12");
 		Assert.Contains("does not take the click", Printed("click SelectMapItemButton action=BEGIN_SKIRMISH")); // two heroes are needed
@@ -517,7 +517,7 @@ public class MenuTests : MenuGameTest
 			"click SelectMapItemButton action=GIVE_UP", "wait 1");
 		Assert.False(Data.HasCampaign());
 		Assert.Equal("BEGIN", Find<SelectMapController>().mapSets[1].maps[0].beginLabel.text);
-		Assert.Contains("STAGE5.unlockDesc: Win Valley of The Apostles ", Printed("click SelectMapItemButton action=SWAP_DIFFICULTY_HARD", "wait 2"));
+		Assert.Contains("lockGroup.unlockDesc: Win Valley of The Apostles ", Printed("click SelectMapItemButton action=SWAP_DIFFICULTY_HARD", "wait 2"));
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -127,8 +127,8 @@ public static partial class SceneTable
 			tutorial.pointerEq = Pointer(tutorial, "pointerEq");
 			tutorial.pointerWep = Pointer(tutorial, "pointerWep");
 			tutorial.pointerBack = Pointer(tutorial, "pointerBack");
-			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its begin and give-up buttons and its win
-			// rewards' labels; the difficulty buttons; back; the new-campaign and give-up prompts (the confirm button keeps the map chosen
+			// The map menu: a set each of tutorial, normal, hard and boss cards, each card with its lock (holding the unlock text), its begin
+			// and give-up buttons and its win rewards' labels; the difficulty buttons; back; the new-campaign and give-up prompts (the confirm button keeps the map chosen
 			// for the new campaign, whose two heroes fill the skirmish screen's two slots).
 			var maps = UnityEngine.Object.FindObjectOfType<SelectMapController>();
 			maps.panel = Child<UIPanel>(maps, "panel");
@@ -139,6 +139,7 @@ public static partial class SceneTable
 					set.maps = g.Select(s => {
 						var card = Child<SelectMapItem>(set, s.ToString());
 						card.map = s;
+						card.unlockDesc = Child<UILabel>(card.lockGroup = Child<UISprite>(card, "lockGroup"), "unlockDesc");
 						card.beginButton = Child<SelectMapItemButton>(card, s.ToString());
 						card.beginButton.gameObject.AddComponent<UISprite>();
 						card.beginLabel = Child<UILabel>(card.beginButton, "beginLabel");
