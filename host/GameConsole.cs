@@ -27,8 +27,19 @@ public class GameConsole
 		Frames(1);
 	}
 
-	/// <summary>Runs one command; false when the game is over (quit).</summary>
+	/// <summary>Runs one command; false when the game is over (quit). A mistyped one (a value its enum lacks, an unknown field, a
+	/// missing or malformed number) is reported and skipped.</summary>
 	public bool Execute(string line)
+	{
+		try { return Command(line); }
+		catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
+		{
+			output.WriteLine("?? " + e.Message);
+			return true;
+		}
+	}
+
+	bool Command(string line)
 	{
 		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return true;
