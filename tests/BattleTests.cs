@@ -260,7 +260,7 @@ public class BattleTests : GameTest
 		Ally(0).ReduceAP(6);
 		int hp = Ally(4).Health, ap = Ally(0).AP;
 		int enemyAP = Battle.enemies.Where(e => e.IsExist).Sum(e => e.AP);
-		Run("click ButtonSkip");
+		Run("wait 1", "click ButtonSkip");
 		Assert.Equal(STATE.BATTLE, state);
 		// In the enemy's turn the sub-menu is away: no second skip, no items, no retreat.
 		string refused = Printed("wait 0.3", "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW");
