@@ -101,7 +101,7 @@ public static partial class SceneTable
 			detail.panel.gameObject.SetActive(false);
 			select.panel.gameObject.SetActive(false);
 			// The equipment menu: its tabs, the chosen item's stat rows, EQUIP (the menu's equipButton, hidden for an item the hero
-			// cannot wear), back to the hero, and back to the main screen (which opens it as the inventory).
+			// cannot wear) and back to the hero; the hero's details open it (the scene holds no main-screen button for it).
 			var equipMenu = Root<MainEquipmentMenuController>();
 			equipMenu.tabs = Tabs(equipMenu.panel = Child<UIPanel>(equipMenu, "panel"), out equipMenu.equipmentRoot);
 			equipMenu.itemStats = StatRows(equipMenu.panel, out equipMenu.equipDescs);
