@@ -148,10 +148,11 @@ public class InGameInputController : MonoBehaviour {
         ai = new ZenvonixBattleAI(enemyPositions, allyPositions);
         itemsLeft = Communicator.IsPVP ? ZenvonixConstants.ITEM_USAGE_MAX_PVP :
             (Communicator.IsDungeon ? ZenvonixConstants.ITEM_USAGE_MAX_DUNGEON : ZenvonixConstants.ITEM_USAGE_MAX_SKIRMISH);
-        ChangeState(STATE.BATTLE);
 
-        // One frame lets every character build itself before the effects are loaded for them.
+        // One frame lets every character build itself before the effects are loaded for them, and
+        // every scene script subscribe before the battle's opening state is raised.
         yield return null;
+        ChangeState(STATE.BATTLE);
         if (UnitsChanged != null)
             UnitsChanged();
 

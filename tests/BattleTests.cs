@@ -70,6 +70,10 @@ public class BattleTests : GameTest
 		WaitIdle();
 	}
 
+	/// <summary>After the wait, clicks the sub-menu's skip, inventory and retreat, and counts those refused.</summary>
+	int Refused(string wait) =>
+		Printed(wait, "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW").Split("does not take the click").Length - 1;
+
 	static BattleResultController Result => Object.FindObjectOfType<BattleResultController>();
 
 	static StatusBarContoller Status => Object.FindObjectOfType<StatusBarContoller>();
@@ -254,7 +258,11 @@ public class BattleTests : GameTest
 	[Fact]
 	public void SkippingRunsTheUpkeepAndTheEnemysTurn()
 	{
-		StartBattle();
+		Setup();
+		Engine.LoadScene("BattleSimulator");
+		// During the opening banner the sub-menu is away: no skip, no items, no retreat.
+		Assert.Equal(3, Refused("wait 0.1"));
+		Join();
 		// The brawler in the reserve is out of the enemy's reach.
 		Ally(4).ApplyPoison(2);
 		Ally(0).ReduceAP(6);
@@ -263,8 +271,7 @@ public class BattleTests : GameTest
 		Run("wait 1", "click ButtonSkip");
 		Assert.Equal(STATE.BATTLE, state);
 		// In the enemy's turn the sub-menu is away: no second skip, no items, no retreat.
-		string refused = Printed("wait 0.3", "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW");
-		Assert.Equal(3, refused.Split("does not take the click").Length - 1);
+		Assert.Equal(3, Refused("wait 0.3"));
 		WaitIdle(120);
 
 		Assert.Equal(STATE.NONE, state);
