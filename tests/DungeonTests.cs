@@ -147,12 +147,15 @@ public class DungeonTests : MenuGameTest
 	[Fact]
 	public void SixUnitsBeginTheDungeonWithItsItemKit()
 	{
-		MainMenu(Unlock);
+		MainMenu(() => { Unlock(); foreach (var id in new[] { 5, 6, 7, 8 }) Data.SaveUnlockedUnitShown(id); });
 		// From the battle menu, the squad screen takes no pick until it is open.
 		Run("click MainMenuButton action=SHOW_BATTLE_TOP", "wait 2");
 		Assert.Contains("does not take the click", Printed("click SelectUnitDungeonItem unitID=1"));
 		Run("click MainMenuButton action=SHOW_ASSEMBLE_DUNGEON", "wait 2", "click SelectUnitDungeonButton action=HELP", "wait 1", "tap", "wait 1", "tap", "wait 2");
 		Assert.False(Data.ShouldShowDungeonInfo()); // the help was read to its end
+		// All eight units and both heroes are listed, each on the screen.
+		Assert.All(Object.FindObjectsOfType<SelectUnitDungeonItem>(), item => Assert.True(UICamera.CanClick(item.gameObject), item.name));
+		Assert.Equal(10, Object.FindObjectsOfType<SelectUnitDungeonItem>().Length);
 		BeginWithSquad();
 
 		Assert.True(Communicator.IsDungeon);

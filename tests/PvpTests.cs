@@ -111,6 +111,11 @@ public class PvpTests : MenuGameTest, IDisposable
 		Press("HideFormation");
 
 		Assert.Equal("9:0|12:4|3:0|4:0", Data.LoadPvpTeam());
+		// Once all eight units are unlocked, they and both heroes are listed, each on the screen.
+		foreach (var id in new[] { 5, 6, 7, 8 }) Data.SaveUnlockedUnitShown(id);
+		Press("ShowFormation");
+		Assert.All(Object.FindObjectsOfType<SelectUnitPVPItem>(), item => Assert.True(UICamera.CanClick(item.gameObject), item.name));
+		Assert.Equal(10, Object.FindObjectsOfType<SelectUnitPVPItem>().Length);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -314,6 +314,8 @@ public static partial class SceneTable
 			Backdrop(dungeon.panel = Child<UIPanel>(dungeon, "panel"), "backdrop");
 			Button<MainMenuButton>(dungeon.panel, MainMenuButton.ACTION.HIDE_ASSEMBLE_DUNGEON);
 			dungeon.grid = Child<UIGrid>(dungeon.scroll = Child<UIScrollView>(dungeon.panel, "scroll"), "grid");
+			// Rows of seven cells from the screen's upper left, so every unit and hero lies on the screen.
+			(dungeon.grid.maxPerLine, dungeon.grid.transform.localPosition) = (7, new Vector3(-600, 250, 0));
 			foreach (var id in ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)))
 				Child<SelectUnitDungeonItem>(dungeon.grid, "unit" + id).unitID = id;
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
@@ -392,6 +394,7 @@ public static partial class SceneTable
 				typeof(PVPController).GetField(f).SetValue(pvp, window);
 			}
 			pvp.unitGrid = Child<UIGrid>(pvp.formPanel, "unitGrid");
+			(pvp.unitGrid.maxPerLine, pvp.unitGrid.transform.localPosition) = (7, new Vector3(-600, 250, 0)); // as the dungeon's list
 			pvp.unitButtons = ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)).Select(id => {
 				var b = Child<SelectUnitPVPItem>(pvp.unitGrid, "unit" + id);
 				b.unitID = id;
