@@ -313,9 +313,7 @@ public static partial class SceneTable
 			var dungeon = UnityEngine.Object.FindObjectOfType<SelectUnitDungeonController>();
 			Backdrop(dungeon.panel = Child<UIPanel>(dungeon, "panel"), "backdrop");
 			Button<MainMenuButton>(dungeon.panel, MainMenuButton.ACTION.HIDE_ASSEMBLE_DUNGEON);
-			dungeon.grid = Child<UIGrid>(dungeon.scroll = Child<UIScrollView>(dungeon.panel, "scroll"), "grid");
-			// Rows of seven cells from the screen's upper left, so every unit and hero lies on the screen.
-			(dungeon.grid.maxPerLine, dungeon.grid.transform.localPosition) = (7, new Vector3(-600, 250, 0));
+			dungeon.grid = UnitRows(dungeon.scroll = Child<UIScrollView>(dungeon.panel, "scroll"), "grid");
 			foreach (var id in ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)))
 				Child<SelectUnitDungeonItem>(dungeon.grid, "unit" + id).unitID = id;
 			foreach (var f in new[] { "sprites", "circles", "helpers" }) Engine.ArrayLengths["SelectUnitDungeonController." + f] = 6;
@@ -393,8 +391,7 @@ public static partial class SceneTable
 				Backdrop(window, "backdrop");
 				typeof(PVPController).GetField(f).SetValue(pvp, window);
 			}
-			pvp.unitGrid = Child<UIGrid>(pvp.formPanel, "unitGrid");
-			(pvp.unitGrid.maxPerLine, pvp.unitGrid.transform.localPosition) = (7, new Vector3(-600, 250, 0)); // as the dungeon's list
+			pvp.unitGrid = UnitRows(pvp.formPanel, "unitGrid");
 			pvp.unitButtons = ZenvonixData.UnitDictionary.Keys.Where(id => ZenvonixData.UnitDictionary[id].Category < ZenvonixConstants.UNIT_CATEGORY_HERO || ZenvonixConstants.DATA_HERO.ContainsKey(id)).Select(id => {
 				var b = Child<SelectUnitPVPItem>(pvp.unitGrid, "unit" + id);
 				b.unitID = id;
@@ -466,6 +463,14 @@ public static partial class SceneTable
 		var rows = Enumerable.Range(0, 6).Select(i => Child<UIWidget>(parent, "itemStats" + i).transform).ToArray();
 		descs = rows.Select((row, i) => Child<UILabel>(row, "equipDescs" + i)).ToArray();
 		return rows;
+	}
+
+	/// <summary>A unit list's grid: rows of seven cells from the screen's upper left, so every unit and hero lies on the screen.</summary>
+	static UIGrid UnitRows(Component parent, string name)
+	{
+		var grid = Child<UIGrid>(parent, name);
+		(grid.maxPerLine, grid.transform.localPosition) = (7, new Vector3(-600, 250, 0));
+		return grid;
 	}
 
 	static UIWidget Pointer(Component parent, string name)
