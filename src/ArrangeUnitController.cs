@@ -60,13 +60,14 @@ public class ArrangeUnitController : WorldManager {
 		
 		characterLayer = LayerMask.NameToLayer("Character");
 		guiLayer = LayerMask.NameToLayer("GUI");
+		dragThreshold = Mathf.Pow(Screen.width / 24f, 2);
 	}
 	
 	/// <summary>
 	/// Squared pixel distance a tap must move before it becomes a drag, compared against
 	/// sqrMagnitude. On a 960-wide screen that is (960/24)^2 = 1600, so 40 pixels.
 	/// </summary>
-	private readonly float dragThreshold = Mathf.Pow(Screen.width / 24f, 2);
+	private float dragThreshold;
 	protected override void Start() {
 		root = panel.gameObject;
 		AssignUnitButton.ButtonPressed += HandleAssignButton;
@@ -75,7 +76,9 @@ public class ArrangeUnitController : WorldManager {
 	}
 	
 	private void OnDestroy() {
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 		AssignUnitButton.ButtonPressed -= HandleAssignButton;
 		ArrangeAttackButton.ButtonPressed -= HandleAttackButton;
 	}
