@@ -53,9 +53,8 @@ public class AssassinateAnimationController : MonoBehaviour {
 	}
 	
 	public void HideAll() {
-		foreach (KeyValuePair<Fortress, tk2dSprite> pair in shownIcons) {
+		foreach (KeyValuePair<Fortress, tk2dSprite> pair in new List<KeyValuePair<Fortress, tk2dSprite>>(shownIcons)) {
 			HideIcon(pair.Key);
-			icons.Add(pair.Value);
 		}
 		shownIcons.Clear();
 	}
@@ -66,13 +65,12 @@ public class AssassinateAnimationController : MonoBehaviour {
 	/// </summary>
 	public void HideAllExcept(Fortress f) {
 		KeyValuePair<Fortress, tk2dSprite> temp = new KeyValuePair<Fortress, tk2dSprite>();
-		foreach (KeyValuePair<Fortress, tk2dSprite> pair in shownIcons) {
+		foreach (KeyValuePair<Fortress, tk2dSprite> pair in new List<KeyValuePair<Fortress, tk2dSprite>>(shownIcons)) {
 			if (pair.Key == f) {
 				temp = pair;
 			}
 			else {
 				HideIcon(pair.Key);
-				icons.Add(pair.Value);
 			}
 		}
 		shownIcons.Clear();
@@ -92,6 +90,7 @@ public class AssassinateAnimationController : MonoBehaviour {
 		float t = 0;
 		float dur = 0.25f;
 		tk2dSprite ic = shownIcons[fort];
+		shownIcons.Remove(fort);
 		while (t < dur) {
 			t += Time.deltaTime;
 			if (t > dur) t = dur;
@@ -102,7 +101,6 @@ public class AssassinateAnimationController : MonoBehaviour {
 		}
 		
 		ic.gameObject.SetActive(false);
-		shownIcons.Remove(fort);
 		icons.Add(ic);
 	}
 	
