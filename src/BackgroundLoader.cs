@@ -41,7 +41,13 @@ public class BackgroundLoader : MonoBehaviour {
 		{
 			// Drops the old sprite and collects before loading the new texture, so the two large
 			// textures are not held at once.
+			var oldSprite = spriteRenderer.sprite;
 			spriteRenderer.sprite = null;
+			if (oldSprite != null)
+			{
+				Destroy(oldSprite.texture);
+				Destroy(oldSprite);
+			}
 			System.GC.Collect();
 		}
 
