@@ -123,6 +123,7 @@ public class ConfirmRetreatController : MonoBehaviour {
             Retreated();
         }
         yield return StartCoroutine(StartHidingConfirm(false));
+        isAnimating = true;
         // Switching to RESULT comes after the window has hidden, so the result state does not
         // start under the open dialog.
         controller.ChangeState(InGameInputController.STATE.RESULT);
