@@ -50,6 +50,7 @@ public class EmptySpaceController : MonoBehaviour
 
     void Show() 
     {
+        StopAllCoroutines();
         StartCoroutine(ShowAll());
     }
 
@@ -68,6 +69,7 @@ public class EmptySpaceController : MonoBehaviour
         // This is cleared before the first yield, which StartCoroutine reaches at once, so a
         // repeated ORGANIZE event won't start a second coroutine.
         isHidden = false;
+        isGlowing = true;
         int i = 0;
         while (i < emptySpaces.Length)
         {
@@ -88,7 +90,6 @@ public class EmptySpaceController : MonoBehaviour
             SetColor(color);
             yield return null;
         }
-        isGlowing = true;
         dur = 1f;
         // Hide clears isGlowing, and both inner loops check it too, so the pulse stops within a
         // frame and the fade-out below runs.
