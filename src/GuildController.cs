@@ -149,8 +149,7 @@ public class GuildController : MonoBehaviour
 	
 	/// <summary>
 	/// Takes the head of the queue each pass and removes it after it finishes, so the count is read
-	/// once up front. A null head (quest panel already animating) is neither run nor removed and
-	/// stays at the front of the list.
+	/// once up front. A null head (quest panel already animating) is not run but is still removed.
 	/// </summary>
 	private IEnumerator RunRoutine ()
 	{
@@ -161,8 +160,8 @@ public class GuildController : MonoBehaviour
 		for (int i = 0; i < count; i++) {
 			if (routines [0] != null) {
 				yield return StartCoroutine (routines [0]);
-				routines.Remove (routines [0]);
 			}
+			routines.RemoveAt (0);
 		}
 		
 		BackButton.collider.enabled = true;
