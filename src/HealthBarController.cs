@@ -77,7 +77,7 @@ public class HealthBarController: MonoBehaviour
 		float percentage = 1f;
 		// Coroutines cannot start on an inactive object, so the scales are set directly in that
 		// case.
-		if(character.gameObject.activeInHierarchy)
+		if(gameObject.activeInHierarchy)
 		{
 			StartCoroutine(LerpHP(percentage));
 			StartCoroutine(LerpAP(percentage));
