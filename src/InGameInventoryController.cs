@@ -34,12 +34,13 @@ public class InGameInventoryController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// StateChanged is subscribed in Start but never removed here, so the handler stays on the
+	/// Removes the handlers subscribed in Start, so none stays on the
 	/// input controller after this object is destroyed.
 	/// </summary>
 	void OnDestroy() {
 		InGameInputController.Instance.ItemUsed -= ItemUsedHandler;
 		InGameInputController.Instance.CharacterChanged -= CharacterHandler;
+		InGameInputController.Instance.StateChanged -= HandleStateChanged;
 	}
 
 	private void HandleStateChanged(InGameInputController.STATE state) {
