@@ -224,11 +224,10 @@ public class MainEquipmentMenuController : MonoBehaviour
             equipmentRoot.SetActive(true);
             AutoSelectTab();
 
-            // If a fade is already running, it reads isShowing on its next pass, so no second
-            // coroutine is needed.
-            if (!isAnimating) {
-                StartCoroutine(Animate());
-            }
+            // If a fade is already running, it is stopped and restarted so it fades in from the
+            // current alpha.
+            StopAllCoroutines();
+            StartCoroutine(Animate());
         }
     }
 
