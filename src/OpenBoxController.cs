@@ -95,6 +95,9 @@ public class OpenBoxController : MonoBehaviour {
 
 	private IEnumerator StartAnimating() {
 		isOpeningAnim = true;
+		while (isAnimating) {
+			yield return null;
+		}
 		// The entry stays at the front until its animation ends, so Count > 0 in StartClosing
 		// means more items are still waiting.
 		var data = animList[0];
@@ -171,7 +174,9 @@ public class OpenBoxController : MonoBehaviour {
 		// Either the next queued reveal plays, or the callback fires; both never happen for the
 		// same close.
 		if (animList.Count > 0) {
-			yield return StartCoroutine(StartAnimating());
+			if (!isOpeningAnim) {
+				yield return StartCoroutine(StartAnimating());
+			}
 		} else {
 			if (FinishedCallback != null) {
 				FinishedCallback();
