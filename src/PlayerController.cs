@@ -261,6 +261,7 @@ public class PlayerController : MonoBehaviour
 	public void Load()
 	{
 		LoadJewel();
+		Medal = Data.LoadMedal();
 		LoadEXP();
 		eqInventory = Data.LoadEquipments();
 	}
