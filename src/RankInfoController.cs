@@ -249,6 +249,7 @@ public class RankInfoController : MainMenuGUIController {
 			if (t > duration) t = duration;
 			
 			infoBackground.alpha = t / duration * bgrAlpha;
+			panel.alpha = t / duration;
 			
 			yield return null;
 		}
