@@ -872,7 +872,7 @@ public class Ruler
 			}
 			
 			return Resource.BiggerOrEqualThan(TotalResources, 
-				ZenvonixConstants.UNIT_UPGRADE_COST[unitID][unitSkill1Level[unitID]]);
+				ZenvonixConstants.UNIT_UPGRADE_SKILL_COST[ZenvonixData.UnitDictionary[unitID].Skill1][unitSkill1Level[unitID]]);
 		}
 		else
 		{
@@ -953,7 +953,7 @@ public class Ruler
 			}
 			
 			return Resource.BiggerOrEqualThan(TotalResources, 
-			                                  ZenvonixConstants.UNIT_UPGRADE_COST[unitID][unitSkill2Level[unitID]]);
+			                                  ZenvonixConstants.UNIT_UPGRADE_SKILL_COST[ZenvonixData.UnitDictionary[unitID].Skill2][unitSkill2Level[unitID]]);
 		}
 		else
 		{
