@@ -50,13 +50,13 @@ public class ScoutAnimationController : MonoBehaviour {
     }
 
     public void HideAll () {
-        // HideIcon only starts a coroutine, so the dictionary is not changed during this loop; the
-        // fade still looks the sprite up on its first frame.
-        foreach (KeyValuePair<Fortress, tk2dSprite> pair in shownIcons) {
+        // A copy is iterated because each fade looks its sprite up and removes its entry on its
+        // first frame, which runs inside StartCoroutine.
+        foreach (KeyValuePair<Fortress, tk2dSprite> pair in new List<KeyValuePair<Fortress, tk2dSprite>>(shownIcons)) {
             HideIcon(pair.Key);
         }
-        // Clearing here empties the map before the started fades run their first frame, and their
-        // lookup of shownIcons[fort] then fails.
+        // Clearing here leaves the map empty; the started fades have already taken their sprites
+        // out of shownIcons.
         shownIcons.Clear();
     }
 
@@ -72,6 +72,7 @@ public class ScoutAnimationController : MonoBehaviour {
         float dur = 0.25f;
 
         tk2dSprite ic = shownIcons[fort];
+        shownIcons.Remove(fort);
         while (t < dur) {
             t += Time.deltaTime;
             // Clamping makes the last frame land exactly on zero alpha.
@@ -85,7 +86,6 @@ public class ScoutAnimationController : MonoBehaviour {
         }
 
         ic.gameObject.SetActive(false);
-        shownIcons.Remove(fort);
         icons.Add(ic);
     }
 
