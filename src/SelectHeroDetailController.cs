@@ -452,8 +452,8 @@ public class SelectHeroDetailController : MonoBehaviour {
 				ShowTab(0);
 			}
 
-			// A running Animate reads isShowing on entry only, so a reversal mid-fade takes effect
-			// on the next start.
+			// A running Animate reads isShowing every frame, so a reversal mid-fade turns it
+			// around.
 			if (!isAnimating) StartCoroutine(Animate());
 		}
 	}
@@ -472,19 +472,21 @@ public class SelectHeroDetailController : MonoBehaviour {
 	private IEnumerator Animate() {
 		isAnimating = true;
 		
-		if (isShowing) {
-			while (t < dur) {
-				t += Time.deltaTime;
-				if (t > dur) t = dur;
-				Interpolate();
-				yield return null;
-			}
-		} else {
-			while (t > 0f) {
-				t -= Time.deltaTime;
-				if (t < 0f) t = 0f;
-				Interpolate();
-				yield return null;
+		while (isShowing ? t < dur : t > 0f) {
+			if (isShowing) {
+				while (isShowing && t < dur) {
+					t += Time.deltaTime;
+					if (t > dur) t = dur;
+					Interpolate();
+					yield return null;
+				}
+			} else {
+				while (!isShowing && t > 0f) {
+					t -= Time.deltaTime;
+					if (t < 0f) t = 0f;
+					Interpolate();
+					yield return null;
+				}
 			}
 		}
 		
