@@ -341,6 +341,7 @@ public class SelectMapController : MainMenuGUIController {
         isAnimating = true;
         // Before the tutorial is finished, set 0 is forced active whatever set was asked for.
         ActivateMapSets(Data.IsFinishedTutorial() ? mapset : mapSets[0]);
+        UpdateDifficulty();
 
         // The panel must be active for the fade-in to be visible. It is switched off again after a
         // hide only when fade is true.
