@@ -297,6 +297,10 @@ public class SelectUnitDungeonController : MonoBehaviour
 						objPos = obj.transform.position;
 						hitObj.collider.enabled = false;
 					}
+					else
+					{
+						hitObj = null;
+					}
 				}
 				else
 				{
