@@ -123,7 +123,7 @@ public class ShopFusionSpecialController : MainMenuGUIController {
 							player.GetEquipAmount(lastData.requirements[2]) > 0;
 
 		createButtonCollider.enabled 	= eqObtain;
-		createButton.alpha 				= eqObtain ? 0 : 0.5f;
+		createButton.alpha 				= eqObtain ? 1 : 0.5f;
 	}
 
 	private void UpdateSprite (UISprite sprite, int id, bool updateColor) {
