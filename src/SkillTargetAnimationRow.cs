@@ -94,6 +94,8 @@ public class SkillTargetAnimationRow : SkillTargetAnimation {
 					else StartCoroutine(Glow(lowerArrows[i], maxCol, minCol));
 				}
 			}
+			
+			yield return null;
 		}
 		
 		root.SetActive(false);
