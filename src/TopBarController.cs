@@ -137,6 +137,7 @@ public class TopBarController : WorldManager {
 
     private void Show () {
         StopAllCoroutines();
+        ResetEffectStates();
         StartCoroutine(ShowAndEnable());
     }
 
@@ -151,8 +152,17 @@ public class TopBarController : WorldManager {
 
     private void Hide () {
         StopAllCoroutines();
+        ResetEffectStates();
         EnableButtons(false);
         tweener.TweenBack();
+    }
+
+    private void ResetEffectStates () {
+        isAnimatingResource = false;
+        foreach (UILabel label in labelPairs.Keys) {
+            label.color = Color.white;
+        }
+        labelPairs.Clear();
     }
 
     public void UpdateRuler (Ruler ruler) {
