@@ -32,6 +32,9 @@ public class TutorialModule62 : TutorialModule {
 	}
 
 	protected override IEnumerator StartHiding() {
+		if (input != null) {
+			input.StateChanged -= HandleStateChanged;
+		}
 		root.SetActive(false);
 		isShown = false;
 
