@@ -77,8 +77,8 @@ public class UnitMenuController : MonoBehaviour {
 		if (!isShowing) {
 			panel.gameObject.SetActive(true);
 			isShowing = true;
-			// Show or Hide during an animation only flips isShowing. The running loop keeps going
-			// in its own branch, and t is left where it stops.
+			// Show or Hide during an animation only flips isShowing. The running loop stops at the
+			// current t and the fade then runs in the new direction from there.
 			if (!isAnimating) StartCoroutine(Animate());
 		}
 	}
@@ -105,23 +105,24 @@ public class UnitMenuController : MonoBehaviour {
 			yield return null;
             UpdateAllItems();
 			scroll.ResetPosition();
-			while (t < dur) {
+			while (t < dur && isShowing) {
 				t += Time.deltaTime;
 				if (t > dur) t = dur;
 				Interpolate();
 				yield return null;
 			}
 		} else {
-			while (t > 0.0f) {
+			while (t > 0.0f && !isShowing) {
 				t -= Time.deltaTime;
 				if (t < 0.0f) t = 0.0f;
 				Interpolate();
 				yield return null;
 			}
 			// Stops particle effects after the panel is fully faded out.
-			HideOnes();
+			if (!isShowing) HideOnes();
 		}
 		isAnimating = false;
+		if (isShowing ? t < dur : t > 0.0f) StartCoroutine(Animate());
 	}
 
 	void Interpolate() {
