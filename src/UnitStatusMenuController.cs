@@ -900,26 +900,23 @@ public class UnitStatusMenuController : MonoBehaviour
    /// </summary>
    private IEnumerator Animate(){
       isAnimating = true;
-      if(isShowing){
-         while(t < dur){
+      while(isShowing ? t < dur : t > 0){
+         if(isShowing){
             t += Time.deltaTime;
             if(t > dur){
                t = dur;
             }
-
-            Interpolate();
-            yield return null;
-         }
-      }else{
-         while(t > 0){
+         }else{
             t -= Time.deltaTime;
             if(t < 0){
                t = 0;
             }
-
-            Interpolate();
-            yield return null;
          }
+
+         Interpolate();
+         yield return null;
+      }
+      if(!isShowing){
          // Stops any level-up particles still playing once the panel is fully hidden.
          levelUp.Stop();
       }
