@@ -202,8 +202,9 @@ public class WorldActionButtonController : MonoBehaviour {
 				AdjustButton();
 				RepositionGrid();
 
+				Fortress shownFort = selectedFort;
 				yield return StartCoroutine(Show());
-				break;
+				if (selectedFort == shownFort) break;
 			}
 		}
 		if (!shouldShow) {
