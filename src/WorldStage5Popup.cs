@@ -10,8 +10,8 @@ public class WorldStage5Popup : PopupNotifModule
 
     public override Coroutine Trigger()
     {
-        // The panel starts fully transparent so FadePanel in StartHiding has a known starting
-        // alpha.
+        // The panel starts fully transparent so the FadePanel in StartShowing fades it in from a
+        // known alpha.
         panel.gameObject.SetActive(true);
         panel.alpha = 0.0f;
         gameObject.SetActive(true);
@@ -40,11 +40,13 @@ public class WorldStage5Popup : PopupNotifModule
             yield return null;
         }
 
-        // The tween and the first text run together; waiting on both means showing ends when the
-        // slower one finishes.
+        // The fade, the tween and the first text run together; waiting on all means showing ends
+        // when the slowest one finishes.
+        var fade = FadePanel(false, tweeners[0].Duration);
         var tween = BeginTweener(tweeners);
         var text = StartCoroutine(StartShowingText(0));
 
+        yield return fade;
         yield return tween;
         yield return text;
     }
