@@ -479,7 +479,7 @@ public class ZenvonixAI
         // Greed!
         if (AzureRNG.TryChance(10.0f))
         {
-            if (units.Count <= 0)
+            if (units.All(u => u == null))
             {
                 return null;
             }
@@ -575,7 +575,7 @@ public class ZenvonixAI
 
     private static List<Fortress> GetTargetFortresses()
     {
-        List<Fortress> attackableForts = ruler.GetAttackableFortress();
+        List<Fortress> attackableForts = new List<Fortress>(attackables);
         if (attackableForts.Count <= 0)
         {
             return attackableForts;
