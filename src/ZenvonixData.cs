@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -234,7 +235,7 @@ public class ZenvonixData : MonoBehaviour
                 }
                 else
                 {
-                    vdbEffect[j].Value = float.Parse(effect[1]);
+                    vdbEffect[j].Value = float.Parse(effect[1], CultureInfo.InvariantCulture);
                 }
                 
                 // Every effect of an item shares the single target from column 5.
@@ -292,34 +293,34 @@ public class ZenvonixData : MonoBehaviour
             string[] parseDMG = parts[4].Split('|');
             float[] DMG = new float[parseDMG.Length];
             for (int d= 0; d < DMG.Length; d++)
-                DMG[d] = float.Parse(parseDMG[d]);
+                DMG[d] = float.Parse(parseDMG[d], CultureInfo.InvariantCulture);
             unit.DMG = DMG;
 
             //Acc
             string[] parseAcc = parts[5].Split('|');
             float[] Acc = new float[parseAcc.Length];
             for (int ac = 0; ac < Acc.Length; ac++)
-                Acc[ac] = float.Parse(parseAcc[ac]);
+                Acc[ac] = float.Parse(parseAcc[ac], CultureInfo.InvariantCulture);
             unit.Acc = Acc;
 
             //parseEva
             string[] parseEva = parts[6].Split('|');
             float[] Eva = new float[parseEva.Length];
             for (int e = 0; e < Eva.Length; e++)
-                Eva[e] = float.Parse(parseEva[e]);
+                Eva[e] = float.Parse(parseEva[e], CultureInfo.InvariantCulture);
             unit.Eva = Eva;
 
             //CritRate 
             string[] parseCritRate = parts[7].Split('|');
             float[] CritRate = new float[parseCritRate.Length];
             for (int cr = 0; cr < CritRate.Length; cr++)
-                CritRate[cr] = float.Parse(parseCritRate[cr]);
+                CritRate[cr] = float.Parse(parseCritRate[cr], CultureInfo.InvariantCulture);
             unit.CritRate = CritRate;
 
             string[] parseCritDMG = parts[8].Split('|');
             float[] CritDMG = new float[parseCritDMG.Length];
             for (int cd = 0; cd < CritDMG.Length; cd++)
-                CritDMG[cd] = float.Parse(parseCritDMG[cd]) / 100.0f - 1f ;
+                CritDMG[cd] = float.Parse(parseCritDMG[cd], CultureInfo.InvariantCulture) / 100.0f - 1f ;
             unit.CritDMG = CritDMG;
 
             UnitDictionary.Add(unit.ID, unit);
@@ -399,12 +400,12 @@ public class ZenvonixData : MonoBehaviour
                         }
                         else
                         {
-                            front[l][j].Value = float.Parse(effectData[1]);
+                            front[l][j].Value = float.Parse(effectData[1], CultureInfo.InvariantCulture);
                         }
 
                         if (effectData.Length > 2)
                         {
-                            front[l][j].Value2 = float.Parse(effectData[2]);
+                            front[l][j].Value2 = float.Parse(effectData[2], CultureInfo.InvariantCulture);
                         }
                         else
                         {
@@ -450,12 +451,12 @@ public class ZenvonixData : MonoBehaviour
                         }
                         else
                         {
-                            backLine[l][j].Value = float.Parse(effectData[1]);
+                            backLine[l][j].Value = float.Parse(effectData[1], CultureInfo.InvariantCulture);
                         }
 
                         if (effectData.Length > 2)
                         {
-                            backLine[l][j].Value2 = float.Parse(effectData[2]);
+                            backLine[l][j].Value2 = float.Parse(effectData[2], CultureInfo.InvariantCulture);
                         }
                         else
                         {
@@ -500,13 +501,13 @@ public class ZenvonixData : MonoBehaviour
             eqData.AP = int.Parse(parts[7]);
             eqData.RegenHP = int.Parse(parts[8]);
             eqData.RegenAP = int.Parse(parts[9]);
-            eqData.Evasion = float.Parse(parts[10]);
-            eqData.Accuracy = float.Parse(parts[11]);
+            eqData.Evasion = float.Parse(parts[10], CultureInfo.InvariantCulture);
+            eqData.Accuracy = float.Parse(parts[11], CultureInfo.InvariantCulture);
             eqData.AntiStun = parts[12].Equals("1");
             eqData.AntiPoison = parts[13].Equals("1");
             eqData.AntiSilence = parts[14].Equals("1");
-            eqData.CR = float.Parse(parts[15]);
-            eqData.CD = float.Parse(parts[16]);
+            eqData.CR = float.Parse(parts[15], CultureInfo.InvariantCulture);
+            eqData.CD = float.Parse(parts[16], CultureInfo.InvariantCulture);
 
             EquipmentDictionary.Add(eqData.ID, eqData);
         }
