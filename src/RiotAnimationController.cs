@@ -63,12 +63,11 @@ public class RiotAnimationController : MonoBehaviour
 
     public void HideAll()
     {
-        // Each hidden icon is put back in the pool at once while its fade still runs; the fade
-        // puts it back a second time.
-        foreach (var kv in shownIcons)
+        // A copy is iterated because each fade looks its sprite up and removes its entry on its
+        // first frame, which runs inside StartCoroutine; the fade puts the sprite back in the pool.
+        foreach (var kv in new List<KeyValuePair<Fortress, tk2dSprite>>(shownIcons))
         {
             HideIcon(kv.Key);
-            icons.Add(kv.Value);
         }
 
         shownIcons.Clear();
@@ -78,7 +77,7 @@ public class RiotAnimationController : MonoBehaviour
     {
         // Default pair has a null key, which means no shown icon matched f.
         KeyValuePair<Fortress, tk2dSprite> except = new KeyValuePair<Fortress, tk2dSprite>();
-        foreach (var kv in shownIcons)
+        foreach (var kv in new List<KeyValuePair<Fortress, tk2dSprite>>(shownIcons))
         {
             if (kv.Key == f)
             {
@@ -87,12 +86,9 @@ public class RiotAnimationController : MonoBehaviour
             else
             {
                 HideIcon(kv.Key);
-                icons.Add(kv.Value);
             }
         }
 
-        // Cleared before the fades finish, so StartHidingIcon's lookup by fortress can throw when
-        // its coroutine runs.
         shownIcons.Clear();
 
         if (except.Key != null)
@@ -113,6 +109,7 @@ public class RiotAnimationController : MonoBehaviour
 
         // Requires the fortress to still be in shownIcons when the coroutine starts.
         tk2dSprite ic = shownIcons[fort];
+        shownIcons.Remove(fort);
 
         while (t < dur)
         {
@@ -132,7 +129,6 @@ public class RiotAnimationController : MonoBehaviour
         }
 
         ic.gameObject.SetActive(false);
-        shownIcons.Remove(fort);
         icons.Add(ic);
     }
 
