@@ -27,12 +27,12 @@ public class WorldController : MonoBehaviour {
 	private Vector3 boundary;
 	private float aspectRatio;
 	private float normalLength = 320f;
-	private Vector3 screenVector = new Vector3(Screen.width, Screen.height,0);
+	private Vector3 screenVector;
 	/// <summary>
 	/// A tap may drift 20 pixels on a 1136-wide screen before it counts as a drag. The limit scales
 	/// with width, so on a 2272-wide screen it is 40.
 	/// </summary>
-	private float touchToleranceDistance = Screen.width / 1136f * 20f;
+	private float touchToleranceDistance;
 	private Vector3 deltas;
 	
 	private int guiLayerMask;
@@ -124,6 +124,8 @@ public class WorldController : MonoBehaviour {
 	void Awake()
 	{
 		instance = this;
+		screenVector = new Vector3(Screen.width, Screen.height,0);
+		touchToleranceDistance = Screen.width / 1136f * 20f;
 		
 		guiLayerMask = 1 << LayerMask.NameToLayer("GUI");
 		fortressLayer = LayerMask.NameToLayer("Fortress");
