@@ -326,7 +326,13 @@ public class BattleTests : GameTest
 		StartBattle();
 		// With a fallen enemy the retreat has a reward to show.
 		Enemy(3).ReduceHealth(Enemy(3).Health);
-		Run("click ConfirmRetreatButton action=SHOW", "wait 1", "click ConfirmRetreatButton action=RETREAT");
+		int retreats = 0;
+		Action counted = () => retreats++;
+		ConfirmRetreatController.Retreated += counted;
+		// A second press after the window has hidden, while the allies dash away, retreats no more.
+		Run("click ConfirmRetreatButton action=SHOW", "wait 1", "click ConfirmRetreatButton action=RETREAT", "wait 1", "click ConfirmRetreatButton action=RETREAT");
+		ConfirmRetreatController.Retreated -= counted;
+		Assert.Equal(1, retreats);
 		Assert.True(Engine.RunUntil(() => Result.title.text != "", 20));
 
 		Assert.Equal(STATE.RESULT, state);

@@ -38,8 +38,8 @@ public abstract class GameTest : IDisposable
 
 	protected static WorldController World => WorldController.Instance;
 
-	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn.</summary>
-	protected void StartWorld(ZenvonixConstants.STAGES stage = ZenvonixConstants.STAGES.STAGE4, bool tutorialDone = true)
+	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn unless toFirstTurn is false.</summary>
+	protected void StartWorld(ZenvonixConstants.STAGES stage = ZenvonixConstants.STAGES.STAGE4, bool tutorialDone = true, bool toFirstTurn = true)
 	{
 		Console.Start();
 		if (tutorialDone) Data.FinishTutorial();
@@ -50,7 +50,7 @@ public abstract class GameTest : IDisposable
 		Data.SaveCampaignHero(1, 12);
 		Data.Save();
 		Engine.LoadScene("WorldMap1");
-		Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30), Output + string.Join("\n", Engine.Errors));
+		if (toFirstTurn) Assert.True(Engine.RunUntil(() => World.IsLoaded && World.IsPlayerTurn && World.EnableInput, 30), Output + string.Join("\n", Engine.Errors));
 	}
 
 	public void Dispose()

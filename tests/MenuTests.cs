@@ -23,7 +23,9 @@ public class MenuTests : MenuGameTest
 		int owned = Owned;
 		Data.SaveCampaignReward(new CampaignReward(120, 200, new[] { 1, 2 }));
 		LoadingController.LoadLevel("MainMenu");
-		Run("wait 15");
+		Assert.True(Engine.RunUntil(() => !LoadingController.IsLoading, 20));
+		// The rank window opened and closed before the level-up still shows the level-up, which closes.
+		Run("click MainMenuButton action=RANK_INFO", "wait 0.7", "click MainMenuButton action=CLOSE_RANK_INFO", "wait 15");
 
 		Assert.Equal((420, 200), (Player.Emerald, Player.EXP));
 		Assert.Equal(owned + 2, Owned);
@@ -303,8 +305,10 @@ public class MenuTests : MenuGameTest
 		Assert.Contains("does not take the click", Printed("click ShopFusionSpecialConfirmButton action=SHOW_CONFIRM"));
 
 		foreach (int id in ZenvonixData.FusionDictionary[58].requirements) Player.AddToInventory(id);
-		Run("click ShopFusionSpecialButton id=59", "click ShopFusionSpecialButton id=58", "wait 1",
-			"click ShopFusionSpecialConfirmButton action=SHOW_CONFIRM", "wait 1");
+		Run("click ShopFusionSpecialButton id=59", "click ShopFusionSpecialButton id=58", "wait 1");
+		// With every material owned, the create button shows in full.
+		Assert.Equal(1f, Find<ShopFusionSpecialController>().createButton.alpha);
+		Run("click ShopFusionSpecialConfirmButton action=SHOW_CONFIRM", "wait 1");
 		Assert.True(Find<NotEnoughJewelController>().panel.gameObject.activeSelf);
 
 		Player.AddSapphire(100);
@@ -518,6 +522,9 @@ public class MenuTests : MenuGameTest
 		Assert.False(Data.HasCampaign());
 		Assert.Equal("BEGIN", Find<SelectMapController>().mapSets[1].maps[0].beginLabel.text);
 		Assert.Contains("lockGroup.unlockDesc: Win Valley of The Apostles ", Printed("click SelectMapItemButton action=SWAP_DIFFICULTY_HARD", "wait 2"));
+		Assert.Equal("HArD", Find<SelectMapController>().difficultyLabel.text);
+		Run("click MainMenuButton action=HIDE_MAPS", "wait 2", "click MainMenuButton action=SHOW_MAPS", "wait 2");
+		Assert.Equal("NOrmAL", Find<SelectMapController>().difficultyLabel.text);
 		Assert.Empty(Engine.Errors);
 	}
 }

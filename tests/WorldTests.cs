@@ -30,6 +30,18 @@ public class WorldTests : GameTest
 		Assert.Equal(18, World.GetFortresses().Count);
 	}
 
+	[Fact]
+	public void AStagesPopupFadesInAndTapsAway()
+	{
+		StartWorld(ZenvonixConstants.STAGES.STAGE5, true, false);
+		var popup = Object.FindObjectOfType<WorldStage5Popup>();
+		Assert.True(Engine.RunUntil(() => popup.center.activeInHierarchy && popup.panel.alpha >= 1, 30));
+		// Each of its two texts waits for a tap.
+		Run("wait 1", "tap", "wait 3", "tap");
+		Assert.True(Engine.RunUntil(() => World.IsPlayerTurn && World.EnableInput, 30));
+		Assert.Empty(Engine.Errors);
+	}
+
 	static Ruler Player => World.GetRuler(0);
 
 	/// <summary>Deselects (the bottom panel's close), then the side bar's end turn and its confirm; runs the rivals' turns.</summary>
@@ -597,6 +609,11 @@ public class WorldTests : GameTest
 		var strong = new AttackRequest { attackingRuler = rival, target = World.GetFortresses().First(f => f.Owner == 0 && f.Units.Count(u => u != null) == 1),
 			attackingUnits = Enumerable.Range(0, 6).Select(i => new Character(5, 5, 5, 5)).ToList() };
 		Assert.True(ZenvonixAI.SimulateAIBattle(strong, World.GetFortressIndex(strong.target)).isAttackerWin);
+		// A skill upgrade is weighed against the skill's price, 100 stone at level 1, not the unit's.
+		rival.TotalResources = new Resource(0, 100);
+		Assert.True(rival.CanUpgradeSkill1(1));
+		rival.TotalResources = new Resource(100, 40);
+		Assert.False(rival.CanUpgradeSkill1(1));
 	}
 
 	/// <summary>Boots to the main menu as the host does.</summary>
