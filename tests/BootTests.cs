@@ -25,7 +25,7 @@ public abstract class MenuGameTest : GameTest
 	}
 }
 
-/// <summary>The boot to the main menu (M1), starting over (M2), the main-menu tutorial (M7) and the save.</summary>
+/// <summary>The boot to the main menu, starting over, the main-menu tutorial and the save.</summary>
 public class BootTests : MenuGameTest
 {
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Dungeon mode (M17-M19, B12): unlocking it, the squad, the milestone rewards, the waves and the game over.</summary>
+/// <summary>Dungeon mode: unlocking it, the squad, the milestone rewards, the waves and the game over.</summary>
 public class DungeonTests : MenuGameTest
 {
 	static PlayerController Player => PlayerController.Instance;

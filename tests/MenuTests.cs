@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Achievement = ZenvonixAchievement.Achievement;
 
-/// <summary>The main menu's jobs (M3-M15, M25-M30), each from the main menu as the player reaches it, and their rules.</summary>
+/// <summary>The main menu's jobs, each from the main menu as the player reaches it, and their rules.</summary>
 public class MenuTests : MenuGameTest
 {
 	PlayerController Player => PlayerController.Instance;

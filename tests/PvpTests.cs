@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>PVP (M20-M24, B13) on the Parse stand-in: profiles are save folders that share one store.</summary>
+/// <summary>PVP on the Parse stand-in: profiles are save folders that share one store.</summary>
 public class PvpTests : MenuGameTest, IDisposable
 {
 	static PlayerController Player => PlayerController.Instance;
