@@ -130,7 +130,7 @@ public class BootTests : MenuGameTest
 		Assert.True(Data.CanLoad());
 		Assert.Null(AzureGoogleAnalytics.Instance.ga.LastEvent);
 
-		ObscuredPrefs.SetInt("hello", 5000);
+		ObscuredPrefs.SetInt(ZenvonixConstants.DATA_EMERALD, 5000);
 		Assert.True(Data.CanLoad());
 		Assert.Equal("Other/Data Modified/Save Data Modified/0", AzureGoogleAnalytics.Instance.ga.LastEvent);
 

@@ -43,7 +43,7 @@ public abstract class GameTest : IDisposable
 	{
 		Console.Start();
 		if (tutorialDone) Data.FinishTutorial();
-		ObscuredPrefs.SetBool("nasnd", true);
+		ObscuredPrefs.SetBool(ZenvonixConstants.DATA_TACTICS_QUEST, true);
 		Data.DeleteCampaignData();
 		Data.SaveLastStage(stage);
 		Data.SaveCampaignHero(0, 9);

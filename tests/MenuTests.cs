@@ -237,7 +237,7 @@ public class MenuTests : MenuGameTest
 	public void TwoIdenticalItemsAreFused(string menu, int emeralds, int sapphires)
 	{
 		BootFinished();
-		ObscuredPrefs.DeleteKey("newjnal"); // a save from before fusion: the fusion menu's button wears the new-fusion badge
+		ObscuredPrefs.DeleteKey(ZenvonixConstants.DATA_NEW_FUSION); // a save from before fusion: the fusion menu's button wears the new-fusion badge
 		Run("click MainMenuButton action=SHOW_SHOP", "wait 2");
 		var badge = Find<NewFusionNotifController>().gameObject;
 		Run("click MainMenuButton action=SHOW_FUSION_MENU", "wait 2",
