@@ -98,7 +98,7 @@ public class SelectMapItem : MonoBehaviour {
         beginButton.action = isOngoing ? SelectMapItemButton.ACTION.CONTINUE : SelectMapItemButton.ACTION.NEW_GAME;
 
         // The tutorial map always starts the tutorial, even when it is ongoing.
-        if((int)map == (int)ZenvonixConstants.STAGES.TUTORIAL)
+        if(map == ZenvonixConstants.STAGES.TUTORIAL)
             beginButton.action = SelectMapItemButton.ACTION.TUTORIAL;
 
         ongoing.gameObject.SetActive(isOngoing);

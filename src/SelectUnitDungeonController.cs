@@ -447,7 +447,7 @@ public class SelectUnitDungeonController : MonoBehaviour
 		panel.gameObject.SetActive(true);
 		if(isShowing)
 		{
-			panel.alpha = (float)t/dur;
+			panel.alpha = t/dur;
 			SetSpriteAlpha(panel.alpha);
 			yield return null;
 			Reset();
@@ -460,7 +460,7 @@ public class SelectUnitDungeonController : MonoBehaviour
 			t += isShowing ? Time.deltaTime : -Time.deltaTime;
 			if(isShowing ? t > dur : t < 0.0f) t = isShowing ? dur : 0.0f;
 
-			panel.alpha = (float)t/dur;
+			panel.alpha = t/dur;
 			SetSpriteAlpha(panel.alpha);
 
 			yield return null;

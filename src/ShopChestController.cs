@@ -173,7 +173,7 @@ public class ShopChestController : MainMenuGUIController
 			t += isShowing ? Time.deltaTime : -Time.deltaTime;
 			if(isShowing ? t > duration : t < 0.0f) t = isShowing ? duration : 0.0f;
 
-			panel.alpha = (float)t/duration;
+			panel.alpha = t/duration;
 			tweener.Interpolate(t);
 
 			yield return null;

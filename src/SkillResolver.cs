@@ -108,7 +108,7 @@ public class SkillResolver
 						break;
 					case 5:
 					{
-						int num2 = DamageCalculator.CalculateDamage (user.TotalDamage, array [j].Value, targets [i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION [Communicator.FortressType] [(int)Communicator.FortressLevel], (float)targets [i].GetShield ());
+						int num2 = DamageCalculator.CalculateDamage (user.TotalDamage, array [j].Value, targets [i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION [Communicator.FortressType] [(int)Communicator.FortressLevel], targets [i].GetShield ());
 						// Read before the damage lands, so a target already at 0 HP is marked
 						// unaffected.
 						affectedBySkill [i] = (targets [i].Health > 0);
@@ -183,7 +183,7 @@ public class SkillResolver
 						break;
 					case 15:
 					{
-						int num2 = DamageCalculator.CalculateDamage (user.TotalDamage, array [j].Value, targets [i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION [Communicator.FortressType] [(int)Communicator.FortressLevel], (float)targets [i].GetShield ());
+						int num2 = DamageCalculator.CalculateDamage (user.TotalDamage, array [j].Value, targets [i].IsDefending, ZenvonixConstants.FORTRESS_DAMAGE_REDUCTION [Communicator.FortressType] [(int)Communicator.FortressLevel], targets [i].GetShield ());
 						targets [i].ReduceHealth (num2);
 						texts [i] = texts [i] + "^ge55fe22f" + num2;
 						affectedBySkill [i] = true;

@@ -22,7 +22,7 @@ public class TutorialModule26 : TutorialModule
         base.Start();
 
         // StartShowing uses this world controller, so Start must run before the step is shown.
-        world = FindObjectOfType<WorldController>() as WorldController;
+        world = FindObjectOfType<WorldController>();
     }
 
     protected override IEnumerator StartShowing()

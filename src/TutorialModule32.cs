@@ -21,7 +21,7 @@ public class TutorialModule32 : TutorialModule
 
     protected override IEnumerator StartShowing()
     {
-        world = FindObjectOfType<WorldController>() as WorldController;
+        world = FindObjectOfType<WorldController>();
         world.FortressUpgradeAnimated += HandleFortressUpgradeAnimated;
 
         while (wait)

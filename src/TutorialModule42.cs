@@ -30,7 +30,7 @@ public class TutorialModule42 : TutorialModule
     {
         base.Start();
 
-        world = FindObjectOfType<WorldController>() as WorldController;
+        world = FindObjectOfType<WorldController>();
     }
 
     protected override IEnumerator StartShowing()

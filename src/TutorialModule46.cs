@@ -17,7 +17,7 @@ public class TutorialModule46 : TutorialModule
     protected override IEnumerator StartShowing()
     {
         // The world is looked up on each show, since this step has no Start override.
-        world = FindObjectOfType<WorldController>() as WorldController;
+        world = FindObjectOfType<WorldController>();
         world.SelectedFortress = null;
 
         root.SetActive(true);

@@ -19,7 +19,7 @@ public class TutorialModule53 : TutorialModule
     protected override IEnumerator StartShowing()
     {
         // EnableInput uses input, so it is looked up before the coroutines start.
-        input = FindObjectOfType<InGameInputController>() as InGameInputController;
+        input = FindObjectOfType<InGameInputController>();
 
         root.SetActive(true);
         isShown = true;

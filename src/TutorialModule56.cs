@@ -13,7 +13,7 @@ public class TutorialModule56 : TutorialModule
 
     protected override IEnumerator StartShowing()
     {
-        input = FindObjectOfType<InGameInputController>() as InGameInputController;
+        input = FindObjectOfType<InGameInputController>();
 
         isShown = true;
         HandPointersController.Hide();

@@ -27,11 +27,11 @@ public class WorldStagePopupController : MonoBehaviour
 	{
         var lastStage = Data.GetLastStage();
 		// lastStage indexes popups directly: with 5 entries only stages 0 to 4 qualify.
-		if((int)lastStage < 0)
+		if(lastStage < 0)
 		{
 			return false;
 		}
-		if((int)lastStage + 1 > popups.Length)
+		if(lastStage + 1 > popups.Length)
 		{
 			return false;
 		}
