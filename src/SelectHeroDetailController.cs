@@ -474,20 +474,14 @@ public class SelectHeroDetailController : MonoBehaviour {
 		
 		while (isShowing ? t < dur : t > 0f) {
 			if (isShowing) {
-				while (isShowing && t < dur) {
-					t += Time.deltaTime;
-					if (t > dur) t = dur;
-					Interpolate();
-					yield return null;
-				}
+				t += Time.deltaTime;
+				if (t > dur) t = dur;
 			} else {
-				while (!isShowing && t > 0f) {
-					t -= Time.deltaTime;
-					if (t < 0f) t = 0f;
-					Interpolate();
-					yield return null;
-				}
+				t -= Time.deltaTime;
+				if (t < 0f) t = 0f;
 			}
+			Interpolate();
+			yield return null;
 		}
 		
 		// The panel is deactivated only after the fade-out reaches zero, so it stays clickable
