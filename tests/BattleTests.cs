@@ -71,8 +71,7 @@ public class BattleTests : GameTest
 	}
 
 	/// <summary>After the wait, clicks the sub-menu's skip, inventory and retreat, and counts those refused.</summary>
-	int Refused(string wait) =>
-		Printed(wait, "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW").Split("does not take the click").Length - 1;
+	int SubMenuRefused(string wait) => Refused(wait, "click ButtonSkip", "click ButtonShowInventory", "click ConfirmRetreatButton action=SHOW");
 
 	static BattleResultController Result => Object.FindObjectOfType<BattleResultController>();
 
@@ -261,7 +260,7 @@ public class BattleTests : GameTest
 		Setup();
 		Engine.LoadScene("BattleSimulator");
 		// During the opening banner the sub-menu is away: no skip, no items, no retreat.
-		Assert.Equal(3, Refused("wait 0.1"));
+		Assert.Equal(3, SubMenuRefused("wait 0.1"));
 		Join();
 		// The brawler in the reserve is out of the enemy's reach.
 		Ally(4).ApplyPoison(2);
@@ -271,7 +270,7 @@ public class BattleTests : GameTest
 		Run("wait 1", "click ButtonSkip");
 		Assert.Equal(STATE.BATTLE, state);
 		// In the enemy's turn the sub-menu is away: no second skip, no items, no retreat.
-		Assert.Equal(3, Refused("wait 0.3"));
+		Assert.Equal(3, SubMenuRefused("wait 0.3"));
 		WaitIdle(120);
 
 		Assert.Equal(STATE.NONE, state);

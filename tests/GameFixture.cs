@@ -36,6 +36,9 @@ public abstract class GameTest : IDisposable
 		return Output.ToString().Substring(start);
 	}
 
+	/// <summary>Runs the commands and counts the clicks refused among them.</summary>
+	protected int Refused(params string[] commands) => Printed(commands).Split("does not take the click").Length - 1;
+
 	protected static WorldController World => WorldController.Instance;
 
 	/// <summary>Boots, saves a campaign start as the map menu does and loads WorldMap1, up to the player's first turn unless toFirstTurn is false.</summary>

@@ -652,7 +652,7 @@ public class WorldTests : GameTest
 		Assert.Equal(2, Player.Capital.Level);
 		// The guild step holds the map and the side bar but the guild's button: no end of turn, no invasion.
 		Run("wait 1");
-		Assert.Equal(2, Printed("click ConfirmShowButton", "click InvadeButton action=INVADE_ON").Split("does not take the click").Length - 1);
+		Assert.Equal(2, Refused("click ConfirmShowButton", "click InvadeButton action=INVADE_ON"));
 		Run("click GuildButton action=SHOW", "wait 2", "click GuildButton action=SHOW_UNIT", "wait 2", "click UnitMenuButton action=UNIT_BUY unitItem=unit1",
 			"wait 1", "click GuildButton name=back", "wait 1", "tap", "wait 1");
 		Assert.Equal(25, ObscuredPrefs.GetInt(ZenvonixConstants.DATA_TUTORIAL));
