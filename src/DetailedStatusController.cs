@@ -63,6 +63,8 @@ public class DetailedStatusController : MonoBehaviour
         cr.text = character.CriticalRate.ToString() + "%";
         // CriticalDamage is a bonus fraction on top of 100%, e.g. 0.5 displays as "150%".
         cd.text = (100.0f + character.CriticalDamage * 100.0f).ToString() + "%";
+        hp.text = character.Health + "/" + character.MaxHealth;
+        ap.text = character.AP + "/" + character.MaxAP;
     }
 
     private void StateHandler(InGameInputController.STATE state)

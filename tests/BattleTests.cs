@@ -151,7 +151,9 @@ public class BattleTests : GameTest
 		Assert.Equal(STATE.NONE, state);
 		Assert.Same(Enemy(1), Battle.SelectedCharacter);
 		Assert.Equal("ARCHER", StatusName);
-		Assert.Equal(Enemy(1).Accuracy + "%", Object.FindObjectOfType<DetailedStatusController>().acc.text);
+		var detail = Object.FindObjectOfType<DetailedStatusController>();
+		Assert.Equal((Enemy(1).Accuracy + "%", Enemy(1).Health + "/" + Enemy(1).MaxHealth, Enemy(1).AP + "/" + Enemy(1).MaxAP),
+			(detail.acc.text, detail.hp.text, detail.ap.text));
 		Assert.Empty(Engine.Errors);
 	}
 
