@@ -209,6 +209,9 @@ public class PVPController : MainMenuGUIController {
             if (!task.IsCanceled && !task.IsFaulted) {
                 currentTime = task.Result;
                 finished = true;
+            } else {
+                ShowWindow(NetworkError);
+                break;
             }
         }
 

@@ -134,6 +134,11 @@ public class PvpTests : MenuGameTest, IDisposable
 		ParseCloud.Offline = false;
 		Enter("Alpha");
 		Assert.Equal("Alpha", Pvp.playerName.text);
+		// Reopened while logged in, a failed server-time call shows the window too and the connecting panel closes.
+		Run("click MainMenuButton action=PVP_CLOSE", "wait 2");
+		ParseCloud.Offline = true;
+		Enter();
+		Assert.Equal((true, false), (Pvp.winPanel.gameObject.activeSelf, Pvp.conPanel.gameObject.activeSelf));
 		Assert.Empty(Engine.Errors);
 	}
 
