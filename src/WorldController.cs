@@ -2562,8 +2562,9 @@ public class WorldController : MonoBehaviour {
 				yield return new WaitForSeconds(0.1f);
 			}
 			
+			// The riot's 2 EP and the attack's 3 come from the same pool.
 			if (ObscuredPrefs.GetBool("nfuad") &&
-				AI.EP >= 2 &&
+				AI.EP >= 5 &&
 			    req.target.Owner != 0 &&
 			    !req.target.IsEmpty && AzureRNG.FlipCoin()) {
 				yield return StartCoroutine(DoRiot(req.target));
