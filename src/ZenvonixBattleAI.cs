@@ -1071,6 +1071,7 @@ public class ZenvonixBattleAIActionSkill : ZenvonixBattleAIAction
                 affectedTarget = new List<InGameCharacter>(targets);
                 break;
             case 5:
+                affectedTarget.Add(selectedTarget);
                 for (int i = 0; i < 2; i++)
                 {
                     BattlePosition iP = (i == 0) ? selectedTarget.Position.Back : selectedTarget.Position.Front;
@@ -1080,7 +1081,6 @@ public class ZenvonixBattleAIActionSkill : ZenvonixBattleAIAction
                     if (c.IsExist && !c.IsDead && c.Range != 2)
                     {
                         affectedTarget.Add(c);
-                        affectedTarget.Add(selectedTarget);
                         // The break leaves the loop, so at most one neighbour is added. The back
                         // neighbour is checked first.
                         break;
