@@ -64,8 +64,9 @@ public class UnitItem : MonoBehaviour {
 		// DeployCost sets how many stars show; a cost above stars.Length shows all of them.
 		AdjustStar(ZenvonixData.UnitDictionary[unitID].DeployCost);
 		UpdateInfo();
-		// Runs after UpdateInfo, so canBeBought decides the buy button's final state for this row.
-		buyButton.gameObject.SetActive(canBeBought);
+		// Runs after UpdateInfo, so a row that cannot be bought hides its button whatever UpdateInfo
+		// chose; otherwise UpdateInfo's choice (a hero's revive button only while it is dead) stands.
+		if (!canBeBought) buyButton.gameObject.SetActive(false);
 	}
 
 	public virtual void UpdateInfo() {
